@@ -1,0 +1,7 @@
+namespace Bet.WebUtils
+{
+    class NamespaceDoc
+    {
+        // Dummy trida, zajistujici vygenerovani komentaru k namespace
+    }
+}

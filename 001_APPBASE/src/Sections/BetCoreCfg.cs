@@ -1,0 +1,7 @@
+namespace Bet.AppBase
+{
+	public enum Cfg
+	{
+		App,
+    }
+}

@@ -1,0 +1,7 @@
+using GalviRen;
+using Bet.WebUtils;
+
+namespace Bet.AppBase
+{
+    public delegate void EmailEventHandler(object sender, EmailEventArgs args);
+}

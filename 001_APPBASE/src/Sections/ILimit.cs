@@ -1,0 +1,7 @@
+namespace Bet.AppBase
+{
+	public interface ILimitCol
+	{
+		string limitHash { get; }
+	}
+}

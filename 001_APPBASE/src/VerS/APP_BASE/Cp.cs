@@ -1,0 +1,7 @@
+namespace Bet.AppBase
+{
+	public class Cp
+	{
+		protected Cp() { }
+	}
+}

@@ -1,0 +1,2 @@
+namespace Bet.JellyPot.UI {
+}

@@ -1,0 +1,7 @@
+namespace Bet.JellyPot.Admin
+{
+    public interface ICustomWriter
+    {
+        string WriteMenu(bool isInGroup);
+    }
+}

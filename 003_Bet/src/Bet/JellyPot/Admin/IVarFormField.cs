@@ -1,0 +1,9 @@
+namespace Bet.JellyPot.Admin
+{
+    public interface IVarFormField
+    {
+        string Value { get; }
+
+        bool Validate(CmsFieldType ftype);
+    }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot
+{
+    public enum Cfg { Site, PageMap, Runtime, AddIns }
+}

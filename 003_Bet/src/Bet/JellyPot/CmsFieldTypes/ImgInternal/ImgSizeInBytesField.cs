@@ -1,0 +1,24 @@
+namespace Bet.JellyPot.CmsFieldTypes.ImgInternal
+{
+    internal class ImgSizeInBytesField : AImgField
+    {
+        protected string _sizeName;
+
+        #region IField Members
+
+        public override string Value(Language lang)
+        {
+            ImgInfo info = GetImgInfo(lang, this._sizeName);
+            if (info == null)
+            { return ""; }
+            return info.fileSize.ToString();
+        }
+        #endregion IField Members
+
+        internal ImgSizeInBytesField(ImgInternalFieldType fType, string sizeName)
+            : base(fType)
+        {
+            this._sizeName = sizeName;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.Crates
+{
+    public enum SysVarName { Jelly}
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot
+{
+    public enum DefaultOrderType { Field, Custom, CustomDesc, Tree }
+}

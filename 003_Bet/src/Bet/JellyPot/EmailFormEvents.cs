@@ -1,0 +1,4 @@
+namespace Bet.JellyPot
+{
+    public delegate void EmailFormEventHandler(object o, EmailFormEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Bet.JellyPot
+{
+    internal interface ICompoudedFieldType
+    {
+        IField GetField(string fieldName);
+    }
+}

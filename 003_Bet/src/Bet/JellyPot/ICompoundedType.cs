@@ -1,0 +1,7 @@
+namespace Bet.JellyPot
+{
+    internal interface ICompoundedType
+    {
+        Variable GetCompoundedVariable(Variable v, IField f);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Bet.JellyPot
+{
+    public interface IField
+    {
+        CmsFieldType Type { get; }
+        Language[] GetLangs();
+        string Value(Language lang);
+        object RealValue(Language lang);
+        string FormatedValue(Language lang, string formatName);
+        string FormatedAdminValue(Language lang, string formatName);
+        int CompareWith(Language lang, IField f);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Bet.JellyPot
+{
+    public interface IVarCollection : IPageableCol
+    {
+        Variable this[int idx] { get; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.ImgResizing
+{
+    public enum CropMode { Crop, Place }
+}

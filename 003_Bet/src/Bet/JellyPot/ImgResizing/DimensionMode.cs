@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.ImgResizing
+{
+    internal enum DimensionMode { NoSet, Fixed, Range }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.ImgResizing
+{
+    public enum EnlargeMode { Maintain, Maximize, Minimize, MaintainCrop }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot
+{
+    public enum ItemFormatType { Text, Img }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot
+{
+    public enum LangDepend { None, FirstValue, Values, Items }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.Search
+{
+    public enum CollationMode { AccentSenzitive, AccentInsezitive }
+}

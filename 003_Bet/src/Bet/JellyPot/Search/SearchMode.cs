@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.Search
+{
+    public enum SearchMode { Or, And, Phrase }
+}

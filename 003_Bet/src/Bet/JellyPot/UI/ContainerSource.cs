@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.UI
+{
+    public enum ContainerSource{ firstVar, secondVar, thirdVar, fourthVar }
+}

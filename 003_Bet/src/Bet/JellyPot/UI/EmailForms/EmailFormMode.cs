@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.UI.EmailForms
+{
+    public enum EmailFormMode { Normal, CollectionOnly }
+}

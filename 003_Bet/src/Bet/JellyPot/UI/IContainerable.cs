@@ -1,0 +1,10 @@
+namespace Bet.JellyPot.UI
+{
+    using System.Web.UI;
+
+    public interface IContainerable
+    {
+         Control NamingContainer { get; }
+         string container { get; }
+    }
+}

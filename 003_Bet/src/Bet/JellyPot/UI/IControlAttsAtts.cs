@@ -1,0 +1,7 @@
+namespace Bet.JellyPot.UI
+{
+    public interface IControlAttsAtts : IContainerable
+    {
+        string attributes { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Bet.JellyPot.UI
+{
+    using System.Web.UI;
+
+    public interface ILangContainerable
+    {
+         Control NamingContainer { get; }
+    }
+}

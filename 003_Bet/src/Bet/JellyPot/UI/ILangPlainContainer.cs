@@ -1,0 +1,7 @@
+namespace Bet.JellyPot.UI
+{
+    public interface ILangPlainContainer
+    {
+         string lang { get; }
+    }
+}

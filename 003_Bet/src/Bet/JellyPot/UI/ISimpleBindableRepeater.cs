@@ -1,0 +1,9 @@
+namespace Bet.JellyPot.UI
+{
+    public interface ISimpleBindableRepeater : IContainerable
+    {
+         void SimpleDataBind();
+         void DataBind();
+         object DataSource { get; set; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Bet.JellyPot.UI
+{
+    public enum LinkControlMode { Link, FullLink, Text, Sitemap }
+}

@@ -1,0 +1,7 @@
+namespace  Bet.JellyPot
+{ 
+    using System;
+
+    [Serializable]
+    public enum UserAccess { Request=100, Allowed=200, Denied=500 }
+}

@@ -1,0 +1,5 @@
+namespace Bet.JellyPot
+{
+    public delegate void VariableChangeEventHandler(Variable v);
+    public delegate void VariableAfterChangeEventHandler(Variable v);
+}

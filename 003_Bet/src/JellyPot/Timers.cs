@@ -1,0 +1,11 @@
+namespace Bet.JellyPot {
+	public class Timers {
+		public static void Inicialize() {
+			Dispose() ;
+		}
+
+
+		protected static void Dispose() {
+		}
+	}
+}

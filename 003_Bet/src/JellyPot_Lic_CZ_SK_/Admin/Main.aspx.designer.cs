@@ -1,0 +1,7 @@
+namespace Bet.JellyPot.Admin
+{
+    public partial class Main
+    {
+        protected global::Bet.AppBase.UI.Div divPlace;
+    }
+}

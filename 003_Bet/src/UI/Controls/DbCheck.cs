@@ -1,0 +1,15 @@
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using GalviRen;
+using Bet.JellyPot.Utils;
+
+
+namespace Bet.JellyPot.UI
+{
+	public class DbCheck : Control
+	{
+		public DbCheck() {
+		}
+	}
+}

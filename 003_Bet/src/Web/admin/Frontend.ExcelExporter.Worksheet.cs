@@ -1,0 +1,7 @@
+using Bet.AppBase.ExcelUI;
+
+namespace Bet.JellyPot.ExcelUI
+{
+	public class Worksheet : Bet.AppBase.ExcelUI.Worksheet
+	{ }
+}

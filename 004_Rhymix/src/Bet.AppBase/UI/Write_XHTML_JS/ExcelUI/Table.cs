@@ -1,0 +1,12 @@
+using GalviRen;
+
+namespace Bet.AppBase.ExcelUI
+{
+  public class Table : ExDiv
+  {
+    public Table()
+      : base("Table")
+    {
+    }
+  }
+}

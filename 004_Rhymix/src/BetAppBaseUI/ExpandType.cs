@@ -1,0 +1,18 @@
+namespace Bet.AppBase.UI
+{
+    /// <summary>Určuje režim expandování prvku.</summary>
+    public enum ExpandType
+    {
+        /// <summary>Režim expandování je nastavován uživatelem...</summary>
+        User,
+
+        /// <summary>Režim expandování nebude nikdy zobrazen.</summary>
+        Never,
+
+        /// <summary>Režim expandování bude vždy zobrazen.</summary>
+        Allways,
+
+        /// <summary>Režim expandování je servenarem pevně nastaven na defaultní.</summary>
+        Fixed
+    } //ExpandType
+}

@@ -1,0 +1,10 @@
+namespace Bet.AppBase.UI
+{
+	public class RpTreeIcon : RpGroupIcon2
+	{
+		public RpTreeIcon()
+		{
+			writeLevelStyle = true;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Bet.AppBase.UI
+{
+	public class TreeRepeater : StructuredRepeater
+	{
+	}
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Drawing.Design;
+using GalviRen;
+using GalviRen.Components;
+using JsLibs.Controls;
+
+namespace Bet.AppBase.UI
+{
+    /// <summary>
+    /// Ovladac select, ktery provede validaci na integer a hlasi chybu.
+    /// </summary>
+    public class JSelect : JSelectA
+    {
+        public int Value
+        {
+            get
+            {
+                return GalviRen.Conv.ToInt(this.SelectedValue);
+            }
+            set
+            {
+                this.ClearSelection();
+                bool isDone = false;
+                foreach (ListItem item in Items)
+                {
+                    if (item.Value == value.ToString())
+                    {
+                        item.Selected = true;
+                        isDone = true;
+                        break;
+                    }
+                }
+                if (!isDone && Items.Count > 0) this.SelectedIndex = 0;
+            }
+        }
+        
+        public int Rawvalue { get {return this.Page.Request.Form[this.ID].ToInt();} }
+
+        public void AddItem(int value, string text) { Items.Add(new ListItem(text, value.ToString())); }
+        public void AddItem(int idx, int value, string text) 
+        {
+            if (_hasFirstEmptyValue && idx == 0) throw new ArgumentException("Pokud byla drive pridana empty polozka, tak nelze pridat novou polozku na prvni misto.", "idx");
+            Items.Insert(idx, new ListItem(text, value.ToString()));
+        }
+        public void AddEmptyItem(int value, string text)
+        {
+            Items.Insert(0, new ListItem(text, value.ToString()));
+            _hasFirstEmptyValue = true;
+        }
+
+        protected override void LoadViewState(object savedState)
+        {
+            base.LoadViewState(savedState);
+            if (this.Page.IsPostBack)
+            {
+                this.Value = this.Page.Request.Form[this.ID].ToInt(this.Value);
+            }
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using GalviRen;
+using System.Linq;
+
+
+namespace Bet.AppBase.UI
+{
+    public abstract partial class JsValue
+    {
+
+
+        protected class JsoDecimalArrayValue : JsValue
+        {
+
+
+            protected decimal[] value { get; set; }
+
+
+            public JsoDecimalArrayValue(decimal[] arr)
+            {
+                value = arr;
+            }
+
+
+            protected internal override string Code(bool compress, bool sortKeys, int level)
+            {
+                return CodeValue(value, compress);
+            }
+
+
+            protected internal override string CodeJson(bool compress, bool sortKeys, int level)
+            {
+                return CodeValueJson(value, compress);
+            }
+
+
+            internal static string CodeValue(decimal[] a)
+            {
+                return CodeValue(a, true);
+            }
+
+
+            internal static string CodeValue(decimal[] a, bool compress)
+            {
+                if (a == null)
+                    return "undefined";
+
+                return "[" + Strings.Join(arrSep(compress), a.Select((v) => JsoDecimalValue.CodeValue(v)).ToArray()) + "]";
+            }
+
+
+            internal static string CodeValueJson(decimal[] a)
+            {
+                return CodeValueJson(a, true);
+            }
+
+
+            internal static string CodeValueJson(decimal[] a, bool compress)
+            {
+                if (a == null)
+                    return "null";
+
+                return "[" + Strings.Join(arrJsonSep(compress), a.Select((v) => JsoDecimalValue.CodeValueJson(v)).ToArray()) + "]";
+            }
+
+
+        }
+
+
+    }
+}
