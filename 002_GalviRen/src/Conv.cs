@@ -6,7 +6,6 @@ using System.Data.Common;
 using System.Collections;
 using System.Globalization;
 using Bet.Xml;
-using GalviRen.Dll;
 
 namespace GalviRen {
 	/// <summary>
@@ -19,7 +18,7 @@ namespace GalviRen {
 		/// </summary>
 		/// <param name="o"></param>
 		/// <returns></returns>
-		public static bool ToBool(object o) {
+		public static bool ToBool(this object o) {
 			return ToBool(o, false);
 		}
 
@@ -30,7 +29,7 @@ namespace GalviRen {
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
 		[HasTest("TestToBool")]
-		public static bool ToBool(object o, bool defaultValue) {
+		public static bool ToBool(this object o, bool defaultValue) {
 			if(o == null) return defaultValue;
 			if(o is DBNull) return defaultValue;
 			bool b = defaultValue;
@@ -80,7 +79,7 @@ namespace GalviRen {
 		/// </summary>
 		/// <param name="o"></param>
 		/// <returns></returns>
-		public static int ToInt(object o) {
+		public static int ToInt(this object o) {
 			return ToInt(o, 0);
 		}
 		/// <summary>
@@ -90,7 +89,7 @@ namespace GalviRen {
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
 		[HasTest("TestToInt")]
-		public static int ToInt(object o, int defaultValue) {
+		public static int ToInt(this object o, int defaultValue) {
 			if(o == null) return defaultValue;
 			if(o is DBNull) return defaultValue;
 			int i = defaultValue;
@@ -174,7 +173,7 @@ namespace GalviRen {
 		/// Nacte long, defaultni hodnota je 0L
 		/// </summary>
 		/// <returns></returns>
-		public static long ToLong(object o) {
+		public static long ToLong(this object o) {
 			return ToLong(o, 0L);
 		}
 		/// <summary>
@@ -183,7 +182,7 @@ namespace GalviRen {
 		/// <param name="o"></param>
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
-		public static long ToLong(object o, long defaultValue) {
+		public static long ToLong(this object o, long defaultValue) {
 			if(o == null) return defaultValue;
 			if(o is System.DBNull) return defaultValue;
 			long l = defaultValue;
@@ -209,7 +208,7 @@ namespace GalviRen {
 		/// <param name="o"></param>
 		/// <returns></returns>
 		[HasTest("T1")]
-		public static decimal ToDec(object o) {
+		public static decimal ToDec(this object o) {
 			return ToDec(o, 0.0M);
 		}
 		/// <summary>
@@ -219,7 +218,7 @@ namespace GalviRen {
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
 		[HasTest("T2")]
-		public static decimal ToDec(object o, decimal defaultValue) {
+		public static decimal ToDec(this object o, decimal defaultValue) {
 			bool ok = false;
 			return ToDec(o, defaultValue, ref ok);
 		}
@@ -337,7 +336,7 @@ namespace GalviRen {
 		/// </summary>
 		/// <param name="o"></param>
 		/// <returns></returns>
-		public static string ToStringN(object o) {
+		public static string ToStringN(this object o) {
 			return ToStringN(o, "");
 		}
 
@@ -347,7 +346,7 @@ namespace GalviRen {
 		/// <param name="o"></param>
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
-		public static string ToStringN(object o, string defaultValue) {
+		public static string ToStringN(this object o, string defaultValue) {
 			if(o == null) return defaultValue;
 			if(o is System.DBNull) return defaultValue;
 			string str = defaultValue;
@@ -799,7 +798,7 @@ namespace GalviRen {
 		/// <param name="value"></param>
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
-		public static T ToEnum<T>(object value, T defaultValue) {
+		public static T ToEnum<T>(this object value, T defaultValue) {
 			return (T)ToEnum(typeof(T), value, (object)defaultValue);
 		}
 		/// <summary>

@@ -587,7 +587,7 @@ namespace GalviRen
 		/// <param name="c">Case int?ve</param>
 		/// <returns></returns>
 		[HasTest("T_Compare")]
-		public static bool Compare(string s1, string s2, Case c)
+		public static bool Compare(this string s1, string s2, Case c)
 		{
 			return string.Compare(s1, s2, c) == 0;
 		}
@@ -598,7 +598,7 @@ namespace GalviRen
 		/// <param name="s1">String 1.</param>
 		/// <param name="s2">String 2.</param>
 		/// <returns></returns>
-		public static bool Compare(string s1, string s2)
+		public static bool Compare(this string s1, string s2)
 		{
 			return string.Compare(s1, s2, true) == 0;
 		}
@@ -811,7 +811,7 @@ namespace GalviRen
 		public static Regex reEmail = new Regex(@"([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)", RegexOptions.Compiled);
 
 		[HasTest("TIsEmail")]
-		public static bool IsEmail(string email)
+		public static bool IsEmail(this string email)
 		{
 			if (email == null)
 				throw new ArgumentNullException();

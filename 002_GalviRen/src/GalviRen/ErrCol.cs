@@ -31,7 +31,7 @@ namespace GalviRen {
     /// </summary>
     public string errTypeName {
       get {
-        if (errType == ErrType.None)
+        if (errType == ErrType.None || errType == ErrType.Undefined)
           return "";
         if (errType == ErrType.Err)
           return "Err";

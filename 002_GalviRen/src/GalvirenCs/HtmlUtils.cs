@@ -105,7 +105,7 @@ namespace GalviRen
         /// <param name="text">Vstupní text.</param>
         /// <returns>Téměř bezpečný text.</returns>
         [HasTest("T4")]
-        public static string ToHtml(string text)
+        public static string ToHtml(this string text)
         {
             if (text != null)
             {
@@ -118,7 +118,7 @@ namespace GalviRen
         }
 
         [HasTest("T3")]
-        public static string ToHtmlAttribute(string text)
+        public static string ToHtmlAttribute(this string text)
         {
             if (text != null)
             {
@@ -219,7 +219,7 @@ namespace GalviRen
         /// </summary>
         /// <param name="s">Text.</param>
         /// <returns>Zformátovaný text.</returns>
-	    public static string FormatText(string s)
+	    public static string FormatText(this string s)
         {
             HtmlFormatProperties fm = new HtmlFormatProperties();
             fm.ToHtml = true;
@@ -234,7 +234,7 @@ namespace GalviRen
         /// <param name="s">Text.</param>
         /// <param name="prop">Vlastnosti formátování.</param>
         /// <returns>Zformátovaný text.</returns>
-        public static string FormatText(string s, HtmlFormatProperties prop)
+        public static string FormatText(this string s, HtmlFormatProperties prop)
         {
             if (s == null)
                 return null;

@@ -6,7 +6,7 @@ namespace GalviRen
     public static class Ints
     {
         [HasTest("T2")]
-        public static int MoveToInterval(int value, int loLimit, int hiLimit)
+        public static int MoveToInterval(this int value, int loLimit, int hiLimit)
         {
             return Math.Max(loLimit, Math.Min(hiLimit, value));
         }

@@ -30,7 +30,7 @@ namespace Bet.Database
         /// <summary>
         /// vraci maximum data vhodne pro baze-  "31.prosince 9999"
         /// </summary>
-        public static DateTime MaxDate { get { return new DateTime(9999, 12, 31, 11, 59, 59, 0); } }
+        public static DateTime MaxDate { get { return new DateTime(9999, 12, 31, 23, 59, 59, 0); } }
 
         /// <summary>
         /// vraci minimum data vhodne pro db

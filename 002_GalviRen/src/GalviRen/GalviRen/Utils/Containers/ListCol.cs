@@ -6,7 +6,7 @@ using System.Data;
 namespace GalviRen
 {
     #region comparers
-    interface IIndexComparer : IComparer<int>
+    public interface IIndexComparer : IComparer<int>
     {
         Order order { get; }
     }

@@ -122,7 +122,7 @@ public static class Crypto {
 		                                   CryptoStreamMode.Read);
 		do {
 			read = cs.Read(buffer, 0, buffer.Length);
-			bs.AddRange(buffer);
+			for (Int32 i = 0; i < read; i++) bs.Add(buffer[i]);
 			totalRead += read;
 		} while (read>0);
 		cs.Close();

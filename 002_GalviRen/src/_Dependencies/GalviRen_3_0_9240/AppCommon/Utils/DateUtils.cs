@@ -60,7 +60,7 @@ public static class DateUtils {
 	}
 	
 	[HasTest("T21")]
-	public static bool IsMidnight (DateTime c) {
+	public static bool IsMidnight (this DateTime c) {
 		return c.Date == c;
 	}
 	

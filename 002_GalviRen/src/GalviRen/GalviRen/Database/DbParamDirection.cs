@@ -1,0 +1,12 @@
+namespace Bet.Database
+{
+	/// <summary>
+	/// Směr parametru SQL dotazu
+	/// </summary>
+	public enum DbParamDirection
+	{
+		Input,
+		Output,
+		InputOutput
+	}
+}

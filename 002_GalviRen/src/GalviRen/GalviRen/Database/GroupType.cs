@@ -1,0 +1,13 @@
+namespace Bet.Database
+{
+	/// <summary>
+	/// Jak se spojují podmínky jedné skupiny ve WHERE
+	/// </summary>
+	public enum GroupType
+	{
+		And,
+		Or,
+		NotAnd,
+		NotOr
+	}
+}

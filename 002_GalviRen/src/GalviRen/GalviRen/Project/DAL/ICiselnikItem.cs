@@ -1,0 +1,12 @@
+namespace GalviRen
+{
+    /// <summary>
+    /// Položka číselníku
+    /// </summary>
+    public interface ICiselnikItem
+    {
+        int id { get; }
+        string nazev { get; }
+        bool isValid { get; }
+    }
+}

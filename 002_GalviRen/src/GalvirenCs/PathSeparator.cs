@@ -1,0 +1,11 @@
+namespace GalviRen
+{
+    /// <summary>
+    /// Oddělovač složek cesty
+    /// </summary>
+    public enum PathSeparator
+    {
+        Slash,
+        Backslash
+    }
+}

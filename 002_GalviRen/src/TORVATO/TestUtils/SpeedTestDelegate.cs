@@ -1,0 +1,5 @@
+namespace GalviRen {
+  /// <summary>Metoda, jejíž rychlost měří SpeedTest
+  /// </summary>
+  public delegate void SpeedTestDelegate();
+}

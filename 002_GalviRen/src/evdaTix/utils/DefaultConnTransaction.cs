@@ -1,0 +1,11 @@
+namespace Bet.Database
+{
+    /// <summary>
+    /// Zda spojení otevírá transakci
+    /// </summary>
+    public enum DefaultConnTransaction
+    {
+        With,
+        Without
+    }
+}
