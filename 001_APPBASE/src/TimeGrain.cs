@@ -121,7 +121,7 @@ namespace Bet.AppBase
 			get
 			{
 				if ((object)_sumItem == null && _creator !=null) _sumItem = _creator(DateTime.MinValue, DateTime.MaxValue);
-				if (_dCreator != null) _dCreator(DateTime.MinValue, DateTime.MaxValue);
+				if (_dCreator != null) return _dCreator(DateTime.MinValue, DateTime.MaxValue);
 				return _sumItem;
 			}
 		}

@@ -15,7 +15,8 @@ namespace Bet.AppBase
 		{
 			Html,
 			Text,
-			HtmlOld
+			HtmlOld,
+			Plain = Text
 		}
 
 		public delegate System.IO.Stream GetAttContentStreamDelegate();

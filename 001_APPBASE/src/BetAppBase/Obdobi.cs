@@ -27,7 +27,11 @@ namespace Bet.AppBase
             Omezene = 0,
             JenShora,
             JenZdola,
-            Neomezene
+            Neomezene,
+            AnoNe = Neomezene,
+            DoDne = JenShora,
+            OdDne = JenZdola,
+            OdDneDoDne = Omezene
         }
 
         protected DateTime _from;

@@ -9,7 +9,9 @@ namespace Bet.WebUtils
     {
         Mandatory = 0,
         Optional = 1,
-        NoLoad = 2
+        NoLoad = 2,
+        ReadOnly = Mandatory,
+        ReadWrite = Optional
     }
 
     public interface IConfigFile

@@ -179,6 +179,16 @@ namespace Bet.WebUtils
         }
 
         /// <summary>
+        /// Config exception bez jednotlivych chyb
+        /// </summary>
+        /// <param name="configName">Nazev config souboru</param>
+        /// <param name="msg">zprava</param>
+        public ConfigException(Enum configName, string msg)
+            : this(configName, msg, new string[0])
+        {
+        }
+
+        /// <summary>
         /// Config exception
         /// </summary>
         /// <param name="configName">Nazev config souboru</param>

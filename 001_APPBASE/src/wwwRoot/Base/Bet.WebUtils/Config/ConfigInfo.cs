@@ -2,8 +2,6 @@ namespace Bet.WebUtils
 {
     #region ConfigInfo + ConfigFileMode delegates
 
-    public delegate void ConfigEventHandler();
-
     #endregion
 
     #region ConfigInfo
