@@ -22,7 +22,7 @@ namespace GalviRen
 		/// A new string that is equivalent to the specified substring of this string.
 		/// </returns>
 		[HasTest("T1")]
-		public static string Substring_ext(this string text, int startIndex, int endIndex)
+		public static string Substring_ext(this string text, int startIndex, int endIndex = 0)
 		{
 			string s = null;
 			if (text != null)

@@ -3,7 +3,6 @@ using System.Xml;
 
 using GalviRen;
 using Bet.AppBase;
-using Bet.UIUtils;
 
 namespace Bet.JellyPot.CmsFieldTypes
 {

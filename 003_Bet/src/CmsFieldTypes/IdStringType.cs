@@ -1,7 +1,6 @@
 using System;
 
 using GalviRen;
-using Bet.UIUtils;
 
 namespace Bet.JellyPot.CmsFieldTypes
 {

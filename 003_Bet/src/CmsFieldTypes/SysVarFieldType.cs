@@ -1,8 +1,6 @@
 using System.Xml.XPath;
 using GalviRen;
 using Bet.AppBase;
-using Bet.Data;
-using Bet.UIUtils;
 using Bet.JellyPot.Crates;
 
 namespace Bet.JellyPot.CmsFieldTypes

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 
 using GalviRen;
-using Bet.UIUtils;
 
 namespace Bet.JellyPot.CmsFieldTypes
 {

@@ -2,7 +2,6 @@ using System;
 
 using GalviRen;
 using Bet.JellyPot.CmsFieldTypes;
-using Bet.JellyPot.Data;
 
 namespace Bet.JellyPot.UI
 {

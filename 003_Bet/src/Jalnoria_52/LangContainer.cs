@@ -27,7 +27,7 @@ namespace Bet.JellyPot.UI {
             base.OnLoad(e);
             if (Glob.runMode == RunMode.Debug) {
                 //vybereme jazyky
-                if (!lang.IsEmpty()) {
+                if (!lang.IsNullOrEmpty()) {
                     bool bGood =
                         lang == "empty" ||
                         lang == "current" ||
@@ -35,7 +35,7 @@ namespace Bet.JellyPot.UI {
 
                     if (bGood == false) throw new CmsException("V controlu LangContainer je v atributu lang uveden neexistující jazyk {0}.", lang);
                 }
-                if (!forLang.IsEmpty()) {
+                if (!forLang.IsNullOrEmpty()) {
                     List<string> nvLangs = new List<string>();
                     string[] xx = forLang.SplitAndTrim(",");
                     foreach (string x in xx) {
@@ -45,7 +45,7 @@ namespace Bet.JellyPot.UI {
                 }
             }
 
-            if (!forLang.IsEmpty()) {
+            if (!forLang.IsNullOrEmpty()) {
                 string[] xx = forLang.SplitAndTrim(",");
                 bool bShow = false;
                 string l = LangControlUtils.GetLangForControl(this).name;

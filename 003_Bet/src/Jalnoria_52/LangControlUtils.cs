@@ -33,7 +33,7 @@ namespace Bet.JellyPot.UI
 
 
         //najde jazyk pro zadaný control
-        public static Language GetLang(ILangContainerable c)
+        public static Language GetLang(this ILangContainerable c)
         {
             if (Glob.Lang == Language.Empty) return Glob.Lang; // ochrana pro URL bez vícejazyčnosti
 

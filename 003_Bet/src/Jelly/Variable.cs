@@ -6,7 +6,7 @@ namespace Bet.JellyPot {
     using GalviRen;
     using Bet.JellyPot.CmsFieldTypes;
     using Bet.JellyPot.Crates;
-    using Bet.JellyPot.SiteRootElements;
+    using static Bet.JellyPot.SiteRootElements;
 
     [Serializable]
     public class Variable {
@@ -275,7 +275,7 @@ namespace Bet.JellyPot {
             else {
                 VarPath cVarPath = VarPath.ConvertToFieldPath(_path, fieldName);
                 Collection col = null;
-                col = Collection.GetFromDb((ICmsCollectionType)fieldType, cVarPath, lang);
+                col = Collection.GetFromDb((ICmsCollectionType)fieldType, cVarPath, lang, null, (int[])null);
                 return col;
             }
         }

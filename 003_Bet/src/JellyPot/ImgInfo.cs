@@ -223,7 +223,7 @@ namespace Bet.JellyPot {
 		public long fileSize {
 			get {
 				if( _fileSize == -1 && File.Exists(fullLocalName) ) {
-					FileInfo fi = new FileInfo(fullLocalName) ;
+					System.IO.FileInfo fi = new System.IO.FileInfo(fullLocalName) ;
 					_fileSize = fi. Length ;
 				}
 				return _fileSize ;

@@ -50,8 +50,11 @@ namespace Bet.JellyPot {
 		}
 
 
+		// Klíč z atributu registrationKey, nebo text souboru v registrationKeyPath.
 		static string GetRegKey(XmlElement xEl, string serverName) {
-			return null ;
+			string keyPath = GalviRen.XmlUtils.Attribute(xEl, "registrationKeyPath") ;
+			if( keyPath != "" ) return GalviRen.XmlUtils.LoadXml(keyPath).DocumentElement.InnerText.Trim() ;
+			return GalviRen.XmlUtils.Attribute(xEl, "registrationKey") ;
 		}
 	}
 }

@@ -469,7 +469,7 @@ namespace Bet.JellyPot
             IField fld = v.GetField(varAndField[1], NotFoundMode.ReturnEmpty);
             if (fld.Type.isEmptyType) return "pole proměnné není definováno";
             if (!fld.Type.isTextType) return "pole proměnné musí být textového typu";
-            if (v.varType[varAndField[1]].langDepend != LangDependType.Undepend) return "pole proměnné nesmí být jazykově závislé";
+            if (v.varType[varAndField[1]].langDepend != LangDepend.Undepend) return "pole proměnné nesmí být jazykově závislé";
 
             return null;
         }

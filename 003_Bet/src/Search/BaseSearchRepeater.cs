@@ -9,7 +9,7 @@ using GalviRen;
 
 namespace Bet.JellyPot.UI.Search
 {
-	public abstract class BaseSearchRepeater : Repeater, IContainerable
+	public abstract class BaseSearchRepeater : System.Web.UI.WebControls.Repeater, IContainerable
 	{
 		#region setup a properties
 

@@ -95,7 +95,7 @@ namespace Bet.JellyPot.UI.Search
 		{
 			if (_isVariableSetted)
 				return _var;
-			if (Glob.runMode == RunModes.Development)
+			if (Glob.runMode == RunMode.Development)
 				TestDefaultNames();
 
 			//získej data-item

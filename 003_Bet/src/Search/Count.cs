@@ -119,7 +119,7 @@ namespace Bet.JellyPot.UI.Search
 			if (textOut == null)
 			{
 				String msg = String.Format("Tag {0} not exist in TextFile {1}.config ({2} control in {3})", this.textNode, lng.name, this.GetType().Name, ControlUtils.AspContainer(this));
-				if (Glob.runMode == RunModes.Development)
+				if (Glob.runMode == RunMode.Development)
 					throw new CmsArgumentException(msg);
 				else
 				{

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using GalviRen;
-using Bet.Data;
 
 namespace Bet.JellyPot
 {

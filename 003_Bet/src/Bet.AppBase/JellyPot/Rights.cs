@@ -1,8 +1,6 @@
 using System.Web;
 using Bet.Xml;
 using GalviRen;
-using GalviRen.DataAccess;
-using GalviRen.DataAccess.SqlServer;
 using Bet.AppBase;
 
 namespace Bet.JellyPot

@@ -10,6 +10,7 @@ namespace Bet.JellyPot
         Collection, Reference,
         RefCollection, ImgCollection, FileCollection,
         UserGroups,
-        CompoundField, CustomField
+        CompoundField, CustomField,
+        None = Empty
     }
 }

@@ -1,4 +1,4 @@
 namespace Bet.JellyPot
 {
-    public enum DefaultOrderType { Field, Custom, CustomDesc, Tree }
+    public enum DefaultOrderType { Field, Custom, CustomDesc, Tree, CmsDefined = Field, CustomAscending = Custom, CustomDescending = CustomDesc }
 }

@@ -6,7 +6,7 @@ namespace Bet.JellyPot
         Language[] GetLangs();
         string Value(Language lang);
         object RealValue(Language lang);
-        string FormatedValue(Language lang, string formatName);
+        string FormatedValue(Language lang, string formatName = null);
         string FormatedAdminValue(Language lang, string formatName);
         int CompareWith(Language lang, IField f);
     }

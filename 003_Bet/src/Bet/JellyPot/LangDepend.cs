@@ -1,4 +1,4 @@
 namespace Bet.JellyPot
 {
-    public enum LangDepend { None, FirstValue, Values, Items }
+    public enum LangDepend { None, FirstValue, Values, Items, Empty = None, Constant = None, Undepend = None, NotLangDepend = None }
 }

@@ -7,7 +7,6 @@ using System.Web.Security;
 
 using GalviRen;
 using Bet.AppBase.UI;
-using Bet.JellyPot.Adwords;
 
 namespace Bet.JellyPot.Admin {
 public class Login : Page {

@@ -54,7 +54,7 @@ namespace Bet.JellyPot
 
             protected void HledejObrazky(Variable v, MultipleUtils.VariableType vType)
             {
-                foreach (var ft in v.varType)
+                foreach (CmsFieldType ft in v.varType)
                 {
                     if (ft.typeName == CmsFieldTypeName.Img)
                     {

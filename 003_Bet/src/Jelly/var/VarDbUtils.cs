@@ -238,7 +238,7 @@ namespace Bet.JellyPot
       {
         if (ft.typeName == CmsFieldTypeName.SimpleImg || ft.typeName == CmsFieldTypeName.Img)
         {
-          Field imgField = v.GetField(ft.fieldName);
+          IField imgField = v.GetField(ft.fieldName);
           foreach (string innerId in Field.InnerValuesOf(imgField))
           {
             int mediaId = Conv.ToInt(innerId, -1);
@@ -250,7 +250,7 @@ namespace Bet.JellyPot
         }
         else if (ft.typeName == CmsFieldTypeName.File)
         {
-          Field fileField = v.GetField(ft.fieldName);
+          IField fileField = v.GetField(ft.fieldName);
           foreach (string innerId in Field.InnerValuesOf(fileField))
           {
             int mediaId = Conv.ToInt(innerId, -1);
@@ -262,7 +262,7 @@ namespace Bet.JellyPot
         }
         else if (ft.typeName == CmsFieldTypeName.ImgColItem)
         {
-          Field fileField = v.GetField(ft.fieldName);
+          IField fileField = v.GetField(ft.fieldName);
           foreach (string innerId in Field.InnerValuesOf(fileField))
           {
             int mediaId = Conv.ToInt(innerId, -1);

@@ -5,9 +5,8 @@ using Bet.AppBase;
 using System.Web.UI.Design;
 using System;
 using Bet.JellyPot.UI;
-using ACL = Bet.AppBase.CacheLib;
 using Bet.AppBase.UI;
-using CX = Bet.AppBase.Cx;
+using CX = Bet.JellyPot.Cx;
 
 namespace Bet.JellyPot.UI
 {

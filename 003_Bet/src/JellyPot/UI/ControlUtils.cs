@@ -10,16 +10,15 @@ using System.Web.UI.HtmlControls;
 using Bet.AppBase.UI;
 using GalviRen;
 using Bet.AppBase;
-using ACL = Bet.AppBase.CacheLib;
 using System.Web.UI.Design;
-using CX = Bet.AppBase.Cx;
+using CX = Bet.JellyPot.Cx;
 
 namespace Bet.JellyPot.UI
 {
     public static class ControlUtils
     {
 
-        public static string GetContainerVarName(IContainerable c, NotFoundMode mode)
+        public static string GetContainerVarName(IContainerable c, NotFoundMode mode = NotFoundMode.Error)
         {
             Variable v = ControlUtils.GetContainerVariable(c, mode);
 
@@ -30,23 +29,23 @@ namespace Bet.JellyPot.UI
         }
 
 
-        public static Variable GetContainerVariable(IContainerable c)
+        public static Variable GetContainerVariable(this IContainerable c)
         {
             return GetContainerVariable(c, c.container, NotFoundMode.Error, null);
         }
 
-        public static Variable GetContainerVariable(IContainerable c, NotFoundMode mode)
+        public static Variable GetContainerVariable(this IContainerable c, NotFoundMode mode)
         {
             return GetContainerVariable(c, c.container, mode, null);
         }
 
 
-        public static Variable GetContainerVariable(IContainerable c, String containerName, NotFoundMode mode)
+        public static Variable GetContainerVariable(this IContainerable c, String containerName, NotFoundMode mode)
         {
             return GetContainerVariable(c, containerName, mode, null);
         }
 
-        public static Variable GetContainerVariable(IContainerable c, String containerName, NotFoundMode mode, String errMsg)
+        public static Variable GetContainerVariable(this IContainerable c, String containerName, NotFoundMode mode, String errMsg)
         {
 
             String[] n = PathUtils.SplitFirstF(containerName == null ? "" : containerName);
@@ -139,7 +138,7 @@ namespace Bet.JellyPot.UI
         /// <summary>
         /// Vrati popisovac pole, u reference fName se plna cesta nemeni
         /// </summary>
-        public static IField GetField(IContainerable c, String fName)
+        public static IField GetField(this IContainerable c, String fName)
         {
 
             String fn = fName;
@@ -268,7 +267,7 @@ namespace Bet.JellyPot.UI
 
         #region Diag
 
-        internal static Control AspContainer(Object c)
+        internal static Control AspContainer(this Object c)
         {
             Control res = null;
 

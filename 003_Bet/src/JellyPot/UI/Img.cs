@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using Bet.AppBase;
 using GalviRen;
 using Bet.AppBase.UI;
-using ACL = Bet.AppBase.CacheLib;
 
 namespace Bet.JellyPot.UI
 {
@@ -167,7 +166,7 @@ namespace Bet.JellyPot.UI
 
             //kontrola
 
-            if ((Glob.runMode == CyRunMode.DebugWeb))
+            if ((Glob.runMode == RunMode.DebugWeb))
             {
                 if (src != null && Field != "")
                     throw new CmsException("Control Img nemůže mít současně určeny atributy *field* a *src*.");
@@ -392,7 +391,7 @@ namespace Bet.JellyPot.UI
         {
             Boolean ret = ((iInfo == null) || (iInfo.isOnSecurePath == isOnSecurePath));
 
-            if (!ret && (Glob.runMode == CyRunMode.DebugWeb))
+            if (!ret && (Glob.runMode == RunMode.DebugWeb))
             {
                 throw (
                     new CmsArgumentException("Připojený obrázek používá \r\njiný typ cesty, než je určeno. Pro další informace spusťte kontroluje obrázků\r\nv admin rozhraní. V release verzi tato chyba není vyvolávána.")

@@ -6,8 +6,7 @@ using System.Security.Principal;
 using Bet.AppBase;
 using GalviRen;
 using Bet.AppBase.UI;
-using ACL = Bet.AppBase.CacheLib;
-using CX = Bet.AppBase.Cx;
+using CX = Bet.JellyPot.Cx;
 using System.Web.UI.WebControls;
 using System.Collections.Generic;
 
@@ -54,7 +53,7 @@ namespace Bet.JellyPot.UI
             }
 
 
-            if ((Glob.runMode == CyRunMode.DebugWeb))
+            if ((Glob.runMode == RunMode.DebugWeb))
             {
                 foreach (var cc in contents)
                 {
@@ -124,7 +123,7 @@ namespace Bet.JellyPot.UI
 
         public static void CheckContents()
         {
-            if (Glob.runMode != CyRunMode.DebugWeb)
+            if (Glob.runMode != RunMode.DebugWeb)
                 return;
             List<Content> contents = (List<Content>)HttpContext.Current.Items[CX.MastersContents];
             if ((contents != null) && (contents.Count > 0))

@@ -4,8 +4,7 @@ using System.Web;
 using System.Web.UI;
 using Bet.AppBase;
 using GalviRen;
-using ACL = Bet.AppBase.CacheLib;
-using CX = Bet.AppBase.Cx;
+using CX = Bet.JellyPot.Cx;
 using System.Collections.Generic;
 
 namespace Bet.JellyPot.UI
@@ -101,7 +100,7 @@ namespace Bet.JellyPot.UI
             {
                 res = Strings.SplitAndTrim(src, ",");
 
-                if (Glob.runMode == CyRunMode.DebugWeb)
+                if (Glob.runMode == RunMode.DebugWeb)
                 {
                     string[] undef = UserGroup.IsGroupsDefined(res);
                     if (undef.Length > 0)

@@ -5,11 +5,8 @@ using System.Web.Compilation;
 using System.Web.Configuration;
 using Bet.AppBase;
 using Bet.AppBase.UI;
-using GalviRen.Database;
 using System.Xml;
 using GalviRen;
-using GalviRen.Data;
-using Bet.AppBase.WebControls;
 
 namespace Bet.JellyPot
 {
@@ -98,7 +95,7 @@ namespace Bet.JellyPot
 		{
 			if (order == null || order.IsEmpty)
 				return;
-			Utils.Permutation.Sort(_al, new VariableList.VALComparer(this, lang, order));
+			GalviRen.Permutation.Sort(_al, new VariableList.VALComparer(this, lang, order));
 		}
 
 		public IPageableCol ApplySecurityPC(Language lang, string visibleFor, string hiddenFor)

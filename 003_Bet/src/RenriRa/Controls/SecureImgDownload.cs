@@ -9,7 +9,6 @@ using System.Linq;
 
 using GalviRen;
 using Bet.JellyPot;
-using Bet.JellyPot.Data;
 using Bet.JellyPot.CmsFieldTypes;
 
 namespace Bet.JellyPot.UI
@@ -584,11 +583,11 @@ namespace Bet.JellyPot.UI
 				sInfo.sizeName = System.Web.HttpContext.Current.Request.QueryString["s"].ToStringN();
 				if (sInfo.sizeName != "")
 				{
-					sInfo.imgInfo = Bet.JellyPot.Data.ImgInfo.Get(sInfo.imgID, sInfo.sizeName);
+					sInfo.imgInfo = Bet.JellyPot.ImgInfo.Get(sInfo.imgID, sInfo.sizeName);
 				}
 				else
 				{
-					sInfo.imgInfo = Bet.JellyPot.Data.ImgInfo.GetForSimpleImg(sInfo.imgID);
+					sInfo.imgInfo = Bet.JellyPot.ImgInfo.GetForSimpleImg(sInfo.imgID);
 				}
 				if (sInfo.imgInfo != null)
 				{

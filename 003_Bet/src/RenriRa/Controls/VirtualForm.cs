@@ -3,7 +3,7 @@ using System.Web.UI;
 
 using GalviRen;
 
-using Bet.JellyPot.Admin.JsJellyLib;
+using static Bet.JellyPot.Admin.JsJellyLib;
 
 namespace Bet.JellyPot.UI
 {

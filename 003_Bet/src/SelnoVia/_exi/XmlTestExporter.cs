@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
-using Bet.AppBase.Diag;
 using GalviRen;
 
 namespace Bet.JellyPot

@@ -5,7 +5,6 @@ using GalviRen;
 using Bet.AppBase;
 using Bet.JellyPot.CmsFieldTypes;
 using System.IO;
-using Bet.JellyPot.SpeedyForms;
 using Bet.JellyPot.Admin;
 
 namespace Bet.JellyPot

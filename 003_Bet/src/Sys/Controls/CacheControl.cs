@@ -1,7 +1,6 @@
 using System.Web;
 using System.Web.UI;
 using GalviRen;
-using Bet.JellyPot.Auth;
 using System;
 
 namespace Bet.JellyPot.UI

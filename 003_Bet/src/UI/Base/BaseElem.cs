@@ -1,6 +1,5 @@
 using System.Web.UI;
 using GalviRen;
-using Bet.JellyPot.Utils;
 using Bet.AppBase.UI;
 
 

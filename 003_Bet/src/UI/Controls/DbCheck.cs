@@ -2,7 +2,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using GalviRen;
-using Bet.JellyPot.Utils;
 
 
 namespace Bet.JellyPot.UI

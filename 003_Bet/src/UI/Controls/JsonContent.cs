@@ -3,8 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Bet.AppBase.UI;
-using Bet.JellyPot.Mojora;
-using Bet.JellyPot.Utils;
 using GalviRen;
 
 

@@ -1,6 +1,5 @@
 using System.Web.UI;
 using Bet.AppBase.UI;
-using Bet.JellyPot.Utils;
 using GalviRen;
 
 namespace Bet.JellyPot.UI

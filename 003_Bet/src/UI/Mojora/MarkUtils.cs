@@ -1,4 +1,3 @@
-using Bet.JellyPot.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

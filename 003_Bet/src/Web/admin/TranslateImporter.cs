@@ -92,7 +92,7 @@ namespace Bet.JellyPot
 				return false;
 			}
 
-			if (field.Type.langDepend == LangDependType.NotLangDepend)
+			if (field.Type.langDepend == LangDepend.NotLangDepend)
 			{
 				_errs.Add("Pole {1} proměnné {0} není označeno jako jazykově závislé.", v.name, name);
 				return false;

@@ -99,7 +99,7 @@ namespace Bet.JellyPot.Upload
 			long newLength = 0;
 			try
 			{
-				FileInfo f = new FileInfo(localPath);
+				System.IO.FileInfo f = new System.IO.FileInfo(localPath);
 				newLength = f.Length;
 			} 
 			catch
@@ -127,7 +127,7 @@ namespace Bet.JellyPot.Upload
 			long newLength = 0;
 			try
 			{
-				FileInfo f = new FileInfo(localPath);
+				System.IO.FileInfo f = new System.IO.FileInfo(localPath);
 				newLength = f.Length;
 			}
 			catch

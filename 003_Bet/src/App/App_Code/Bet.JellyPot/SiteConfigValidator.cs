@@ -966,7 +966,7 @@ namespace Bet.JellyPot
         {
             VerifySecurePath(x, fName, x.Name, asVar);
 
-            if (Glob.runMode == RunModeType.Regular && XmlUtils.Attribute(x, "langDepend") == "full")
+            if (Glob.runMode == RunMode.Regular && XmlUtils.Attribute(x, "langDepend") == "full")
                 errs.Add("Pole FileCollection {0} používá nepovolenou hodnotu atributu langDepend=full. Nahraďte ji hodnotou values (stejný význam), příp. items (lepší, ale odlišný význam).", fName);
         }
 
@@ -990,7 +990,7 @@ namespace Bet.JellyPot
         {
             VerifySizes(x, fName, "ImgCollection");
 
-            if (Glob.runMode == RunModeType.Regular && XmlUtils.Attribute(x, "langDepend") == "full")
+            if (Glob.runMode == RunMode.Regular && XmlUtils.Attribute(x, "langDepend") == "full")
                 errs.Add("Pole ImgCollection {0} používá nepovolenou hodnotu atributu langDepend=full. Nahraďte ji hodnotou values (stejný význam), příp. items (lepší, ale odlišný význam).", fName);
         }
 

@@ -4,7 +4,6 @@ using Bet.AppBase;
 using Bet.JellyPot.Admin;
 using Bet.JellyPot.CmsFieldTypes;
 using GalviRen;
-using GalviRen.Mail;
 
 namespace Bet.JellyPot.UI.EmailForms {
 

@@ -4,10 +4,9 @@ using System.Web.UI;
 using Bet.AppBase;
 using Bet.AppBase.UI;
 using Bet.JellyPot.Admin;
-using Bet.JellyPot.Admin.JsJellyLib;
+using static Bet.JellyPot.Admin.JsJellyLib;
 using Bet.JellyPot.CmsFieldTypes;
 using GalviRen;
-using GalviRen.Mail;
 
 using HtmlControl = System.Web.UI.HtmlControls.HtmlGenericControl;
 using System.Web;

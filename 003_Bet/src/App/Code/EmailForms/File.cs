@@ -6,7 +6,6 @@ using Bet.AppBase;
 using Bet.AppBase.UI;
 using Bet.JellyPot.CmsFieldTypes;
 using GalviRen;
-using GalviRen.Mail;
 
 namespace Bet.JellyPot.UI.EmailForms {
 	public class File: BaseElem, IEmailControl {

@@ -10,11 +10,10 @@ using System.Xml;
 using Bet.AppBase;
 using Bet.AppBase.UI;
 using Bet.AppBase.UI.Ctrls;
-using Bet.JellyPot.Admin.JsJellyLib;
+using static Bet.JellyPot.Admin.JsJellyLib;
 using Bet.JellyPot.CmsFieldTypes;
 using Bet.JellyPot.Admin;
 using GalviRen;
-using GalviRen.Mail;
 using Bet.JellyPot.UploadFileJQ;
 
 namespace Bet.JellyPot.UI.EmailForms {

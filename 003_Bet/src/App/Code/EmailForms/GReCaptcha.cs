@@ -3,9 +3,8 @@ using System.Text;
 
 using Bet.AppBase;
 using Bet.AppBase.UI;
-using Bet.JellyPot.Admin.JsJellyLib;
+using static Bet.JellyPot.Admin.JsJellyLib;
 using GalviRen;
-using GalviRen.Mail;
 
 namespace Bet.JellyPot.UI.EmailForms {
 

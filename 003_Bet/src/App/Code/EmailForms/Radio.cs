@@ -3,7 +3,6 @@ using System;
 using Bet.AppBase;
 using Bet.AppBase.UI;
 using GalviRen;
-using GalviRen.Mail;
 
 namespace Bet.JellyPot.UI.EmailForms {
 	/// <summary>Přepínač. Potomek <see cref="Div"/> aby bylo možno vnořovat items.</summary>

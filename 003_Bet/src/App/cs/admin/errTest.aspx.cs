@@ -11,14 +11,11 @@ using System.Text;
 using System.Xml;
 using System.Reflection;
 
-using Bet.Data;
 using GalviRen;
 using Bet.AppBase;
 using Bet.AppBase.UI;
-using Bet.AppBase.LowLevel;
 using Bet.JellyPot;
 using Bet.JellyPot.UI;
-using Bet.JellyPot.Web.UI;
 
 #endregion
 

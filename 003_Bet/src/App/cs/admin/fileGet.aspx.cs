@@ -9,13 +9,11 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.IO;
 
-using Bet.Data;
 using GalviRen;
 using Bet.AppBase;
 using Bet.AppBase.UI;
 using Bet.JellyPot;
 using Bet.JellyPot.UI;
-using Bet.JellyPot.Web.UI;
 
 #endregion
 

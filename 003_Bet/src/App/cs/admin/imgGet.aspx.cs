@@ -12,13 +12,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-using Bet.Data;
 using GalviRen;
 using Bet.AppBase;
 using Bet.AppBase.UI;
 using Bet.JellyPot;
 using Bet.JellyPot.UI;
-using Bet.JellyPot.Web.UI;
 
 #endregion
 

@@ -12,7 +12,7 @@ using Bet.AppBase.UI;
 namespace Bet.JellyPot.UI {
     //******************************************************************
 
-    public abstract class BaseRepeater : Repeater, IContainerable
+    public abstract class BaseRepeater : System.Web.UI.WebControls.Repeater, IContainerable
     {
 
         //##################################################################

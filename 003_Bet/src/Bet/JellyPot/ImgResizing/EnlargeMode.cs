@@ -1,4 +1,4 @@
 namespace Bet.JellyPot.ImgResizing
 {
-    public enum EnlargeMode { Maintain, Maximize, Minimize, MaintainCrop }
+    public enum EnlargeMode { Maintain, Maximize, Minimize, MaintainCrop, NotSet = Maintain }
 }

@@ -1,4 +1,4 @@
 namespace Bet.JellyPot.UI
 {
-    public enum LinkControlMode { Link, FullLink, Text, Sitemap }
+    public enum LinkControlMode { Link, FullLink, Text, Sitemap, Default = Link, Anchor = Link }
 }

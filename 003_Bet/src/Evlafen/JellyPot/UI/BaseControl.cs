@@ -84,7 +84,7 @@ namespace Bet.JellyPot.UI
           {
             foreach (string key in _atts.Keys)
             {
-              w.Write(string.Format(" {0}=\"{1}\"", key, Utils.HtmlUtils.ToHtmlAttribute(_atts[key])));
+              w.Write(string.Format(" {0}=\"{1}\"", key, GalviRen.HtmlUtils.ToHtmlAttribute(_atts[key])));
             }
           }
 

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using Bet.AppBase.UI;
 using GalviRen;
 using Bet.AppBase;
-using Bet.AppBase.Exceptions;
 
 
 namespace Bet.JellyPot.UI {

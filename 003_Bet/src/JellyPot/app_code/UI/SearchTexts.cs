@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using GalviRen;
-using Bet.AppBase.Exceptions;
 using Bet.AppBase;
 
 namespace Bet.JellyPot.UI

@@ -9,8 +9,6 @@ using GalviRen;
 using System.IO;
 using Bet.AppBase;
 using System.Security.Cryptography;
-using Bet.JellyPot.Model;
-using Bet.AppBase.Exceptions;
 
 namespace Bet.JellyPot.UI {
     [ParseChildren(true)]

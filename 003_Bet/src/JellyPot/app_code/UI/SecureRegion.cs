@@ -7,8 +7,6 @@ using Bet.AppBase.UI;
 using GalviRen;
 using Bet.AppBase;
 using System.Security.Cryptography;
-using Bet.JellyPot.Model;
-using Bet.AppBase.Exceptions;
 
 namespace Bet.JellyPot.UI {
     public class SecureRegion : BaseContainerable, IContainerable, ISecureConteinerableControl, ISecureControl, ILangContainerable {

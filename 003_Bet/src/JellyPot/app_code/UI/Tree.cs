@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Bet.AppBase.UI;
+using GalviRen;
 
 namespace Bet.JellyPot.UI {
 /// <summary>

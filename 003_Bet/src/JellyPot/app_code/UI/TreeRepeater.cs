@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Bet.AppBase.UI;
 using Bet.AppBase;
-using Bet.AppBase.Exceptions;
 using GalviRen;
 using System.Web.Script.Serialization;
 

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using Bet.AppBase.UI;
 using Bet.AppBase;
 using GalviRen;
-using Bet.JellyPot.Model;
 
 namespace Bet.JellyPot.UI {
     /// <summary>

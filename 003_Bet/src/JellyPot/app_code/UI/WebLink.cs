@@ -6,9 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Bet.AppBase.UI;
 using Bet.AppBase;
-using Bet.AppBase.Exceptions;
 using GalviRen;
-using Bet.JellyPot.PlugIn.TypeFieldTypes;
 
 namespace Bet.JellyPot.UI {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Web;
 using Bet.AppBase;
 using GalviRen;
 using System.Security.Cryptography;
-using Bet.Uc;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 

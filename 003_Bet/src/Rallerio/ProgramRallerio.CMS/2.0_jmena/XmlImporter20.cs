@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Bet.JellyPot.CmsFieldTypes;
-using Bet.JellyPot.CmsFieldTypes.Converter;
 using GalviRen;
 
 namespace Bet.JellyPot {

@@ -2,7 +2,6 @@ using System;
 
 using Bet.AppBase;
 using Bet.AppBase.UI;
-using Bet.AppBase.Framework;
 using GalviRen;
 using Bet.JellyPot.CmsFieldTypes;
 

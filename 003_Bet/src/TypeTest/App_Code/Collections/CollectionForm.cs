@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Bet.AppBase;
-using Bet.AppBase.Data;
-using Bet.AppBase.Framework;
 using Bet.AppBase.UI;
 using GalviRen;
 using Bet.JellyPot.CmsFieldTypes;

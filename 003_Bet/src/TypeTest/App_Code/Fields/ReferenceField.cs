@@ -1,6 +1,5 @@
 using Bet.AppBase;
 using Bet.AppBase.UI;
-using Bet.AppBase.Framework;
 using GalviRen;
 using Bet.JellyPot.CmsFieldTypes;
 

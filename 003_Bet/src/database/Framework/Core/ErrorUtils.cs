@@ -12,7 +12,7 @@ namespace Bet.JellyPot
       ErrorHandler.EvidujChybu(err, target);
     }
 
-        public static void EvidujChybu(ErrType type, string subject, string detail, Exception e)
+        public static void EvidujChybu(ErrType type, string subject, string detail, Exception e = null)
     {
         EvidujChybu(new ErrorStruct(type, subject, detail, e), ErrorTarget.Main);
     }

@@ -4,7 +4,6 @@ using GalviRen;
 using Bet.WebUtils;
 using BetAppBase_ = Bet.AppBase;
 using System.IO;
-using EnvEditor;
 using System.Xml;
 
 namespace Bet.JellyPot
@@ -697,6 +696,12 @@ namespace Bet.JellyPot
                                 return Glob.AdminUiPath + "/AppBase";
                                 }
                             }
+
+			// Chyby se zachytavaji vzdy; kam se zapisi, urcuje runtime.config (Bet.JellyPot.ErrorHandler)
+			public override bool errCatch
+			{
+				get { return true; }
+			}
 		}
 
 		/// <summary>

@@ -1,3 +1,5 @@
+using GalviRen;
+
 namespace Bet.JellyPot
 {
 	public class NullUrlRewriteModule : UrlRewriteModule

@@ -112,7 +112,7 @@ namespace Bet.JellyPot
 				//rozdělení buněk
 				string[] cols = Strings.SplitAndTrim(row, "  ");
 
-				if (cols.Length == 1 && Strings.StartsWith(cols[0], "---"))
+				if (cols.Length == 1 && Strings.StartsWith_ext(cols[0], "---"))
 				{
 					if (cells.Count > 0)
 					{

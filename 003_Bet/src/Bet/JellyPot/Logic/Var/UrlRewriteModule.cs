@@ -91,7 +91,7 @@ namespace Bet.JellyPot
 			catch(ArgumentException){ErrorPages.GoTo404(); }
 
 			//admin
-			if (shortUrl.pathWithoutApp.StartsWith(Glob.AdminPath, Case.Insenzitive))
+			if (shortUrl.pathWithoutApp.StartsWith_ext(Glob.AdminPath, Case.Insenzitive))
 			{
 				string langParam = Conv.ToStringN(shortUrl.query["l"]).ToLower();
 				if (langParam != "" && !LangUtils.isLangDefined(langParam))
@@ -141,7 +141,7 @@ namespace Bet.JellyPot
 		/// <param name="siteUrl"></param>
 		/// <param name="vars"></param>
 		/// <returns></returns>
-		public Url CalculateUrl(Language lang, Url siteUrl, Variable[] vars)
+		public Url CalculateUrl(Language lang, Url siteUrl, params Variable[] vars)
 		{
 			// jazyk z adresy má přednost, pokud je definován
 			Language reqLang = new Language(siteUrl.langDir);

@@ -278,7 +278,7 @@ namespace Bet.JellyPot
 								newValue = f.FormatedAdminValue(lang, format);
 							}
 							//PROVEDENI NAHRADY V RETEZCI
-							item = item.Substring (0, m.Index + offset) + newValue + Strings.Substring(item, m.Index + m.Length + offset, 0);
+							item = item.Substring (0, m.Index + offset) + newValue + Strings.Substring_ext(item, m.Index + m.Length + offset, 0);
 							offset += newValue.Length - m.Length;
 						}
 

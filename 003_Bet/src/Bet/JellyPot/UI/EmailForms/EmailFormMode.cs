@@ -1,4 +1,4 @@
 namespace Bet.JellyPot.UI.EmailForms
 {
-    public enum EmailFormMode { Normal, CollectionOnly }
+    public enum EmailFormMode { Normal, CollectionOnly, SendEmail = Normal, Standard = Normal }
 }

@@ -141,7 +141,7 @@ namespace Bet.JellyPot.ImgResizing
 				else if (sizeInfo.widthMode == DimensionMode.NoSet
 					&& sizeInfo.heightMode == DimensionMode.Range)
 				{
-					height = Utils.Ints.MoveToInterval(originalSize.Height, sizeInfo.minHeight, sizeInfo.maxHeight);
+					height = GalviRen.Ints.MoveToInterval(originalSize.Height, sizeInfo.minHeight, sizeInfo.maxHeight);
 					width = (Int32)Math.Round((Double)originalSize.Width * height / originalSize.Height);
 				}
 				// Sirka ma pevny rozmer
@@ -213,7 +213,7 @@ namespace Bet.JellyPot.ImgResizing
 				else if (sizeInfo.widthMode == DimensionMode.Range
 					&& sizeInfo.heightMode == DimensionMode.NoSet)
 				{
-					width = Utils.Ints.MoveToInterval(originalSize.Width, sizeInfo.minWidth, sizeInfo.maxWidth);
+					width = GalviRen.Ints.MoveToInterval(originalSize.Width, sizeInfo.minWidth, sizeInfo.maxWidth);
 					height = (Int32)Math.Round((Double)originalSize.Height * width / originalSize.Width);
 				}
 				// Sirka ma range, vyska je pevna

@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 
 using Bet.AppBase.UI;
 using GalviRen;
-using GalviRen.HandyLib;
 
 using Bet.JellyPot.CmsFieldTypes;
 using Bet.JellyPot.UI;

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using Bet.AppBase.UI;
 
 using GalviRen;
-using GalviRen.HandyLib;
 
 using Bet.JellyPot.UI;
 using Bet.JellyPot.CmsFieldTypes;

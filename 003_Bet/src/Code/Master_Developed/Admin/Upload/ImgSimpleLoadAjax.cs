@@ -7,7 +7,6 @@ using GalviRen;
 using System.Net;
 using Bet.JellyPot.Upload;
 
-using CVars = Bet.JellyPot.Cx.Vars;
 
 
 namespace Bet.JellyPot.Admin

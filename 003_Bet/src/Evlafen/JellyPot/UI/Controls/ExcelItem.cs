@@ -55,7 +55,7 @@ namespace Bet.JellyPot.UI
         }
         else if (field.Type is CmsFieldTypes.SimpleTextType)
         {
-          value = Utils.HtmlUtils.RemoveAllTags(field.FormatedValue(lang));
+          value = GalviRen.HtmlUtils.RemoveAllTags(field.FormatedValue(lang));
         }
         else
         {

@@ -4,7 +4,6 @@ using System.Web.UI;
 
 using Bet.AppBase;
 using Bet.AppBase.UI;
-using Bet.JellyPot.Activities;
 using GalviRen;
 
 

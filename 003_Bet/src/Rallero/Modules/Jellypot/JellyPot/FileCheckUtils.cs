@@ -161,7 +161,7 @@ namespace Bet.JellyPot {
 			bool IsCorrectFileName() {
 				if (fileInfo == null) { return true; } // ExistInDb() vypise chybu
 				string originalFileName = fileInfo.nameOnServer;
-				string plainName = Utils.FileUtils.SouborNazevAscii(originalFileName); // Converts to name compatible with windows filesystem
+				string plainName = GalviRen.FileUtils.SouborNazevAscii(originalFileName); // Converts to name compatible with windows filesystem
 				return originalFileName == plainName;
 			}
 
@@ -170,7 +170,7 @@ namespace Bet.JellyPot {
 			bool Rename() {
 				if (fileInfo == null) { return false; }
 
-				string plainName = Utils.FileUtils.SouborNazevAscii(fileInfo.nameOnServer); // Converts to name compatible with windows filesystem
+				string plainName = GalviRen.FileUtils.SouborNazevAscii(fileInfo.nameOnServer); // Converts to name compatible with windows filesystem
 				PathInfo newPath = fileInfo.pathInfo.CopyForUniqueFileName(plainName);
 			
 				bool success = false;
@@ -253,11 +253,11 @@ namespace Bet.JellyPot {
 			public enum CheckMode { Check, Repair }
 			protected CheckMode _mode;
 
-			public Utils.ErrCol errs { get; protected set; }
+			public GalviRen.ErrCol errs { get; protected set; }
 			public bool repairResult {get; protected set;}
 
 			public FileChecker() {
-				errs = new Utils.ErrCol();
+				errs = new GalviRen.ErrCol();
 				repairResult = true; // by default
 			}
 			public void FileCheckAll(CheckMode mode) {

@@ -33,7 +33,7 @@ namespace Bet.JellyPot {
 
 			string newName = originalName;
 			if (PathInfo.restrictNameToAscii) { 
-				newName = Utils.FileUtils.SouborNazevAscii(newName);
+				newName = GalviRen.FileUtils.SouborNazevAscii(newName);
 			}
 			var pathFileInfo = pathInfo.CopyForUniqueFileName(newName);
 

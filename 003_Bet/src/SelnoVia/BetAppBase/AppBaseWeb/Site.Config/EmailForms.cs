@@ -4,7 +4,6 @@ using System.Web.UI;
 
 using GalviRen;
 using Bet.AppBase;
-using Bet.AppBase.Diag;
 
 namespace Bet.JellyPot
 {

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Web;
 using GalviRen;
 using Bet.AppBase;
-using Bet.Uc;
 
 
 namespace Bet.JellyPot

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Web;
 using System.Xml;
 
-using Glob = Bet.JellyPot.Globals;
+using Glob = Bet.JellyPot.Glob;
 using GalviRen;
 using Bet.JellyPot.CmsFieldTypes;
 using Bet.JellyPot.Crates;

@@ -5,11 +5,9 @@ using System.Web;
 
 using Bet.JellyPot.CmsFieldTypes;
 
-using Glob = Bet.JellyPot.Globals;
+using Glob = Bet.JellyPot.Glob;
 using GalviRen;
 
-using LangValue = Bet.JellyPot.LangValue2; // existuji i stary LangValue a LangValues - pouzivam zde jejich novou (druhou) verzi
-using LangValues = Bet.JellyPot.LangValue2Col;
 
 namespace Bet.JellyPot
 {

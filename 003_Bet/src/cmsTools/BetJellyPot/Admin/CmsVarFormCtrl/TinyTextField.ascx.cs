@@ -3,7 +3,7 @@ using Bet.AppBase.UI;
 using GalviRen;
 using Bet.JellyPot;
 using Bet.JellyPot.CmsFieldTypes;
-using JsJellyLib;
+using static Bet.JellyPot.Admin.JsJellyLib;
 
 namespace Bet.JellyPot.Admin {
   public class TinyTextField : System.Web.UI.UserControl, IVarFormField {

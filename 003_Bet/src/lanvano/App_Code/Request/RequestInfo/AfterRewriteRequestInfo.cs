@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GalviRen = GalviRen;
 
 namespace Bet.JellyPot
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using GalviRen;
-using Glob = Bet.JellyPot.Globals;
+using Glob = Bet.JellyPot.Glob;
 
 namespace Bet.JellyPot
 {
@@ -15,7 +15,9 @@ namespace Bet.JellyPot
 		{
 			None,	// Jmeno v kolekci se hleda primo, tj. nazev pole = nazev promenne.
 			Index,	// Jmeno v kolekci se hleda jako X-te v poradi.
-			ID		// Jmeno v kolekci se hleda podle ID;
+			ID,		// Jmeno v kolekci se hleda podle ID;
+			NotIndexed = None,
+			NotSpecified = None
 		}
 
 		// field names jsou case insensitive.
@@ -247,7 +249,7 @@ namespace Bet.JellyPot
 		private static Regex reCisloC = new Regex(string.Format(@"(?<jmeno>[A-Za-z][A-Za-z0-9_]*)\.(?<cislo>{0})\b", 
 			VarIdUtils.regexMask), RegexOptions.Compiled);
 		[HasTest]
-		public static string PrelozNaZavorky(string name) {
+		public static string PrelozNaZavorky(this string name) {
 			name = reCisloC.Replace(name, "${jmeno}(${cislo})");
 			return name;
 		}

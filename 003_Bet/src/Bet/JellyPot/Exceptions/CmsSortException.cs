@@ -1,0 +1,10 @@
+namespace Bet.JellyPot
+{
+	/// <summary>
+	/// Chybné třídění kolekce.
+	/// </summary>
+	public class CmsSortException : CmsException
+	{
+		public CmsSortException(string msg, params object[] args) : base(msg, args) { }
+	}
+}

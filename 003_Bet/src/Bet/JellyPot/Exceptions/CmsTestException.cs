@@ -1,0 +1,10 @@
+namespace Bet.JellyPot
+{
+	/// <summary>
+	/// Testovací výjimka (stránka errTest).
+	/// </summary>
+	public class CmsTestException : CmsException
+	{
+		public CmsTestException() { }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Bet.JellyPot
+{
+	/// <summary>
+	/// Proměnná neexistuje.
+	/// </summary>
+	public class CmsVariableNotFoundException : CmsException
+	{
+		public CmsVariableNotFoundException(string msg, params object[] args) : base(msg, args) { }
+	}
+}

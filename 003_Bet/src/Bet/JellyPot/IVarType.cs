@@ -1,0 +1,9 @@
+namespace Bet.JellyPot
+{
+    /// <summary>
+    /// Výsledek rozboru cesty proměnné (Variable.GetType): typ proměnné, reference, složené pole, systémová proměnná ...
+    /// </summary>
+    public interface IVarType
+    {
+    }
+}
