@@ -5,9 +5,10 @@ namespace GalviRen
     /// </summary>
     public enum OrderDirection
     {
-        Asc = 1,
+        // pořadí deklarací: ToString() vrací u aliasů Asc a Desc, jak je čte Order.Get
+        Ascending = 1,
+        Asc = Ascending,
         Desc = -1,
-        Ascending = Asc,
         Descending = Desc
     }
 }
