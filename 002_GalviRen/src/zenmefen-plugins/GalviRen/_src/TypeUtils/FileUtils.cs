@@ -221,7 +221,7 @@ namespace GalviRen {
 		public static string UniqueFileName(string path, string fileName, int maxDelka, int numDelka) {
 			string fileNameWE = Path.GetFileNameWithoutExtension(fileName);
 			string ext = Path.GetExtension(fileName);
-			NameExistsDelegate dlgExists = fName => File.Exists(string.Format("{0}\\{1}{2}", path, fName, ext));
+			NameExistsDelegate dlgExists = fName => File.Exists(string.Format("{0}/{1}{2}", path, fName, ext));
 			return UniqueName(fileNameWE, maxDelka, numDelka, dlgExists) + ext;
 		}
 		public delegate bool NameExistsDelegate(string fileNameWE);
