@@ -59,7 +59,7 @@ namespace GalviRen
 
 
         [HasTest("T1")]
-        public static bool IsInInterval(int value, int loLimit, int hiLimit)
+        public static bool IsInInterval(this int value, int loLimit, int hiLimit)
         {
             return value >= loLimit && value <= hiLimit;
         }

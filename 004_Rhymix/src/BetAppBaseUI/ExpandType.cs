@@ -13,6 +13,12 @@ namespace Bet.AppBase.UI
         Allways,
 
         /// <summary>Režim expandování je servenarem pevně nastaven na defaultní.</summary>
-        Fixed
+        Fixed,
+
+        /// <summary>Výchozí režim: expandování nastavuje uživatel.</summary>
+        Normal = User,
+
+        /// <summary>Expandování nastavuje uživatel na klientovi.</summary>
+        ClientSide = User
     } //ExpandType
 }

@@ -1,5 +1,4 @@
 using GalviRen;
-using JsLibs.Controls;
 using System;
 using System.Web.UI;
 
@@ -94,7 +93,7 @@ namespace Bet.AppBase.UI
 					if (IdMethod != null && IdMethod != "")
 						id = Intro.MethodObject(IdMethod, aspCont, dataItem);
 					else if (IdField != null && IdField != "")
-						id = PropertyObject(IdField, dataItem);
+						id = ContentContainer.PropertyObject(IdField, dataItem);
 					else if (IdName != null)
 						id = IdName;
 					if ((IdMethod != null && IdMethod != "") || (IdField != null && IdField != "") || IdName != null)
@@ -105,7 +104,7 @@ namespace Bet.AppBase.UI
 					if (LevelMethod != null && LevelMethod != "")
 						lv = Intro.MethodObject(LevelMethod, aspCont, dataItem).ToInt(-1);
 					else if (LevelField != null && LevelField != "")
-						lv = PropertyObject(LevelField, dataItem).ToInt(-1);
+						lv = ContentContainer.PropertyObject(LevelField, dataItem).ToInt(-1);
 					else if (Level > 0)
 						lv = Level;
 
@@ -117,12 +116,12 @@ namespace Bet.AppBase.UI
 					if (ArgMethod != null && ArgMethod != "")
 						ArgText = Intro.MethodText(ArgMethod, aspCont, dataItem);
 					else if (ArgField != null && ArgField != "")
-						ArgText = PropertyText(ArgField, dataItem);
+						ArgText = ContentContainer.PropertyText(ArgField, dataItem);
 
 					if (ArgBMethod != null && ArgBMethod != "")
 						ArgBText = Intro.MethodText(ArgBMethod, aspCont, dataItem);
 					else if (ArgBField != null && ArgBField != "")
-						ArgBText = PropertyText(ArgBField, dataItem);
+						ArgBText = ContentContainer.PropertyText(ArgBField, dataItem);
 
 					if (onclickMethod != null && onclickMethod != "")
 						onclick = Intro.MethodText(onclickMethod, aspCont, dataItem);

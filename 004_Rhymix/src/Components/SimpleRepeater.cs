@@ -7,13 +7,6 @@ using GalviRen;
 
 namespace Bet.AppBase.UI
 {
-	public enum RpItemIdType
-	{
-		Field,
-		Method,
-		FixedName
-	}
-
 	/// <summary>
 	/// Víceúrovňový indexovaný repeater.
 	/// </summary>

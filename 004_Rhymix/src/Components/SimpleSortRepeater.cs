@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Web;
 using System.Web.UI;
-using JsLibs.Controls;
 using GalviRen;
 
 namespace Bet.AppBase.UI

@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using GalviRen;
-using JsControls = JsLibs.Controls; 
+using JsControls = Bet.AppBase.UI.JsLibs.Controls; 
 
 namespace Bet.AppBase.UI
 {

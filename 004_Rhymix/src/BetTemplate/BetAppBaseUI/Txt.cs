@@ -1,7 +1,6 @@
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using GalviRen;
-using GalviRen.ExtendMethods;
 
 namespace Bet.AppBase.UI
 {
@@ -38,6 +37,7 @@ namespace Bet.AppBase.UI
         Procento0,
         Procento2,
         AnoNe,
+        Auto = Default,
     } //Formats
 
     /// <summary>Ovládací prvek container pro zobrazení formátu textu.</summary>

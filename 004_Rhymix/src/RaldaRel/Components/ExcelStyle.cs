@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Web;
 using System.Web.UI;
-using GalviRen.Components;
 using GalviRen;
 
 namespace Bet.AppBase.UI

@@ -7,8 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Drawing.Design;
 using GalviRen;
-using GalviRen.Components;
-using JsLibs.Controls;
 
 namespace Bet.AppBase.UI
 {

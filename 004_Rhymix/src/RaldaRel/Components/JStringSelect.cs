@@ -2,7 +2,6 @@ using System;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Drawing.Design;
-using JsLibs.Controls;
 using GalviRen;
 
 namespace Bet.AppBase.UI

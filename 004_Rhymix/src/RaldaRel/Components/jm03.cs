@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Drawing.Design;
 using System.Text;
 using System.Web;
-using JsLibs.Controls;
 
 namespace Bet.AppBase.UI
 {

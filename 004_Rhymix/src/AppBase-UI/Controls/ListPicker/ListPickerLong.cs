@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using GalviRen;
-using Res = AppResources;
 
 
 namespace Bet.AppBase.UI {

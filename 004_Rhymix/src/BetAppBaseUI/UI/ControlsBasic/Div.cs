@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using GalviRen;
-using Text = Bet.AppBase.TxtUtils;
+using Text = Bet.AppBase.UI.TxtUtils;
 
 namespace Bet.AppBase.UI {
   public class Div: System.Web.UI.Control, IHtmlControl {

@@ -1,6 +1,6 @@
 using GalviRen;
 using System.Web;
-using Text = Bet.AppBase.TxtUtils;
+using Text = Bet.AppBase.UI.TxtUtils;
 
 namespace Bet.AppBase.UI {
   public static class Valide {

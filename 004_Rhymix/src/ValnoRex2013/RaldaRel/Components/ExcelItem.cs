@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Web.UI;
 using GalviRen;
-using JsLibs.Controls;
 
 namespace Bet.AppBase.UI
 {

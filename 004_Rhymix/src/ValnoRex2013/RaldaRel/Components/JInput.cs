@@ -8,7 +8,6 @@ using GalviRen;
 using Bet.AppBase.UI;
 using System.Web.UI.WebControls;
 using System.Collections;
-using JsLibs.Controls;
 
 namespace Bet.AppBase.UI
 {

@@ -3,8 +3,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Web;
 using System.Web.UI.WebControls;
-using Bet.AppBase.DBAccess;
-using Bet.AppBase.Xml;
 using GalviRen;
 using Bet.AppBase.UI;
 using System.Web.UI;

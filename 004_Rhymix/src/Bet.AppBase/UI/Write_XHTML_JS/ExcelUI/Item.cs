@@ -1,5 +1,6 @@
 using System;
 using GalviRen;
+using Bet.AppBase.UI;
 
 namespace Bet.AppBase.ExcelUI
 {

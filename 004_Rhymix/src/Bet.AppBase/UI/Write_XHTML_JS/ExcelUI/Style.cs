@@ -1,6 +1,4 @@
 using GalviRen;
-using Bet.AppBase.Xml;
-using Bet.AppBase.DBAccess;
 using Bet.AppBase.UI;
 using System.Web;
 using System.Text;

@@ -1,0 +1,26 @@
+using System.Collections;
+using System.Collections.Generic;
+using GalviRen;
+
+namespace Bet.AppBase.UI
+{
+	/// <summary>
+	/// Množina jmen (id) položek repeateru, např. rozbalených položek StructuredRepeateru.
+	/// </summary>
+	public class RpItemIds
+	{
+		protected HashSet<string> _ids = new HashSet<string>();
+
+		public RpItemIds(IEnumerable ids)
+		{
+			if (ids != null)
+				foreach (var id in ids)
+					_ids.Add(Conv.ToStringN(id));
+		}
+
+		public bool Contains(object id)
+		{
+			return id != null && _ids.Contains(Conv.ToStringN(id));
+		}
+	}
+}
