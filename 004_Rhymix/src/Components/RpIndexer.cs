@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Web.UI;
-using GalviRen;
 
 namespace Bet.AppBase.UI
 {
@@ -106,6 +105,8 @@ namespace Bet.AppBase.UI
 		public void WriteJsArrays(bool fillNames)
 		{
 			var n = _items.Count;
+			// jmena mohou dat i radky (RpRow.IdField...), ne jen repeater
+			fillNames = fillNames || _items.Exists(it => it.itemName != null);
 			var levels = new int[n];
 			var state = new int[n];
 			var types = new int[n];
@@ -120,7 +121,7 @@ namespace Bet.AppBase.UI
 					state[i] = 2;
 				types[i] = ix.itemType;
 				if (fillNames)
-					names[i] = Conv.ToStringN(ix.itemName) ?? "";
+					names[i] = ix.itemName == null ? "" : ix.itemName.ToString();
 			}
 			JsUtils.RegisterJsVariable(name + "Alevels", levels);
 			JsUtils.RegisterJsVariable(name + "Astate", state);

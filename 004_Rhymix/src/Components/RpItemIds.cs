@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GalviRen;
 
 namespace Bet.AppBase.UI
 {
@@ -15,12 +14,13 @@ namespace Bet.AppBase.UI
 		{
 			if (ids != null)
 				foreach (var id in ids)
-					_ids.Add(Conv.ToStringN(id));
+					if (id != null)
+						_ids.Add(id.ToString());
 		}
 
 		public bool Contains(object id)
 		{
-			return id != null && _ids.Contains(Conv.ToStringN(id));
+			return id != null && _ids.Contains(id.ToString());
 		}
 	}
 }
