@@ -119,7 +119,7 @@ namespace Bet.WebUtils
         {
             _configs = new Dictionary<string, ConfigFile>();
             _localAppPath = HttpContext.Current.Server.MapPath(HttpContext.Current.Request.ApplicationPath);
-            if(_localAppPath.EndsWith_ext("\\"))
+            if(_localAppPath.EndsWith_ext("/"))
             {
                 _localAppPath = _localAppPath.Substring(0, _localAppPath.Length - 1);
             }
