@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Web;
+using System.Web.Configuration;
 using System.Web.Hosting;
 using Bet.WebUtils;
 using Xunit;
@@ -28,9 +30,10 @@ namespace JellyPot.Tests
 		}
 
 		/// <summary>
-		/// Makes appDir the application root (virtual "/") and starts a GET request of page?query in it.
+		/// Makes appDir the application root (virtual "/") and starts a GET request of page?query in it,
+		/// with the given "Name: value" headers. System.Web reads appDir/web.config as under Mono's host.
 		/// </summary>
-		public static HttpContext Request(string appDir, string page = "default.aspx", string query = "", TextWriter output = null)
+		public static HttpContext Request(string appDir, string page = "default.aspx", string query = "", TextWriter output = null, params string[] headers)
 		{
 			AppDomain d = AppDomain.CurrentDomain;
 			d.SetData(".appPath", appDir.TrimEnd('/') + "/");
@@ -38,8 +41,49 @@ namespace JellyPot.Tests
 			d.SetData(".appId", "JellyPot.Tests");
 			d.SetData(".hostingVirtualPath", "/");
 			d.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
-			HttpContext.Current = new HttpContext(new SimpleWorkerRequest(page, query, output ?? new StringWriter()));
+			d.SetData(".:!MonoAspNetHostedApp!:.", "yes"); // the mark Mono's host sets: web.config is looked up in .appPath
+			if (_appDir != appDir)
+				ForgetWebConfig();
+			_appDir = appDir;
+			HttpContext.Current = new HttpContext(new Worker(page, query, output ?? new StringWriter(), headers));
 			return HttpContext.Current;
+		}
+
+		static string _appDir;
+
+		/// <summary>
+		/// Forgets the web.config read for another folder: System.Web keeps it per virtual path.
+		/// </summary>
+		static void ForgetWebConfig()
+		{
+			foreach (string f in new[] { "configurations", "configPaths", "sectionCache" })
+			{
+				object c = typeof(WebConfigurationManager).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+				c.GetType().GetMethod("Clear").Invoke(c, null);
+			}
+		}
+
+		/// <summary>
+		/// A request with the given "Name: value" headers.
+		/// </summary>
+		class Worker : SimpleWorkerRequest
+		{
+			readonly string[][] _h;
+
+			public Worker(string page, string query, TextWriter output, string[] headers) : base(page, query, output)
+			{
+				_h = headers.Select(x => x.Split(new[] { ':' }, 2).Select(y => y.Trim()).ToArray()).ToArray();
+			}
+
+			public override string GetKnownRequestHeader(int index)
+			{
+				return _h.Where(x => x[0] == GetKnownRequestHeaderName(index)).Select(x => x[1]).FirstOrDefault();
+			}
+
+			public override string[][] GetUnknownRequestHeaders()
+			{
+				return _h.Where(x => GetKnownRequestHeaderIndex(x[0]) < 0).ToArray();
+			}
 		}
 
 		/// <summary>
