@@ -5,7 +5,7 @@ using Bet.AppBase.UI;
 
 namespace Bet.JellyPot.UI
 {
-	public abstract class BaseElem : BaseControl, IControlAttsCore, IHtmlControl, IControlAttsEvents, IControlAttsIdForClient
+	public abstract class BaseElem : BaseControl, IHtmlControl, IControlAttsEvents, IControlAttsIdForClient
 	{
 		public bool writeID { get; set; }
 		public string idForClient { get; set; }

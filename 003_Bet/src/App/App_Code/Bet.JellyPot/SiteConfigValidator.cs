@@ -265,7 +265,7 @@ namespace Bet.JellyPot
 
                 if (Strings.Compare(order[0].fieldName, "tree"))
                 {
-                    if (order[0].direction == Direction.Desc)
+                    if (order[0].direction == OrderDirection.Desc)
                     {
                         errs.Add("Výchozí třídění (atribut defaultOrder) elementu *{0}*: uživatelské stromové třídění (*tree*) nelze definovat sestupně (s pořadím *desc*).", colName);
                         ok = false;

@@ -4,6 +4,7 @@ using System.Web.UI;
 
 using Bet.AppBase;
 using GalviRen;
+using Bet.WebUtils;
 
 /*
  * Komentář:

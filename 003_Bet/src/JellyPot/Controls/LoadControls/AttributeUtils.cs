@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web.UI;
 using GalviRen;
+using Bet.AppBase.UI;
 
 namespace Bet.JellyPot.UI {
 	/// <summary>
@@ -162,8 +163,8 @@ namespace Bet.JellyPot.UI {
 
 
 		public static void FillCommonAtts(this IControlAttsAtts c) {
-			if( c is IControlAttsCore ) {
-				IControlAttsCore c1 = (IControlAttsCore)c;
+			if( c is IHtmlControl ) {
+				IHtmlControl c1 = (IHtmlControl)c;
 				if( c1.Class != null)		c1.Class	= c.ReplaceVariables(c1.Class, "class");
 				if( c1.style != null)		c1.style	= c.ReplaceVariables(c1.style, "style");
 				if( c1.title != null)		c1.title	= c.ReplaceVariables(c1.title, "title");

@@ -98,7 +98,7 @@ namespace Bet.JellyPot.UI {
 					Url url = new Url(defaultLoginPath);
 					Language lang = Glob.Lang;
 					url = HrefUtils.AdjustAppAndLang((ILinkControl)this, url, lang);
-					url = Bet.JellyPot.UI.UrlRewriteModule.Current.CalculateUrl(lang, url);
+					url = UrlRewriteModule.Current.CalculateUrl(lang, url);
 					if (RedirectUtils.IsValidRedirectUrl(url.fullPath)) {
 						RedirectUtils.Redirect( url.fullPath );
 					}

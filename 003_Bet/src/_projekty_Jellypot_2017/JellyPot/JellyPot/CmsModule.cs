@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Web;
+using GalviRen;
 
 using Bet.WebUtils;
 

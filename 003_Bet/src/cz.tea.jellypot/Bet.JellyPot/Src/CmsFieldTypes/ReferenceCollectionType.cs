@@ -118,6 +118,20 @@ namespace Bet.JellyPot.CmsFieldTypes
 		
 		#endregion
 		
+		/// <summary>
+		/// Odkazované proměnné, které vrací metoda sourceMethod, s id ze seznamu ids, v pořadí seznamu
+		/// (kolekce, do níž proměnné patří).
+		/// </summary>
+		protected Collection GetTargetCollectionBySource( Language lang, int[] ids )
+		{
+			foreach ( Variable v in (VariableList)GetRefSourceCollectionBySource() )
+			{
+				if ( Array.IndexOf( ids, v.id ) > -1 )
+					return Collection.Get( v.parentColName, ids );
+			}
+			return null;
+		}
+		
 		#region Konstruktor
 		
 		internal static ReferenceCollectionType Get( CmsVarType t, XmlNode n )
