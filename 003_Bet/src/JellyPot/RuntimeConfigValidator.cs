@@ -232,7 +232,7 @@ namespace Bet.JellyPot
 
         private void Main_VerifyCustomPaths()
         {
-            XmlNode adminPath = RuntimeConfig.Current.GetNode("/Settings/@adminPath");
+            XmlNode adminPath = RuntimeConfig.Current.GetNode("/Settings/Admin/@adminPath");
             if (adminPath != null)
             {
                 if (!Path.IsPathRooted(adminPath.Value))

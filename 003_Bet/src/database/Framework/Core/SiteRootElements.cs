@@ -81,7 +81,7 @@ namespace Bet.JellyPot
       {
         ret = new RootFileCollectionElement((System.Xml.XmlElement)x);
       }
-      else if (x.Name == "Custom" || x.Name == "CustomWritter")
+      else if (x.Name == "Custom" || x.Name == "CustomWriter")
       {}
       else
         throw new WrongImplementationException("Ex 92");
