@@ -26,7 +26,7 @@ namespace Bet.JellyPot.CmsFieldTypes
 			if ( Glob.runMode == RunMode.Release )
 				return "release";
 			if ( Glob.runMode == RunMode.Debug )
-				return "dabug";
+				return "debug";
 			throw new WrongImplementationException( "Ex 182" );
 		}
 	}

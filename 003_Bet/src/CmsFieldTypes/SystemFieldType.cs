@@ -15,7 +15,7 @@ namespace Bet.JellyPot.CmsFieldTypes
 
 		public override CmsFieldTypeName typeName
 		{
-			get { return CmsFieldTypeName.Const; }
+			get { return CmsFieldTypeName.IdString; }
 		}
 
 		public override bool isSortable

@@ -202,7 +202,7 @@ namespace Bet.JellyPot {
 		}
 
 		public static string FulltextName(Language lang) {
-			string ret = SiteConfig.Current.GetNodeValue("/Languages/Language[@name=\"{0}\"]/@fulltextName", XmlUtils.ToXmlAttribute(lang.name));
+			string ret = SiteConfig.Current.GetNodeValue("/Languages/Language[@name=\"{0}\"]/@fulltextLanguage", XmlUtils.ToXmlAttribute(lang.name));
 			if (ret == "") ret = lang.name;
 			return ret;
 		}

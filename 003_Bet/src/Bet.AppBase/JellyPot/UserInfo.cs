@@ -238,7 +238,7 @@ namespace Bet.JellyPot
         {
             string allow = XmlUtils.Attribute(x, "allowEditFor");
             string deny = XmlUtils.Attribute(x, "denyEditFor");            
-            return Glob.User.HaveRights(allow, deny);
+            return HaveRights(allow, deny);
         }
     }
 }

@@ -651,7 +651,7 @@ namespace Bet.JellyPot
             {
                 ErrMsg emsg = new ErrMsg(ErrType.Warning);
                 emsg.msg = "Název obrázku obsahuje nevhodné znaky.";
-                emsg.details = string.Format("field: {0}, imgID: {1}, sizeName: {2}, file: {3}",
+                emsg.details = string.Format("field: {0}, imgID: {1}, sizeName: {2}, file: {3}, path: {4}",
                     _fErrName, errImgId, imgInfo.sizeName, imgInfo.nameOnServer, imgInfo.pathInfo.dbPath);
                 return emsg;
             }

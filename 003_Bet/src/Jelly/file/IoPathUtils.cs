@@ -43,7 +43,7 @@ namespace Bet.JellyPot
         p = Path.GetFullPath(p);
       }
 
-      p = p.Replace("/", @"\").TrimEnd(new char[1] { '\\' });
+      p = p.Replace('/', Path.DirectorySeparatorChar).TrimEnd(new char[1] { Path.DirectorySeparatorChar });
       return p;
     }
 

@@ -24,7 +24,7 @@ namespace Bet.JellyPot.UI {
 				ext = Strings.Substring_ext(ext, 1, 0);
 			XmlDocument cfg = GetFromCache();
 			if( cfg == null ) {
-				string cfgFile = HttpContext.Current.Server.MapPath(Glob.AppPath + Glob.AdminPath + @"\Misc\mimeTypes.config");
+				string cfgFile = HttpContext.Current.Server.MapPath(Glob.AppPath + Glob.AdminPath + "/Misc/mimeTypes.config");
 				cfg = XmlUtils.LoadXml(cfgFile);
 				SaveToCache(cfg);
 			}

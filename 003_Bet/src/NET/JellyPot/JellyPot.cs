@@ -300,7 +300,7 @@ namespace Bet.JellyPot
 		/// <summary>
 		/// Maska odpovidajici lib kodu. Hodi se pro Apache Rewrite rule na zachyceni varID
 		/// </summary>
-		public static readonly string regexMask = @"[0-9][a-zA-z0-9]{5}";
+		public static readonly string regexMask = @"[0-9][a-zA-Z0-9]{5}";
 
 
 		/// <summary>
@@ -401,7 +401,7 @@ namespace Bet.JellyPot
 		protected static string[] GetRobotsDefs()
 		{
 			// Vsechny definice robotu se nahraji z konfiguracniho souboru robots.config
-			string robotConfigPath = System.Web.HttpContext.Current.Server.MapPath(Glob.AppPath + @"" + Glob.AdminPath + @"\Misc\robots.config");
+			string robotConfigPath = System.Web.HttpContext.Current.Server.MapPath(Glob.AppPath + @"" + Glob.AdminPath + "/Misc/robots.config");
 			XmlDocument robots = XmlUtils.LoadXml(robotConfigPath);
 			System.Collections.Generic.List<string> l = new System.Collections.Generic.List<string>();
 			foreach (XmlNode robot in robots.DocumentElement.ChildNodes)

@@ -21,13 +21,13 @@ namespace Bet.JellyPot {
 			if (File.Exists(rscName)) {
 				// Registrace hlavní konfigurace (z disku), read-only
 				// Pokud je k dispozici xsd, provede se kontrola spravnosti configu.
-				ri = Configs.GetConfigInfoAbsolute(Cfg.Runtime, Glob.LocalAppPath + @"\runtime.config", rscName, ConfigFileMode.ReadOnly);
+				ri = Configs.GetConfigInfoAbsolute(Cfg.Runtime, Glob.LocalAppPath + "/runtime.config", rscName, ConfigFileMode.ReadOnly);
 				ri.AfterLoad += AfterRuntimeConfigLoadA;
 			}
 			else {
 				// Registrace hlavní konfigurace (z disku), read-only
 				// Schéma se hledá podle nastavené cesty administrace.
-				ri = Configs.GetConfigInfoAbsolute(Cfg.Runtime, Glob.LocalAppPath + @"\runtime.config", null, ConfigFileMode.ReadOnly);
+				ri = Configs.GetConfigInfoAbsolute(Cfg.Runtime, Glob.LocalAppPath + "/runtime.config", null, ConfigFileMode.ReadOnly);
 				ri.AfterLoad += VerifyRuntime;
 				ri.AfterLoad += AfterRuntimeConfigLoadA;
 			}
@@ -46,7 +46,7 @@ Pokud používáte vlastní nastavení cest pomocí rootPath nebo adminPath, pak
 				throw new ConfigException(Cfg.Runtime, msg);
 			}
 			try {
-				XmlUtils.Valide(Glob.LocalAppPath + @"\runtime.config", xsdName);
+				XmlUtils.Valide(Glob.LocalAppPath + "/runtime.config", xsdName);
 			}
 			catch(XmlNotValidException ex) {
 				throw new ConfigException(Cfg.Runtime, ex.Message, ex.errors);
@@ -71,13 +71,13 @@ Pokud používáte vlastní nastavení cest pomocí rootPath nebo adminPath, pak
 
 			string rscName = HttpContext.Current.Server.MapPath(Glob.AppPath + Glob.AdminPath + "/xsd/site.xsd");
 			// Registrac site.config
-			ConfigInfo si = Configs.GetConfigInfoAbsolute(Cfg.Site, Glob.LocalAppPath + @"\site.config",
+			ConfigInfo si = Configs.GetConfigInfoAbsolute(Cfg.Site, Glob.LocalAppPath + "/site.config",
 				rscName, ConfigFileMode.ReadOnly);
 			si.AfterLoad += AfterSiteConfigLoad;
 			si.Register();
 
 			// Registrac addins.config
-			ConfigInfo ai = Configs.GetConfigInfoAbsolute(Cfg.AddIns, Glob.LocalAppPath + @"\addIns.config",
+			ConfigInfo ai = Configs.GetConfigInfoAbsolute(Cfg.AddIns, Glob.LocalAppPath + "/addIns.config",
 				null, ConfigFileMode.ReadWrite);
 			ai.AfterLoad += AfterAddInsConfigLoad;
 			ai.Register();
@@ -98,7 +98,7 @@ Pokud používáte vlastní nastavení cest pomocí rootPath nebo adminPath, pak
 
 			// Registrace pagemap.config
 			string rscName = HttpContext.Current.Server.MapPath(Glob.AppPath + Glob.AdminPath + "/xsd/pagemap.xsd");
-			ConfigInfo pi = Configs.GetConfigInfoAbsolute(Cfg.PageMap, Glob.LocalAppPath + @"\pagemap.config",
+			ConfigInfo pi = Configs.GetConfigInfoAbsolute(Cfg.PageMap, Glob.LocalAppPath + "/pagemap.config",
 				rscName, ConfigFileMode.ReadWrite);
 			pi.AfterLoad += AfterPageMapConfigLoad;
 			pi.Register();

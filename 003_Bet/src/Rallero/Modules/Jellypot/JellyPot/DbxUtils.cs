@@ -67,7 +67,7 @@ namespace Bet.JellyPot {
 
 				xDoc = fInfo.currentxDoc; // pokud o souboru vis, dej mu prednost pred souborem na disku
 				if (xDoc == null) {
-					string filePath = string.Format("{0}\\{1}{2}", Glob.LocalDataPath, fInfo.fileName, fInfo.fileExt);
+					string filePath = string.Format("{0}/{1}{2}", Glob.LocalDataPath, fInfo.fileName, fInfo.fileExt);
 
 					lock (DbXUtils.lockC_readWriteToDisk) { // pomalejsi prubeh ctenim z disku
 						if (File.Exists(filePath)) {
@@ -139,7 +139,7 @@ namespace Bet.JellyPot {
 			writerSettings.Indent = true;
 			writerSettings.IndentChars = "  ";
 
-			string filePath = string.Format("{0}\\{1}{2}", Glob.LocalDataPath, fInfo.fileName, fInfo.fileExt);
+			string filePath = string.Format("{0}/{1}{2}", Glob.LocalDataPath, fInfo.fileName, fInfo.fileExt);
 			lock (DbXUtils.lockC_readWriteToDisk) {
 				using (XmlWriter writer = XmlWriter.Create(filePath, writerSettings)) {
 					xDoc.Save(writer);

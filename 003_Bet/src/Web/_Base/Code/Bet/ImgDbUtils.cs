@@ -79,7 +79,7 @@ namespace Bet.JellyPot
 			{
 				XmlUtils.SetNotEmptyAttribute(img.imgElement, "alt", alt);
 				XmlUtils.SetNotEmptyAttribute(img.imgElement, "linkUrl", linkUrl);
-				XmlElement defSize = (XmlElement)img.imgElement.SelectSingleNode(string.Format(@".//Size[@sizeName=""{0}""]", "default"));
+				XmlElement defSize = (XmlElement)img.imgElement.SelectSingleNode(string.Format(@".//Size[@name=""{0}""]", "default"));
 
 				if (defSize != null)
 				{

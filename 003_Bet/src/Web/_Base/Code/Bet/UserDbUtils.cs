@@ -58,10 +58,13 @@ public class UserDbUtils
                 int userID = Conv.ToInt( XmlUtils.Attribute(node, "userID"), -1);
                 if (userID == -1) throw new CmsDataException("Uživatel má v datovém souboru uvedeno neplatné userID.");
 
+                if (!verifyOnly)
+                {
                 node.SetAttribute( "timeLastLoginB" , XmlUtils.Attribute(node, "timeLastLoginA"));
                 node.SetAttribute("timeLastLoginA", XmlUtils.FormatCzDateTime( DateTime.Now));
 
                 DbXUtils.SaveXmlFile(DbXUtils.DataFile.Users, doc);
+                }
 
                 return userID;
 

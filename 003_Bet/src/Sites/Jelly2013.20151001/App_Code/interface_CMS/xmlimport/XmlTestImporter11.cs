@@ -325,7 +325,7 @@ namespace Bet.JellyPot
                         List<string> reNames = new List<string>();
                         foreach (XmlNode node in item.ChildNodes)
                             if (node.NodeType == System.Xml.XmlNodeType.Element
-                            || node.Name == "Item")
+                            && node.Name == "Item")
                             {
                                 int reIdOrder = Conv.ToInt(node.Attribute("id"), -1);
                                 if (reIdOrder > 0)

@@ -326,7 +326,7 @@ namespace Bet.JellyPot
 
                         foreach (XmlNode xRefId in xN.ChildNodes)
                         {
-                            if (xRefId.NodeType == XmlNodeType.Element || xRefId.Name == "Item")
+                            if (xRefId.NodeType == XmlNodeType.Element && xRefId.Name == "Item")
                             {
                                 int refId = Conv.ToInt(XmlUtils.Attribute(xRefId, "id"), -1);
                                 if (refId > 0)
