@@ -9,7 +9,6 @@ using System.Xml;
 
 using Bet.AppBase;
 using Bet.AppBase.UI;
-using Bet.AppBase.UI.Ctrls;
 using static Bet.JellyPot.Admin.JsJellyLib;
 using Bet.JellyPot.CmsFieldTypes;
 using Bet.JellyPot.Admin;
