@@ -10,7 +10,7 @@ namespace Bet.JellyPot
 	public class PrefsUtils
 	{
 		#region VAR_INASSING
-		protected static string GetVariable(int userID, IPref defaultValue)
+		protected internal static string GetVariable(int userID, IPref defaultValue)
 		{
 			XmlDocument xDoc = UserDbUtils.GetUsersXDoc();
 			XmlElement xRoot = GetUserElement(xDoc, userID);
@@ -28,7 +28,7 @@ namespace Bet.JellyPot
 
 			return "";
 		} //VarNaplnKonfig
-		protected static void SetVariable(int userID, IPref value)
+		protected internal static void SetVariable(int userID, IPref value, string innerXml = null)
 		{
 			XmlDocument xDoc = UserDbUtils.GetUsersXDoc();
 			XmlElement xRoot = GetUserElement(xDoc, userID);
@@ -65,7 +65,7 @@ namespace Bet.JellyPot
 			} //nastavení validity
 			else if (value.dbDuration.Ticks <= 0) return; // neukládá se
 			// serializace inner xml objektu
-			xSetting.InnerXml = Serialization.XmlSerialize(value);
+			xSetting.InnerXml = innerXml ?? Serialization.XmlSerialize(value);
 			DbXUtils.SaveXmlFile(DbXUtils.DataFile.Users, xDoc);
 			RemoveUnvalidPrefs();
 		} //VarNastavKonfig
@@ -99,6 +99,19 @@ namespace Bet.JellyPot
 					xPref.ParentNode.RemoveChild(xPref);
 				}
 			} //foreach
+
+			DbXUtils.SaveXmlFile(DbXUtils.DataFile.Users, xDoc);
+		}
+		/// <summary> Odstraní všechny preference daného uživatele.</summary>
+		protected internal static void RemoveUserPrefs(int userID)
+		{
+			XmlDocument xDoc = UserDbUtils.GetUsersXDoc();
+			XmlElement xRoot = GetUserElement(xDoc, userID);
+			if (xRoot == null) return;
+
+			XmlNode xPref;
+			while ((xPref = xRoot.SelectSingleNode("./Pref")) != null)
+				xRoot.RemoveChild(xPref);
 
 			DbXUtils.SaveXmlFile(DbXUtils.DataFile.Users, xDoc);
 		}
