@@ -33,7 +33,6 @@ namespace Bet.JellyPot.Admin {
 		#region Events
 		protected override void OnInit(EventArgs e) {
 			base.OnInit(e);
-			btExport11.Click += btExport11_Click;
 			btExport21.Click += btExport21_Click;
 			btExport22.Click += btExport22_Click;
 			btImport.Click += btImport_Click;
@@ -66,6 +65,22 @@ namespace Bet.JellyPot.Admin {
 			btExport11.Visible = false;
 			btExport21.Visible = false;
 			btExport22.Visible = true;
+		}
+
+		private void btExport21_Click(object sender, EventArgs e) {
+			HttpContext.Current.Items[Cx.DisableCxCaching] = false;
+			XmlDocument xmlDoc = ExportUtils.XmlExport21();
+
+			XmlWriterSettings settings = new XmlWriterSettings();
+			settings.Encoding = Encoding.GetEncoding("utf-8");
+			settings.Indent = true;
+
+			using (XmlWriter xmlWriter = XmlWriter.Create(HttpContext.Current.Response.OutputStream, settings)) {
+				xmlDoc.Save(xmlWriter);
+				HttpContext.Current.Response.ContentType = "text/xml";
+				DownloadUtils.AddContentDispositionHeader(string.Format("{0}_content.xml", Glob.projectName));
+				RedirectUtils.End();
+			}
 		}
 
 		private void btExport22_Click(object sender, EventArgs e) {

@@ -156,6 +156,7 @@ namespace Bet.JellyPot.Upload
 			UploadFinished = 1,
 			Processed = 2,
 			Error = 3,
+			Undefined = Uploading,
 		}
 	}
 }

@@ -171,7 +171,7 @@ namespace Bet.JellyPot.Admin
 			if (!withOrder)
 			{
 				//sort by idx
-				Permutation sortPerm = Permutation.GetSortOrder(selItemOrder, Comparer<int>.Default);
+				Permutation sortPerm = Permutation.GetSortOrder<int>(selItemOrder, Comparer<int>.Default);
 				sortPerm.Permute(selItemOrder);
 				sortPerm.Permute(selItems);
 			}

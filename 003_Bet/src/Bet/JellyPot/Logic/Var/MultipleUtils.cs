@@ -9,7 +9,8 @@ namespace Bet.JellyPot
 		{
 			Variable,
 			ImgItemVariable,
-			FileItemVariable
+			FileItemVariable,
+			Sitemap = Variable
 		}
 		public delegate void VariableAction(Variable v, VariableType vType);
 

@@ -20,7 +20,7 @@ namespace Bet.JellyPot.Admin
         protected Span lbFieldTitle;
         protected Span lbFieldDesc;
 
-        protected SimpleRepeater rpCol;
+        protected Bet.AppBase.UI.SimpleRepeater rpCol;
         protected Div divContent;
         protected Div divNoContent;
 

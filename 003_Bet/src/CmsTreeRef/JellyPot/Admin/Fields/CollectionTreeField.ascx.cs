@@ -28,7 +28,7 @@ namespace Bet.JellyPot.Admin
         protected Div divTreeControls;
         protected Span lbDoleva;
         protected Span lbDoprava;
-        protected TreeRepeater rpMain;
+        protected Bet.AppBase.UI.TreeRepeater rpMain;
 
         protected HiddenInt akce;
         protected Hidden selected;
@@ -299,7 +299,7 @@ namespace Bet.JellyPot.Admin
             return VarUtils.ItemFormat(Glob.Lang, v, itemFormat, false);
         }
 
-        protected void PisPrvni(Variable v, RpItem c)
+        protected void PisPrvni(Variable v, Bet.AppBase.UI.RpItem c)
         {
 
             if (prvniIdx++ == 0)
@@ -317,7 +317,7 @@ namespace Bet.JellyPot.Admin
 
         protected void PisAtts(Variable v, RpRow c)
         {
-            IDataContainer container = ControlUtils.DataContainer(c);
+            IDataContainer container = Bet.AppBase.UI.ControlUtils.DataContainer(c);
             if (container != null)
                 c.ID = string.Format("{0}-{1}", rpName, container.ItemIndex);
 

@@ -1,0 +1,12 @@
+namespace Bet.JellyPot.Admin {
+/// <summary>
+/// Zástupce: ověření registrace u reklamní služby AdWords (Google) volané při přihlášení
+/// do administrace v kódu není; zde nedělá nic.
+/// </summary>
+public static class AdwordsUtils {
+
+	public static void VerifyRegistration() {
+	}
+
+}
+}
