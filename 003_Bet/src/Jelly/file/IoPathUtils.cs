@@ -11,7 +11,7 @@ namespace Bet.JellyPot
     public static bool IsInRoot(string path)
     {
       string ap = CalcFullLocalPath(path);
-      string rp = CalcFullLocalPath(Glob.LocalAppPath);
+      string rp = CalcFullLocalPath("/");
 
       return ap.StartsWith_ext(rp, Case.Insenzitive);
     }
