@@ -15,7 +15,7 @@ namespace Bet.JellyPot.UI {
 			get {
 				if (_key != null)
 					return _key;
-				return AjaxUtils.GetJsKey(field);
+				return AjaxUtils.GetJsKey(this.field);
 			}
 			set {
 				_key = value;
