@@ -35,6 +35,14 @@ namespace JellyPot.Tests
 		/// </summary>
 		public static HttpContext Request(string appDir, string page = "default.aspx", string query = "", TextWriter output = null, params string[] headers)
 		{
+			return Request(appDir, page, query, null, output, headers);
+		}
+
+		/// <summary>
+		/// As Request, a POST of the form fields (url-encoded "a=1&amp;b=2") when form is not null.
+		/// </summary>
+		public static HttpContext Request(string appDir, string page, string query, string form, TextWriter output, params string[] headers)
+		{
 			AppDomain d = AppDomain.CurrentDomain;
 			d.SetData(".appPath", appDir.TrimEnd('/') + "/");
 			d.SetData(".appVPath", "/");
@@ -44,8 +52,13 @@ namespace JellyPot.Tests
 			d.SetData(".:!MonoAspNetHostedApp!:.", "yes"); // the mark Mono's host sets: web.config is looked up in .appPath
 			if (_appDir != appDir)
 				ForgetWebConfig();
+			if (HostingEnvironment.VirtualPathProvider == null) // set up only when the app path is known, as in a hosted domain
+				typeof(HostingEnvironment).GetField("vpath_provider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
+					Activator.CreateInstance(typeof(HostingEnvironment).Assembly.GetType("System.Web.Hosting.DefaultVirtualPathProvider"), true));
 			_appDir = appDir;
-			HttpContext.Current = new HttpContext(new Worker(page, query, output ?? new StringWriter(), headers));
+			if (form != null)
+				headers = headers.Concat(new[] { "Content-Type: application/x-www-form-urlencoded" }).ToArray();
+			HttpContext.Current = new HttpContext(new Worker(page, query, form, output ?? new StringWriter(), headers));
 			return HttpContext.Current;
 		}
 
@@ -69,14 +82,33 @@ namespace JellyPot.Tests
 		class Worker : SimpleWorkerRequest
 		{
 			readonly string[][] _h;
+			readonly byte[] _body;
 
-			public Worker(string page, string query, TextWriter output, string[] headers) : base(page, query, output)
+			public Worker(string page, string query, string form, TextWriter output, string[] headers) : base(page, query, output)
 			{
 				_h = headers.Select(x => x.Split(new[] { ':' }, 2).Select(y => y.Trim()).ToArray()).ToArray();
+				_body = form == null ? null : System.Text.Encoding.UTF8.GetBytes(form);
+			}
+
+			public override string GetHttpVerbName()
+			{
+				return _body == null ? "GET" : "POST";
+			}
+
+			public override byte[] GetPreloadedEntityBody()
+			{
+				return _body;
+			}
+
+			public override bool IsEntireEntityBodyIsPreloaded()
+			{
+				return _body != null;
 			}
 
 			public override string GetKnownRequestHeader(int index)
 			{
+				if (index == HeaderContentLength && _body != null)
+					return _body.Length.ToString();
 				return _h.Where(x => x[0] == GetKnownRequestHeaderName(index)).Select(x => x[1]).FirstOrDefault();
 			}
 
