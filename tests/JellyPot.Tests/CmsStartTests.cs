@@ -41,8 +41,8 @@ namespace JellyPot.Tests
 		[Fact]
 		public void C2_Validators_RejectABrokenConfigWithTheirMessage()
 		{
-			ConfigException e = StartBroken("runtime.config", "<Domain host=\"*\" registrationKey=\"KEY-FROM-THE-MAKER\" />",
-				"<Domain host=\"*\" registrationKey=\"KEY-FROM-THE-MAKER\" redirectTo=\"other.example\" />");
+			ConfigException e = StartBroken("runtime.config", "<Domain host=\"127.0.0.1\" registrationKey=\"KEY-FROM-THE-MAKER\" />",
+				"<Domain host=\"127.0.0.1\" registrationKey=\"KEY-FROM-THE-MAKER\" redirectTo=\"other.example\" />");
 			Assert.Equal("Runtime", e.configName);
 			Assert.Contains(e.errors, x => x.Contains("other.example"));
 
@@ -85,13 +85,13 @@ namespace JellyPot.Tests
 			ConfigException e = Assert.Throws<ConfigException>(() => Cms.Start(withRegistration: true));
 			Assert.Equal("Runtime", e.configName);
 			Assert.Equal("Registrační klíče v souboru runtime.config nejsou platné.", e.Message);
-			Assert.Equal(new[] { "Registrační klíč pro doménu * není platný." }, e.errors);
+			Assert.Equal(new[] { "Registrační klíč pro doménu 127.0.0.1 není platný." }, e.errors);
 
 			e = Assert.Throws<ConfigException>(() => Cms.Start(d => {
 				File.WriteAllText(Path.Combine(d, "key.xml"), "<Key>ABC-123</Key>");
 				Replace(d, "runtime.config", "registrationKey=\"KEY-FROM-THE-MAKER\"", "registrationKeyPath=\"" + Path.Combine(d, "key.xml") + "\"");
 			}, withRegistration: true));
-			Assert.Equal(new[] { "Registrační klíč pro doménu * není platný." }, e.errors);
+			Assert.Equal(new[] { "Registrační klíč pro doménu 127.0.0.1 není platný." }, e.errors);
 		}
 
 		[Fact]
