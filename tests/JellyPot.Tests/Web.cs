@@ -83,11 +83,32 @@ namespace JellyPot.Tests
 		{
 			readonly string[][] _h;
 			readonly byte[] _body;
+			readonly TextWriter _out;
 
 			public Worker(string page, string query, string form, TextWriter output, string[] headers) : base(page, query, output)
 			{
+				_out = output;
 				_h = headers.Select(x => x.Split(new[] { ':' }, 2).Select(y => y.Trim()).ToArray()).ToArray();
 				_body = form == null ? null : System.Text.Encoding.UTF8.GetBytes(form);
+			}
+
+			// With a StreamWriter as output, the body is kept byte for byte as a host sends it (images, downloads).
+			public override void SendResponseFromMemory(byte[] data, int length)
+			{
+				StreamWriter s = _out as StreamWriter;
+				if (s == null)
+				{
+					base.SendResponseFromMemory(data, length);
+					return;
+				}
+				s.Flush();
+				s.BaseStream.Write(data, 0, length);
+			}
+
+			public override void SendResponseFromFile(string filename, long offset, long length)
+			{
+				byte[] b = File.ReadAllBytes(filename).Skip((int)offset).Take((int)length).ToArray();
+				SendResponseFromMemory(b, b.Length);
 			}
 
 			public override string GetHttpVerbName()
