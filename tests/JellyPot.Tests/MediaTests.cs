@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.Compilation;
 using Bet.JellyPot;
@@ -179,6 +180,81 @@ namespace JellyPot.Tests
 			Assert.Equal("/admin/AppLibs/fileIcons/fileIcons16/pdf.png", FileIconInfo.Get(f.ext, FileIconSet.GetDefault()).path);
 			Assert.Equal("/admin/AppLibs/fileIcons/fileIcons16/default.png", FileIconInfo.Get("xyz", FileIconSet.Get("default16")).path);
 			Assert.Equal(32, FileIconSet.Get("default32").width);
+		}
+
+		static byte[] Get(string page, string link, out HttpResponse r)
+		{
+			MemoryStream ms = new MemoryStream();
+			using (StreamWriter w = new StreamWriter(ms))
+			{
+				HttpContext c = Cms.Request(page, link.Substring(link.IndexOf('?') + 1), w);
+				typeof(HttpContext).GetMethod("BeginTimeoutPossible", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null); // Response.End ends the page, as under the host
+				((IHttpHandler)BuildManager.CreateInstanceFromVirtualPath("/" + page, typeof(System.Web.UI.Page))).ProcessRequest(c);
+				c.Response.Flush();
+				r = c.Response;
+			}
+			return ms.ToArray();
+		}
+
+		[Fact]
+		public void C14_ImgAndFileServed_ByCodeAndById()
+		{
+			const string rule = "<JPC:SecureRule runat=\"server\" visibleFor=\"anybody\" />";
+			MediaSite.Start(d => {
+				File.WriteAllText(Path.Combine(d, "getFile.aspx"), "<%@ Page %><JPC:SecureFileDownload runat=\"server\" type=\"Page.doc\">" + rule + "</JPC:SecureFileDownload>");
+				File.WriteAllText(Path.Combine(d, "getImg.aspx"), "<%@ Page %><JPC:SecureImgDownload runat=\"server\" type=\"Page.photo\">" + rule + "</JPC:SecureImgDownload>");
+			});
+			int[] ids = MediaSite.Home();
+			byte[] big = File.ReadAllBytes(ImgInfo.Get(ids[0], "big").fullLocalName), pdf = File.ReadAllBytes(FileInfo.Get(ids[1]).fullLocalName);
+			HttpResponse r;
+
+			Assert.Equal(big, Get("admin/imgGet.aspx", Bet.JellyPot.Admin.ImgGet.LinkImgForUser(ids[0], "big"), out r));
+			Assert.Equal("image/jpeg", r.ContentType);
+			Assert.Equal(File.ReadAllBytes(ImgInfo.Get(ids[0], "thumb").fullLocalName), Get("admin/imgGet.aspx", "?i=" + ids[0] + "&w=50&h=50", out r));
+			Assert.Equal(big, Get("getImg.aspx", Bet.JellyPot.UI.SecureImgDownload.GetImgLink("/getImg.aspx", ids[0], "big"), out r));
+			Assert.Equal("attachment; filename=\"Fotka.jpg\"", r.Headers["Content-Disposition"]);
+
+			Assert.Equal(pdf, Get("admin/fileGet.aspx", FileInfo.Get(ids[1]).GetFileLink(false), out r));
+			Assert.Equal("application/pdf", r.ContentType);
+			Assert.Equal("attachment; filename=\"Zprava_c_1.pdf\"", r.Headers["Content-Disposition"]);
+			Assert.Equal(pdf, Get("admin/fileGet.aspx", "?i=" + ids[1], out r));
+			Assert.Equal(pdf, Get("getFile.aspx", Bet.JellyPot.UI.SecureFileDownload.GetFileLink("/getFile.aspx", ids[1], true), out r));
+			Assert.Equal("application/pdf", r.ContentType);
+			Assert.Null(r.Headers["Content-Disposition"]);
+
+			Assert.Equal("application/octet-stream", Bet.JellyPot.UI.MimeUtils.GetMime("a.xyz"));
+			MemoryStream gif = new MemoryStream();
+			Assert.Equal("image/gif", ErrImg.Write(gif, 404, "Nenalezeno", 300, 200));
+			using (Bitmap b = new Bitmap(gif))
+				Assert.Equal(new Size(300, 200), b.Size);
+		}
+
+		[Fact]
+		public void C15_BrokenMediaChecked_Repaired_OrphansTrashed()
+		{
+			MediaSite.Start();
+			int[] ids = MediaSite.Home();
+			int orphan = ImgDiscUtils.SaveImg("home", "photo", MediaSite.Picture("c.jpg", 80, 80, ImageFormat.Jpeg), "Sirotek.jpg", "");
+			string thumb = ImgInfo.Get(ids[0], "thumb").fullLocalName, orphanThumb = ImgInfo.Get(orphan, "thumb").fullLocalName;
+			File.Delete(thumb);
+			File.Delete(FileInfo.Get(ids[1]).fullLocalName);
+
+			Assert.Equal(new[] { "Obrázek velikosti thumb chybí na disku." }, ImgCheckUtils.CheckAll().errMsgs);
+			Assert.Equal(new[] { "Soubor chybí na disku." }, FileCheckUtils.CheckAll().errMsgs);
+			Assert.True(ImgCheckUtils.RepairAll());
+			Assert.False(FileCheckUtils.RepairAll());
+			Assert.True(ImgCheckUtils.CheckAll().isNoErrs);
+			using (Bitmap b = new Bitmap(ImgInfo.Get(ids[0], "thumb").fullLocalName))
+				Assert.Equal(new Size(50, 50), b.Size);
+
+			ImgTrasher t = new ImgTrasher();
+			t.Proceed();
+			Assert.Equal(2, t.countFiles);
+			Assert.True(t.errs.isNoErrs);
+			Assert.False(File.Exists(orphanThumb));
+			Assert.True(File.Exists(Path.Combine(Cms.AppDir, "upItems/trash/imgs/Sirotek_thumb.jpg")));
+			Assert.True(File.Exists(Path.Combine(Cms.AppDir, "upItems/trash/def/Sirotek_big.jpg")));
+			Assert.True(File.Exists(thumb));
 		}
 	}
 }
