@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.Compilation;
@@ -43,6 +42,14 @@ namespace JellyPot.Tests
 
 		public static void Start(Action<string> edit = null)
 		{
+			// The XML store writes a data file from a timer up to 2 s after a change (DbXUtils), where Glob then points: the new site starts without it.
+			foreach (string f in new[] { "lazyVars", "lazyUsers" })
+			{
+				IADataFileInfo i = ((Lazy<IADataFileInfo>)typeof(DbXUtils).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Value;
+				i.timer?.Dispose();
+				i.timer = null;
+				i.currentxDoc = null;
+			}
 			Cms.Start(d => {
 				File.WriteAllText(Path.Combine(d, "site.config"), Config);
 				string rt = Path.Combine(d, "runtime.config");

@@ -157,6 +157,7 @@ namespace Bet.JellyPot
                 throw new ArgumentException("Nepodporovana verze importu");
             }
 
+            this.version = version;
             _errs = new ErrCol();
             _jmena = new Dictionary<string, NazevPromenne>();
             _zapisy = new List<ZpozdenyZapis>();
@@ -474,7 +475,7 @@ namespace Bet.JellyPot
                     if (XmlUtils.Attribute(x3, "path") == "") {
                         _errs.Add(ErrType.Data, "U souboru *{0}* v promenne *{1}* chybi atribut path", XmlUtils.Attribute(x2, "name"), v.name);
                     }
-                    if (XmlUtils.Attribute(x3, "clientName") == "") {
+                    if (XmlUtils.Attribute(x3, version == ExiVersion.Ver22 ? "originalName" : "clientName") == "") {
                         _errs.Add(ErrType.Data, "U souboru *{0}* v promenne *{1}* chybi atribut clientName", XmlUtils.Attribute(x2, "name"), v.name);
                     }
                 }
