@@ -22,7 +22,7 @@ namespace Bet.AppBase.UI {
 			set { ViewState["value"] = value; }
 		}
 
-		public bool isEmpty { get { return Strings.IsDecOrEmpty(_value); } }
+		public bool isEmpty { get { return Strings.IsNullEmptyOrWhite(_value); } }
 
 		// ----- atts
 		public string wrap {
