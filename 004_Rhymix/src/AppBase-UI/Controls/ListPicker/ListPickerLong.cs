@@ -41,14 +41,14 @@ namespace Bet.AppBase.UI {
                 var list = new List<long>();
                 foreach (ListItem item in Items) {
                     if (item.Selected) {
-                        list.Add(Conv.ToInt(item.Value));
+                        list.Add(Conv.ToLong(item.Value));
                     }
                 }
                 return list.ToArray();
             }
             set {
                 foreach (ListItem item in Items) {
-                    item.Selected = Arr.Contains(value, (long)Conv.ToInt(item.Value));
+                    item.Selected = Arr.Contains(value, Conv.ToLong(item.Value));
                 }
             }
         }
