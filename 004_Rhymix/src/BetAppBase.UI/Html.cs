@@ -902,8 +902,8 @@ namespace Bet.AppBase.UI
 
           // Vytvoří group kontejner (RepeaterItem) a vloží do něej group
 				  gRepeaterItem rpi_1 = new gRepeaterItem(_itemIndex, ListItemType.Item, this);
-          rpg.ID = GetId(_itemIndex);
           rpi_1.Controls.Add(rpg);
+          rpg.ID = GetId(_itemIndex);
         	Controls.Add(rpi_1);
 
 				  _levels.Add(groupLevel);
@@ -943,8 +943,8 @@ namespace Bet.AppBase.UI
 				
  				// Vytvoří group kontejner (RepeaterItem) a vloží do něej group
 				gRepeaterItem rpi = new gRepeaterItem(_itemIndex,ListItemType.Item,this);
-		    rpg.ID = GetId(_itemIndex);
         rpi.Controls.Add(rpg);
+		    rpg.ID = GetId(_itemIndex);
         Controls.Add(rpi);
 
 				string itemID = "";
