@@ -18,6 +18,13 @@ namespace JellyPot.Tests
 {
 	public class AppBaseTests
 	{
+		// Cms.Start (in other test classes) leaves the CMS's Glob and ErrorHandler set: these tests run with AppBase's own.
+		public AppBaseTests()
+		{
+			typeof(Glob).GetField("_g", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(ErrorHandler).GetField("_eh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		}
+
 		const string Xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema' targetNamespace='urn:t' xmlns='urn:t' elementFormDefault='qualified'>"
 			+ "<xs:element name='T'><xs:complexType><xs:sequence><xs:element name='Item' maxOccurs='unbounded'><xs:complexType><xs:sequence>"
 			+ "<xs:element name='Sub' type='xs:string' minOccurs='0'/></xs:sequence><xs:attribute name='name' use='required'/>"
