@@ -51,7 +51,10 @@ namespace JellyPot.Tests
 			d.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
 			d.SetData(".:!MonoAspNetHostedApp!:.", "yes"); // the mark Mono's host sets: web.config is looked up in .appPath
 			if (_appDir != appDir)
+			{
 				ForgetWebConfig();
+				ForgetAppParts();
+			}
 			if (HostingEnvironment.VirtualPathProvider == null) // set up only when the app path is known, as in a hosted domain
 				typeof(HostingEnvironment).GetField("vpath_provider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
 					Activator.CreateInstance(typeof(HostingEnvironment).Assembly.GetType("System.Web.Hosting.DefaultVirtualPathProvider"), true));
@@ -74,6 +77,15 @@ namespace JellyPot.Tests
 				object c = typeof(WebConfigurationManager).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 				c.GetType().GetMethod("Clear").Invoke(c, null);
 			}
+		}
+
+		/// <summary>
+		/// Forgets the Glob and error handler a main module registered for the application in another folder.
+		/// </summary>
+		static void ForgetAppParts()
+		{
+			typeof(Bet.AppBase.Glob).GetField("_g", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(Bet.AppBase.ErrorHandler).GetField("_eh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
 		/// <summary>
@@ -128,6 +140,8 @@ namespace JellyPot.Tests
 			t.GetField("BeforeLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			t.GetField("AfterLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Configs.EnsureInThread();
+			// other threads (the data store's save timer) keep the configs they first saw in this slot: forget it for all of them
+			System.Threading.Thread.FreeNamedDataSlot("InUtils.Configs.ConfigCol");
 		}
 
 		/// <summary>
