@@ -43,7 +43,7 @@ namespace Bet.JellyPot.CmsFieldTypes {
 			{
 				try
 				{
-					resolved = string.Format("{0:" + FormatUtils.GetFormat(formatName) + "}", numRes);
+					resolved = string.Format("{0:" + (FormatUtils.GetFormat(formatName)?.formatString ?? formatName) + "}", numRes);
 				}catch(FormatException ex)
 				{
 					throw new CmsFormatException(ex, "{0} is not valid format name.", formatName);
