@@ -161,6 +161,8 @@ namespace JellyPot.Tests
 			t.GetField("BeforeLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			t.GetField("AfterLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Configs.EnsureInThread();
+			// other threads (the data store's save timer) keep the configs they first saw in this slot: forget it for all of them
+			System.Threading.Thread.FreeNamedDataSlot("InUtils.Configs.ConfigCol");
 		}
 
 		/// <summary>
