@@ -211,9 +211,8 @@ public static class PageSlugUtils
 
 
                                 string extension = Path.GetExtension(href);     // pokud neexistuje extension "" , obsahuje tečku
-                                string[] oriPageParts = Strings.Split_ext(Strings.RemoveSuffix(href, extension), "/");   // rozděl stránku per parts
+                                string[] oriPageParts = Strings.Split_ext(Strings.RemoveSuffix(urlOri.pathWithoutApp, extension), "/");   // rozděl stránku per parts
 
-                                oriPageParts[1] = lang.name;
                                 oriPageParts[oriPageParts.Length - 1] = slug;
 
                                 string pathSlug = Strings.Join("/", oriPageParts) + extension;

@@ -25,7 +25,7 @@ namespace Bet.JellyPot
 			string pattern = v.varType.urlSlug;
 			if (pattern == null || pattern == "" || pattern == "none") return null;
 			if (pattern.IndexOf("{") == -1) pattern = "{" + pattern + "}";
-			string text = rePatternField.Replace(pattern, m => v.GetField(m.Groups["pole"].Value).FormatedValue(lang, null));
+			string text = rePatternField.Replace(pattern, m => v.GetFieldComplex(m.Groups["pole"].Value).FormatedValue(lang, null));
 			text = reUnvalidPatternChars.Replace(TextEncondings.RemoveAccents(text).ToLower(), "-");
 			return Regex.Replace(text, "-{2,}", "-").Trim('-');
 		}

@@ -67,6 +67,9 @@ public class ExtLessUrlRewriteModule : UrlRewriteModule
         }
 
 
+        if (url.extension == "")
+            url.pathWithoutApp = url.pathWithoutApp + ".aspx";
+
         // slugy
         string p2 = PageSlugUtils.RewriteToSlugs(url.pathWithoutApp);
         url.pathWithoutApp = p2;

@@ -106,7 +106,7 @@ namespace Bet.JellyPot
 			int id = -1;
 			Match m = reAbs.Match(varName);
 			if(m.Success)
-				id = m.Groups["idx"].Value.ToInt(-1);
+				id = VarIdUtils.DecodeInt(m.Groups["idx"].Value);
 			return id;
 		}
 	}
