@@ -123,7 +123,7 @@ namespace Bet.JellyPot.GReCaptcha
 			/// </summary>
 			public void Add(String key, String value)
 			{
-				args.Add(String.Format("{0}={1}", key, Uri.EscapeDataString(value)));
+				args.Add(String.Format("{0}={1}", key, Uri.EscapeDataString(value ?? "")));
 			}
 
 			/// <summary>
