@@ -44,6 +44,7 @@ start)
 	cp bin/Debug/net48/Bet.JellyPot.dll bin/Debug/net48/Bet.JellyPot.pdb web/bin/ 2>/dev/null || cp bin/Debug/net48/Bet.JellyPot.dll web/bin/
 	"$0" stop >/dev/null 2>&1 || true
 	start_bg smtp /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525
+	start_bg recaptcha /usr/bin/python3 stubs/recaptcha/server.py --port 8090
 	start_bg fastcgi fastcgi-mono-server4 --applications=/:"$ROOT/web" --socket=tcp:127.0.0.1:$FCGI_PORT --printlog --loglevels=Standard
 	sed -e "s|@ROOT@|$ROOT|g" -e "s|@RUN@|$RUN|g" -e "s|@PORT@|$PORT|g" -e "s|@FCGI_PORT@|$FCGI_PORT|g" conf/nginx.conf >"$RUN/nginx.conf"
 	/usr/sbin/nginx -c "$RUN/nginx.conf" -p "$RUN"
@@ -52,7 +53,7 @@ start)
 	;;
 stop)
 	[ -f "$RUN/nginx.pid" ] && /usr/sbin/nginx -c "$RUN/nginx.conf" -p "$RUN" -s quit 2>/dev/null || true
-	for name in fastcgi smtp; do
+	for name in fastcgi smtp recaptcha; do
 		if [ -f "$RUN/$name.pid" ]; then
 			kill "$(cat "$RUN/$name.pid")" 2>/dev/null || true
 			rm -f "$RUN/$name.pid"
