@@ -119,7 +119,8 @@ namespace JellyPot.Tests
 		}
 
 		/// <summary>
-		/// Forgets the loaded configs and the handlers registered for their loading.
+		/// Forgets the loaded configs and the handlers registered for their loading,
+		/// and the Glob and the JellyPot ErrorHandler a started site registered (Cms.Start).
 		/// </summary>
 		public static void ResetConfigs()
 		{
@@ -127,6 +128,10 @@ namespace JellyPot.Tests
 			t.GetField("_current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			t.GetField("BeforeLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			t.GetField("AfterLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(Bet.AppBase.Glob).GetField("_g", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			FieldInfo eh = typeof(Bet.AppBase.ErrorHandler).GetField("_eh", BindingFlags.Static | BindingFlags.NonPublic);
+			if (eh.GetValue(null) is Bet.JellyPot.ErrorHandler)
+				eh.SetValue(null, null);
 			Configs.EnsureInThread();
 		}
 
