@@ -497,8 +497,8 @@ namespace JellyPot.Tests
 				Directory.CreateDirectory(Path.Combine(dir, "admin", "Misc"));
 				File.WriteAllText(Path.Combine(dir, "admin", "Misc", "robots.config"), "<Robots><Robot>Googlebot/2.1</Robot></Robots>");
 				string pm = Path.Combine(dir, "pagemap.config");
-				File.WriteAllText(pm, File.ReadAllText(pm).Replace("</PageMap>",
-					"<PageSlugs><Language lang=\"en\"><Page href=\"/en/news.aspx\" slug=\"latest\" /></Language></PageSlugs></PageMap>"));
+				File.WriteAllText(pm, File.ReadAllText(pm).Replace("<Language lang=\"en\">",
+					"<Language lang=\"en\"><Page href=\"/en/news.aspx\" slug=\"latest\" />"));
 			});
 			UserPrefs.ForUser(0).mainAdmin.barAposition = 333;
 			CacheManager.ClearCache();
