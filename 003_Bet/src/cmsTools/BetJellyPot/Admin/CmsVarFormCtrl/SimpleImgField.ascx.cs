@@ -99,7 +99,7 @@ namespace Bet.JellyPot.Admin {
         JsUtils.RegisterJsVariableOnce("msgImgDeleteConfirm", TextUtils.GetAdminText("Imgs/DeleteConfirm"));
       }
       else {
-        lbImgTag.Text = String.Format("<p class=\"empty\">{0}</span></p>", TextUtils.GetAdminText("Imgs/NoImg"));
+        lbImgTag.Text = String.Format("<p class=\"empty\">{0}</p>", TextUtils.GetAdminText("Imgs/NoImg"));
         divImgBox.setAtt("data-simg", imageAttr);
         mAdd.Visible = true;
         mEdit.Visible = false;

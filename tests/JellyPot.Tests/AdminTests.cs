@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Compilation;
+using System.Web.Hosting;
+using System.Reflection;
+using Bet.JellyPot;
+using Bet.WebUtils;
+using Xunit;
+
+namespace JellyPot.Tests
+{
+	/// <summary>
+	/// The administration (jobs D1–D17): pages built from their markup in web/admin, behind the licence check.
+	/// </summary>
+	public class AdminTests : IDisposable
+	{
+		/// <summary>Forgets the site's parts Cms.Start set in statics, for the tests that run without them.</summary>
+		public void Dispose()
+		{
+			foreach (Type t in new[] { typeof(Bet.AppBase.Glob), typeof(Bet.AppBase.ErrorHandler), typeof(Bet.AppBase.Texts) })
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.Name == "_g" || f.Name == "_eh" || f.Name == "_tf"))
+					f.SetValue(null, null);
+		}
+
+		const string Site = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Site xmlns=""urn:jellypot:site"">
+  <Project name=""sample"" />
+  <Languages><Language name=""cs"" title=""Česky"" culture=""cs-CZ"" /><Language name=""en"" title=""English"" culture=""en-GB"" /></Languages>
+  <Types>
+    <Type name=""Article"">
+      <SimpleText name=""title"" required=""true"" />
+      <Text name=""body"" langDepend=""firstValue"" />
+      <Int name=""visits"" />
+      <Decimal name=""price"" />
+      <Bool name=""shown"" />
+      <Date name=""date"" />
+      <DateTime name=""time"" />
+      <Reference name=""author"" sourceCol=""authors"" />
+      <ReferenceCollection name=""authorList"" sourceCol=""authors"" />
+      <Img name=""photo""><Size name=""thumb"" width=""160"" height=""120"" /></Img>
+      <SimpleImg name=""logo"" />
+      <File name=""doc"" />
+      <ImgCollection name=""gallery""><Size name=""thumb"" width=""100"" height=""100"" /></ImgCollection>
+      <FileCollection name=""docs"" />
+    </Type>
+    <Type name=""Author""><SimpleText name=""name"" /></Type>
+  </Types>
+  <Vars>
+    <Var name=""home"" type=""Article"" title=""Úvodní stránka"" />
+    <Collection name=""authors"" itemType=""Author"" itemFormat=""{name}"" defaultOrder=""custom"" title=""Autoři"" />
+  </Vars>
+</Site>";
+
+		/// <summary>Starts the site with the admin test site.config; runtime edits runtime.config's text.</summary>
+		static void Start(Func<string, string> runtime = null)
+		{
+			Cms.Start(d =>
+			{
+				File.WriteAllText(Path.Combine(d, "site.config"), Site);
+				string r = Path.Combine(d, "runtime.config");
+				if (runtime != null) File.WriteAllText(r, runtime(File.ReadAllText(r)));
+			});
+		}
+
+		/// <summary>Adds a user and logs him in through LoginUtils; returns his auth cookie as a request header.</summary>
+		static string User(string login, Rights rights)
+		{
+			Cms.Request("admin/login.aspx");
+			UserDbUtils.AddUser(login, "heslo", UserAccess.Allowed, rights, new string[0]);
+			LoginUtils.IsUsers(true);
+			Assert.True(LoginUtils.Login(login, "heslo"));
+			return "Cookie: jellyAuth=" + Response.Cookies["jellyAuth"].Value;
+		}
+
+		static Rights Editor
+		{
+			get { Rights r = Rights.None; r.isEditor = true; return r; }
+		}
+
+		static HttpResponse Response
+		{
+			get { return HttpContext.Current.Response; }
+		}
+
+		/// <summary>POST of a page's form as a browser sends it: the state fields of html, then the "name=value" fields.</summary>
+		static string Post(string page, string query, string html, string cookie, params string[] fields)
+		{
+			return Cms.Page(page, query, string.Join("&", State(html).Concat(fields).Select(x =>
+				x.Split('=')[0] + "=" + HttpUtility.UrlEncode(x.Substring(x.IndexOf('=') + 1)))), cookie == null ? new string[0] : new[] { cookie });
+		}
+
+		static IEnumerable<string> State(string html)
+		{
+			return Regex.Matches(html, "name=\"(__VIEWSTATE|__EVENTVALIDATION)\" id=\"\\w+\" value=\"([^\"]*)\"").Cast<Match>()
+				.Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value);
+		}
+
+		static string Store
+		{
+			get { return DbXUtils.GetXmlFile(DbXUtils.DataFile.Vars).OuterXml; }
+		}
+
+		[Fact]
+		public void D1_Login_LogsInThroughTheFormAndOff()
+		{
+			Start();
+			User("admin", Rights.All);
+			string form = Cms.Page("admin/login.aspx");
+			Assert.Contains("name=\"txJmeno\"", form);
+			Post("admin/login.aspx", "", form, null, "txJmeno=ADMIN", "txPwd=heslo", "btLogin=Přihlásit");
+			Assert.Equal("/admin/main.aspx?w=1", Response.RedirectLocation);
+			string cookie = "Cookie: jellyAuth=" + Response.Cookies["jellyAuth"].Value;
+			Assert.Contains("admin <a href=\"login.aspx?a=logoff\">", Cms.Page("admin/main.aspx", "w=1", null, cookie));
+			Assert.Contains("Nemáte oprávnění", Cms.Page("admin/denyDialog.aspx", "", null, cookie));
+
+			Cms.Page("admin/login.aspx", "a=logoff", null, cookie);
+			Assert.Equal("/admin/login.aspx", Response.RedirectLocation);
+			Assert.True(Response.Cookies["jellyAuth"].Expires < DateTime.Now);
+			Assert.Contains("Přihlášení vypršelo", Cms.Page("admin/denyDialog.aspx"));
+		}
+
+		[Fact]
+		public void Login_BadPasswordAndThrottle_ShowTheirWarnings()
+		{
+			Start(r => r.Replace("<Admin ", "<Admin loginTimeout=\"60\" "));
+			User("admin", Rights.All);
+			string form = Cms.Page("admin/login.aspx");
+			Assert.Contains("Chybné přihlašovací jméno nebo heslo.", Post("admin/login.aspx", "", form, null, "txJmeno=admin", "txPwd=spatne", "btLogin=x"));
+			Assert.Contains("Příliš časté pokusy", Post("admin/login.aspx", "", form, null, "txJmeno=admin", "txPwd=heslo", "btLogin=x"));
+			Assert.Null(Response.RedirectLocation);
+			Assert.Empty(Response.Cookies["jellyAuth"].Value ?? "");
+		}
+
+		[Fact]
+		public void Admin_UserWithoutRights_GetsTheDenyPage()
+		{
+			Start();
+			User("admin", Rights.All);
+			string guest = User("host", Rights.None), editor = User("editor", Editor);
+			Assert.Contains("Nemáte oprávnění k této akci.", Cms.Page("admin/main.aspx", "v=home", null, guest));
+			Assert.Equal(403, Response.StatusCode);
+			Assert.Contains("Nemáte oprávnění k této akci.", Cms.Page("admin/exi.aspx", "", null, editor));
+			Assert.Equal(403, Response.StatusCode);
+			Cms.Page("admin/main.aspx", "v=home");
+			Assert.StartsWith("/admin/login.aspx?wiredirpath=%2fadmin%2f", Response.RedirectLocation);
+		}
+	
+		[Fact]
+		public void D2_MainShell_ShowsTreeMenuAndKeepsUiPrefs()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			string html = Cms.Page("admin/main.aspx", "w=1", null, admin);
+			Assert.Contains("admin <a href=\"login.aspx?a=logoff\">", html);
+			Assert.Contains("onclick=\"BetJs.Jelly.Admin.OpenVariable('home'); return false;\">Úvodní stránka</a>", html);
+			Assert.Contains("OpenAdmin('exi.aspx');\">Export a import</a>", html);
+			Assert.DoesNotContain("langExi.aspx", html);
+			Assert.Contains("Vyberte vlevo proměnnou", html);
+
+			Cms.Page("admin/mainAjax.aspx", "akce=barAposition&v=300", null, admin);
+			Cms.Page("admin/mainAjax.aspx", "akce=expanded&v=1", null, admin);
+			html = Cms.Page("admin/main.aspx", "", null, admin);
+			Assert.Contains("#nav { width: 300px; }", html);
+			Assert.Contains("<li id=\"rpVars-1\" class=\"expanded\">", html);
+		}
+
+		[Fact]
+		public void D3_VariableForm_SavesTheFieldEditors()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			Language cs = Language.Get("cs");
+			Collection authors = Collection.Get(cs, "authors");
+			Variable author = authors.GetEmptyVariable(cs);
+			author.SetFieldValue(cs, "name", "Karel");
+			authors.Add(author, 0);
+			string code = VarIdUtils.CodeInt(author.id);
+
+			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
+			string html = Post("admin/main.aspx", "v=home", form, admin, "title=Ahoj", "body=Text těla", "visits=5", "price=1,5", "shown=on",
+				"date=2.3.2024", "timedatum=2.3.2024", "timecas=10:30", "author=" + code, "hButtonAction=2");
+			Assert.Contains("<span class=\"ok message in\">Uloženo.</span>", html);
+			Assert.Contains("<input name=\"visits\" value=\"5\" type=\"text\" />", html);
+			string store = Store;
+			foreach (string f in new[] { "\"title\" type=\"SimpleText\">Ahoj<", "\"body\" type=\"Text\"><Lang name=\"cs\">Text těla<",
+				"\"visits\" type=\"Int\">5<", "\"price\" type=\"Decimal\">1.5<", "\"shown\" type=\"Bool\">true<",
+				"\"date\" type=\"Date\">20240302000000<", "\"time\" type=\"DateTime\">20240302103000<", "\"author\" type=\"Reference\">" + code + "<" })
+				Assert.Contains("<Field name=" + f, store);
+			Assert.Contains("value=\" Karel\" class=\"jSelect\" /><input type=\"hidden\" name=\"author\" value=\"" + code + "\" />", html);
+		}
+
+		[Fact]
+		public void VariableForm_InvalidInput_KeepsTheFormWithItsErrors()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
+			string html = Post("admin/main.aspx", "v=home", form, admin, "title=", "visits=pět", "date=31.2.2024", "hButtonAction=2");
+			Assert.Contains("Formulář obsahuje chyby", html);
+			Assert.Contains("<div class=\"error\">", html);
+			Assert.Contains("Pole musí být vyplněno.", html);
+			Assert.Contains("Zadejte celé číslo.", html);
+			Assert.Contains("Zadejte platné datum", html);
+			Assert.Contains("<input name=\"visits\" value=\"pět\" type=\"text\" />", html);
+			Assert.DoesNotContain("Variable name=\"home\"", Store);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+<%@ Control Language="C#" Inherits="Bet.JellyPot.Admin.SimpleTableField" %>
+<ab:Div id="divItem" runat="server">
+  <label><ab:Span id="lbFieldTitle" runat="server" /></label> <ab:Span id="lbFieldDesc" runat="server" />
+  <ab:TextArea id="txMain" runat="server" />
+  <ab:Div id="divErr" runat="server"><ab:Span id="lbErr" runat="server" /></ab:Div>
+</ab:Div>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="Bet.JellyPot.Admin.LoadUtilsAjax" %>
