@@ -100,6 +100,52 @@ namespace JellyPot.Tests
 				.Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value);
 		}
 
+		/// <summary>A multipart POST of "name=value" fields and one file (field soub), processed as Cms.Page processes a page.</summary>
+		static string Upload(string page, string cookie, string fileName, byte[] file, params string[] fields)
+		{
+			string b = "jp" + Guid.NewGuid().ToString("N");
+			MemoryStream body = new MemoryStream();
+			Action<string> w = t => { byte[] x = Encoding.UTF8.GetBytes(t); body.Write(x, 0, x.Length); };
+			foreach (string f in fields)
+				w("--" + b + "\r\nContent-Disposition: form-data; name=\"" + f.Split('=')[0] + "\"\r\n\r\n" + f.Substring(f.IndexOf('=') + 1) + "\r\n");
+			w("--" + b + "\r\nContent-Disposition: form-data; name=\"soub\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+			body.Write(file, 0, file.Length);
+			w("\r\n--" + b + "--\r\n");
+
+			Cms.Request(page);
+			StringWriter o = new StringWriter();
+			HttpContext c = HttpContext.Current = new HttpContext(new Multipart(page, body.ToArray(), "multipart/form-data; boundary=" + b, cookie, o));
+			Configs.Ensure();
+			UrlRewriteModule.ProcessRequest();
+			c.ApplicationInstance = new HttpApplication();
+			typeof(HttpContext).GetField("timeout_possible", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, 1);
+			((IHttpHandler)BuildManager.CreateInstanceFromVirtualPath("/" + page, typeof(System.Web.UI.Page))).ProcessRequest(c);
+			c.Response.Flush();
+			return o.ToString();
+		}
+
+		class Multipart : SimpleWorkerRequest
+		{
+			readonly byte[] _body;
+			readonly string _type, _cookie;
+
+			public Multipart(string page, byte[] body, string type, string cookie, TextWriter o) : base(page, "", o)
+			{
+				_body = body;
+				_type = type;
+				_cookie = cookie == null ? null : cookie.Substring("Cookie: ".Length);
+			}
+
+			public override string GetHttpVerbName() { return "POST"; }
+			public override byte[] GetPreloadedEntityBody() { return _body; }
+			public override bool IsEntireEntityBodyIsPreloaded() { return true; }
+
+			public override string GetKnownRequestHeader(int index)
+			{
+				return index == HeaderContentLength ? _body.Length.ToString() : index == HeaderContentType ? _type : index == HeaderCookie ? _cookie : null;
+			}
+		}
+
 		static string Store
 		{
 			get { return DbXUtils.GetXmlFile(DbXUtils.DataFile.Vars).OuterXml; }
@@ -208,6 +254,78 @@ namespace JellyPot.Tests
 			Assert.Contains("Zadejte platné datum", html);
 			Assert.Contains("<input name=\"visits\" value=\"pět\" type=\"text\" />", html);
 			Assert.DoesNotContain("Variable name=\"home\"", Store);
+		}
+	
+		[Fact]
+		public void D4_RootCollection_AddsReordersAndPicksItems()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			foreach (string name in new[] { "Adam", "Bára" })
+				Assert.Contains("Uloženo.", Post("admin/main.aspx", "a=authors", Cms.Page("admin/main.aspx", "a=authors", null, admin), admin,
+					"name=" + name, "hButtonAction=1"));
+			string list = Cms.Page("admin/main.aspx", "v=authors", null, admin);
+			Assert.Matches("<tr id=\"col-0\" data-v=\"authors\\(\\w+\\)\"><td>Adam</td></tr><tr id=\"col-1\" [^>]+><td>Bára</td></tr>", list);
+			int[] ids = Collection.Get(Language.Get("cs"), "authors").itemsIds;
+
+			list = Post("admin/main.aspx", "v=authors", list, admin, "col-akce=1", "col-target=2147483647", "col-parent=-1", "col-selected=" + ids[1]);
+			Assert.Matches("<tr id=\"col-0\" [^>]+><td>Bára</td></tr><tr id=\"col-1\" [^>]+><td>Adam</td></tr>", list);
+			Assert.Matches("Bára</Field><Field name=\"orderField\" type=\"Sorter\">128<.*Adam</Field><Field name=\"orderField\" type=\"Sorter\">256<|"
+				+ "Adam</Field><Field name=\"orderField\" type=\"Sorter\">256<.*Bára</Field><Field name=\"orderField\" type=\"Sorter\">128<", Store);
+
+			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
+			string picker = Regex.Match(form, "name=\"(h\\w+Ids)\"").Groups[1].Value;
+			string codes = VarIdUtils.CodeInt(ids[1]) + "," + VarIdUtils.CodeInt(ids[0]);
+			Assert.Contains("Uloženo.", Post("admin/main.aspx", "v=home", form, admin, "title=Ahoj", picker + "=" + codes, "hButtonAction=2"));
+			Assert.Contains("<Field name=\"authorList\" type=\"RefCollection\">" + codes.Replace(",", ", ") + "<", Store);
+		}
+
+		static byte[] Jpeg()
+		{
+			using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(40, 30))
+			using (MemoryStream m = new MemoryStream())
+			{
+				bmp.Save(m, System.Drawing.Imaging.ImageFormat.Jpeg);
+				return m.ToArray();
+			}
+		}
+
+		[Fact]
+		public void D5_ImgDialog_UploadsInChunksAndFinishes()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			Assert.Contains("Obrázek není vložen.", Cms.Page("admin/imgLoad.aspx", "t=home&f=photo", null, admin));
+			Assert.Contains("var destFieldName = 'gallery';", Cms.Page("admin/imgColLoad.aspx", "t=home&f=gallery", null, admin));
+			Assert.Contains("soubor musí být JPG, GIF, PNG", Cms.Page("admin/loadUtilsAjax.aspx", "action=simpleImgBadContent", null, admin));
+
+			string id = Cms.Page("admin/imgLoadAjax.aspx", "action=startUpload&typePath=home&fieldName=photo", null, admin);
+			byte[] jpg = Jpeg();
+			int half = jpg.Length / 2;
+			Assert.Equal(half.ToString(), Upload("admin/imgLoadAjax.aspx", admin, "fotka.jpg", jpg.Take(half).ToArray(), "uploadID=" + id, "fileIdx=0", "fileName=fotka.jpg"));
+			Assert.Equal(jpg.Length.ToString(), Upload("admin/imgLoadAjax.aspx", admin, "fotka.jpg", jpg.Skip(half).ToArray(), "uploadID=" + id, "fileIdx=0", "fileName=fotka.jpg"));
+			Assert.Equal(jpg.Length.ToString(), Cms.Page("admin/imgLoadAjax.aspx", "action=sizeQuery&uploadID=" + id, null, admin));
+			string imgId = Cms.Page("admin/imgLoadAjax.aspx", "action=finishUpload&uploadID=" + id + "&alt=Popis", null, admin);
+
+			string dialog = Cms.Page("admin/imgLoad.aspx", "t=home&f=photo&i=" + imgId, null, admin);
+			Assert.Contains("<strong>fotka.jpg</strong><span>160 x 120 px</span>", dialog);
+			Assert.Contains("/admin/imgGet.aspx?i=" + imgId + "&amp;w=", dialog);
+
+			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
+			Assert.Contains("Uloženo.", Post("admin/main.aspx", "v=home", form, admin, "title=Ahoj", "photo=" + imgId, "hButtonAction=2"));
+			Assert.Contains("<Field name=\"photo\" type=\"Img\"><Img originalName=\"fotka.jpg\" id=\"" + VarIdUtils.CodeInt(int.Parse(imgId))
+				+ "\"><Size name=\"thumb\" path=\"/fotka_thumb.jpg\" w=\"160\" h=\"120\"", Store);
+			Assert.True(File.Exists(Bet.JellyPot.Glob.UpImgsLocalPath + "/fotka_thumb.jpg"));
+		}
+
+		[Fact]
+		public void Upload_OverTheSizeLimit_Answers409()
+		{
+			Start(r => r.Replace("sizeLimit=\"4096\"", "sizeLimit=\"1\""));
+			string admin = User("admin", Rights.All);
+			string id = Cms.Page("admin/fileLoadAjax.aspx", "action=startUpload&typePath=home&fieldName=doc", null, admin);
+			Assert.Equal("FileTooLong", Upload("admin/fileLoadAjax.aspx", admin, "a.txt", new byte[1025], "uploadID=" + id, "fileIdx=0", "fileName=a.txt"));
+			Assert.Equal(409, Response.StatusCode);
 		}
 	}
 }

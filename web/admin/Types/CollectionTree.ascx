@@ -3,8 +3,8 @@
 <ab:Div id="divFilter" runat="server"><ab:Input id="txFilter" runat="server" /><ab:Div id="divFilterErr" runat="server" /></ab:Div>
 <ab:Div id="divTreeControls" runat="server"><ab:Span id="lbDoleva" runat="server">&larr;</ab:Span> <ab:Span id="lbDoprava" runat="server">&rarr;</ab:Span></ab:Div>
 <ab:TreeRepeater id="rpMain" runat="server">
-  <Header><table><tr><td><ab:RpItem runat="server" ManipulateMethod="PisPrvni" /></td></tr></Header>
-  <Item><ab:RpRow runat="server" tag="tr" ManipulateMethod="PisAtts"><td><ab:RpItem runat="server" Method="CalcText" /></td></ab:RpRow></Item>
+  <Header><table></Header>
+  <Item><ab:RpItem runat="server" tag="tr" ManipulateMethod="PisPrvni" /><ab:RpRow runat="server" tag="tr" ManipulateMethod="PisAtts"><td><ab:RpItem runat="server" Method="CalcText" /></td></ab:RpRow></Item>
   <Footer></table></Footer>
 </ab:TreeRepeater>
 <ab:Span id="lbAdd" runat="server">Přidat</ab:Span>
