@@ -19,12 +19,9 @@ namespace JellyPot.Tests
 	/// </summary>
 	public class AdminTests : IDisposable
 	{
-		/// <summary>Forgets the site's parts Cms.Start set in statics, for the tests that run without them.</summary>
 		public void Dispose()
 		{
-			foreach (Type t in new[] { typeof(Bet.AppBase.Glob), typeof(Bet.AppBase.ErrorHandler), typeof(Bet.AppBase.Texts) })
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.Name == "_g" || f.Name == "_eh" || f.Name == "_tf"))
-					f.SetValue(null, null);
+			Cms.Stop();
 		}
 
 		const string Site = @"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -34,7 +31,7 @@ namespace JellyPot.Tests
   <Types>
     <Type name=""Article"">
       <SimpleText name=""title"" required=""true"" />
-      <Text name=""body"" langDepend=""firstValue"" />
+      <Text name=""body"" langDepend=""firstValue"" textInterpretation=""jeRest"" />
       <Int name=""visits"" />
       <Decimal name=""price"" />
       <Bool name=""shown"" />
@@ -228,6 +225,8 @@ namespace JellyPot.Tests
 			string code = VarIdUtils.CodeInt(author.id);
 
 			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
+			Assert.Contains("onclick=\"BetJs.Jelly.Admin.WOpenWindow('help/restcs.aspx', 'rest');\"", form);
+			Assert.Contains("<h1>Formátování textu</h1>", Cms.Page("admin/help/restcs.aspx"));
 			string html = Post("admin/main.aspx", "v=home", form, admin, "title=Ahoj", "body=Text těla", "visits=5", "price=1,5", "shown=on",
 				"date=2.3.2024", "timedatum=2.3.2024", "timecas=10:30", "author=" + code, "hButtonAction=2");
 			Assert.Contains("<span class=\"ok message in\">Uloženo.</span>", html);
@@ -296,6 +295,7 @@ namespace JellyPot.Tests
 			Start();
 			string admin = User("admin", Rights.All);
 			Assert.Contains("Obrázek není vložen.", Cms.Page("admin/imgLoad.aspx", "t=home&f=photo", null, admin));
+			Assert.Contains("Obrázek není vložen.", Cms.Page("admin/imgSimpleLoad.aspx", "t=home&f=logo", null, admin));
 			Assert.Contains("var destFieldName = 'gallery';", Cms.Page("admin/imgColLoad.aspx", "t=home&f=gallery", null, admin));
 			Assert.Contains("soubor musí být JPG, GIF, PNG", Cms.Page("admin/loadUtilsAjax.aspx", "action=simpleImgBadContent", null, admin));
 
@@ -326,6 +326,251 @@ namespace JellyPot.Tests
 			string id = Cms.Page("admin/fileLoadAjax.aspx", "action=startUpload&typePath=home&fieldName=doc", null, admin);
 			Assert.Equal("FileTooLong", Upload("admin/fileLoadAjax.aspx", admin, "a.txt", new byte[1025], "uploadID=" + id, "fileIdx=0", "fileName=a.txt"));
 			Assert.Equal(409, Response.StatusCode);
+		}
+
+		[Fact]
+		public void D6_FileDialog_UploadsAndSavesTheFile()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			Assert.Contains("Soubor není vybrán.", Cms.Page("admin/fileLoad.aspx", "t=home&f=doc", null, admin));
+			string id = Cms.Page("admin/fileLoadAjax.aspx", "action=startUpload&typePath=home&fieldName=doc", null, admin);
+			Assert.Equal("10", Upload("admin/fileLoadAjax.aspx", admin, "zprava.txt", Encoding.ASCII.GetBytes("Ahoj svete"), "uploadID=" + id, "fileIdx=0", "fileName=zprava.txt"));
+			string fileId = Cms.Page("admin/fileLoadAjax.aspx", "action=finishUpload&uploadID=" + id + "&alt=Zprava", null, admin);
+
+			string dialog = Cms.Page("admin/fileLoad.aspx", "t=home&f=doc&i=" + fileId, null, admin);
+			Assert.Contains("<strong>zprava.txt</strong><span>10 B</span>", dialog);
+			Assert.Contains("href=\"/admin/fileGet.aspx?i=" + fileId + "\"", dialog);
+
+			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
+			Assert.Contains("zprava.txt", Post("admin/main.aspx", "v=home", form, admin, "title=Ahoj", "doc=" + fileId, "hButtonAction=2"));
+			Assert.Contains("<Field name=\"doc\" type=\"File\"><File originalName=\"zprava.txt\" path=\"/zprava.txt\"", Store);
+			Assert.Equal("Ahoj svete", File.ReadAllText(Bet.JellyPot.Glob.UpFilesLocalPath + "/zprava.txt"));
+		}
+
+		[Fact]
+		public void D7_Users_AddEditAndDelete()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			string form = Cms.Page("admin/userEdit.aspx", "", null, admin);
+			Post("admin/userEdit.aspx", "", form, admin, "txLoginName=eva", "txPwd1=abc", "txPwd2=abc", "chAccess=on", "chIsEditor=on", "btSave=Uložit");
+			Assert.Equal("/admin/users.aspx?l=cs", Response.RedirectLocation);
+			Assert.Matches("<User userID=\"2\" login=\"eva\" [^>]* rights=\"1\" groups=\"\" access=\"Allowed\"", UserDbUtils.GetUsersXDoc().OuterXml);
+			Assert.Contains("<a href=\"userEdit.aspx?id=2\">eva</a>", Cms.Page("admin/users.aspx", "", null, admin));
+
+			form = Cms.Page("admin/userEdit.aspx", "id=2", null, admin);
+			Assert.Contains("<input type=\"checkbox\" name=\"chIsEditor\" checked=\"checked\" />", form);
+			Post("admin/userEdit.aspx", "id=2", form, admin, "txLoginName=eva2", "chAccess=on", "chIsEditor=on", "chIsAdmin=on", "btSave=Uložit");
+			Assert.Matches("<User userID=\"2\" login=\"eva2\" [^>]* rights=\"3\"", UserDbUtils.GetUsersXDoc().OuterXml);
+
+			Post("admin/userEdit.aspx", "id=2", Cms.Page("admin/userEdit.aspx", "id=2", null, admin), admin, "btDelete=Smazat");
+			Assert.DoesNotContain("userID=\"2\"", UserDbUtils.GetUsersXDoc().OuterXml);
+			Assert.DoesNotContain("eva", Cms.Page("admin/users.aspx", "", null, admin));
+		}
+
+		[Fact]
+		public void D8_Licences_RefuseEveryKeyAndNonAdmins()
+		{
+			Start();
+			User("admin", Rights.All);
+			string editor = User("editor", Editor);
+			Assert.Contains("Nemáte oprávnění k této akci.", Cms.Page("admin/licences.aspx", "", null, editor));
+			HttpUnhandledException e = Assert.Throws<HttpUnhandledException>(() => Cms.Page("admin/licences.aspx", "", null, User("boss", Rights.All)));
+			Assert.Equal(RegKeyExeption.Reason.InvalidCode, Assert.IsType<RegKeyExeption>(e.InnerException).reason);
+		}
+
+		[Fact]
+		public void D9_About_ErrTestAndEmailTest()
+		{
+			int port = Smtp.FreePort();
+			Start(r => r.Replace("port=\"2525\"", "port=\"" + port + "\"").Replace("</EmailForms>", "<EmailForm name=\"contact\" to=\"info@example.com\" /></EmailForms>"));
+			string admin = User("admin", Rights.All);
+			string about = Cms.Page("admin/errTest.aspx", "", null, admin);
+			Assert.Contains("<tr><th>project name:</th><td colspan=\"3\">sample</td></tr>", about);
+			Assert.Contains("Adresy pro zasílání chyb nejsou nastaveny.", about);
+			Assert.Contains("<span class=\"resultOk\">Testovací chyba „nesprávný typ proměnné“ byla vyvolána a zaznamenána.</span>",
+				Post("admin/errTest.aspx", "", about, admin, "btWrongTypeError=x"));
+
+			string page = Cms.Page("admin/emailTest.aspx", "", null, admin);
+			Assert.Contains("<input type=\"radio\" name=\"ed\" value=\"e-contact\" /></td><td>contact</td><td>127.0.0.1</td>", page);
+			using (Smtp smtp = new Smtp(port))
+			{
+				Assert.Contains("<span class=\"resultOk\">E-mail byl odeslán.</span>", Post("admin/emailTest.aspx", "", page, admin, "ed=e-contact", "btMail=x"));
+				Assert.Contains("Subject: =?utf-8?Q?Test=20e-mailu=20formul=C3=A1=C5=99e=20contact?=", smtp.WaitFor("info@example.com"));
+				Post("admin/emailTest.aspx", "", page, admin, "ed=e-contact", "chVlastniEmail=on", "txVlastniMail=jan@example.com", "btMail=x");
+				smtp.WaitFor("jan@example.com");
+			}
+		}
+
+		[Fact]
+		public void D10_AdminTools_ChecksTextsResavesAndClearsCache()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			string page = Cms.Page("admin/adminTools.aspx", "", null, admin);
+			Assert.Contains("Zkontroluje textové soubory webu (texts/cs.config).", page);
+			Assert.Contains("<span class=\"resultOk\">Textové soubory webu jsou v pořádku.</span>", Post("admin/adminTools.aspx", "", page, admin, "btTxtCheck=x"));
+			Assert.Contains("id=\"btResave\" /> <span class=\"resultOk\">Hotovo.</span>", Post("admin/adminTools.aspx", "", page, admin, "btResave=x"));
+			HttpRuntime.Cache.Insert("jpTest", 1);
+			Assert.Contains("id=\"btCacheClear\" /> <span class=\"resultOk\">Hotovo.</span>", Post("admin/adminTools.aspx", "", page, admin, "btCacheClear=x"));
+			Assert.Null(HttpRuntime.Cache["jpTest"]);
+		}
+
+		[Fact]
+		public void D11_MediaTools_ChecksAndTrashesUnusedFiles()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			string page = Cms.Page("admin/mediaAdminTools.aspx", "", null, admin);
+			Assert.Contains("Výsledek kontroly <span class=\"resultOk\">Obrázky a soubory jsou v pořádku.</span>", Post("admin/mediaAdminTools.aspx", "", page, admin, "btCheck=x"));
+			Directory.CreateDirectory(Bet.JellyPot.Glob.UpImgsLocalPath);
+			File.WriteAllText(Bet.JellyPot.Glob.UpImgsLocalPath + "/stary.jpg", "x");
+			Assert.Contains("<span class=\"resultOk\">Nepoužité soubory byly přesunuty do koše.</span> Počet souborů přesunutých do koše: 1",
+				Post("admin/mediaAdminTools.aspx", "", page, admin, "btTrash=x"));
+			Assert.False(File.Exists(Bet.JellyPot.Glob.UpImgsLocalPath + "/stary.jpg"));
+			Assert.True(File.Exists(Bet.JellyPot.Glob.TrashLocalPath + "/imgs/stary.jpg"));
+		}
+
+		[Fact]
+		public void D12_Exi_ExportsAndImportsTheContent()
+		{
+			Start();
+			string admin = User("admin", Rights.All);
+			Assert.Contains("Uloženo.", Post("admin/main.aspx", "v=home", Cms.Page("admin/main.aspx", "v=home", null, admin), admin, "title=Ahoj", "hButtonAction=2"));
+			string page = Cms.Page("admin/exi.aspx", "", null, admin);
+			string xml = Post("admin/exi.aspx", "", page, admin, "btExport22=x");
+			Assert.Contains("<JellyPotContent app=\"JellyPot\" exportVersion=\"2.2\"", xml);
+			Assert.Contains("<Field name=\"title\" type=\"SimpleText\">Ahoj</Field>", xml);
+			Assert.Equal("attachment; filename=\"sample_content.xml\"", Response.Headers["Content-Disposition"]);
+
+			byte[] changed = Encoding.UTF8.GetBytes(xml.Replace(">Ahoj<", ">Nazdar<"));
+			Assert.Contains("Test: Import proběhl bez chyb.", Upload("admin/exi.aspx", admin, "c.xml", changed, State(page).Concat(new[] { "chTestOnly=on", "btImport=x" }).ToArray()));
+			Assert.Contains(">Ahoj<", Store);
+			Assert.Contains("<span class=\"resultOk\">Import proběhl bez chyb.</span>", Upload("admin/exi.aspx", admin, "c.xml", changed, State(page).Concat(new[] { "btImport=x" }).ToArray()));
+			Assert.Contains("<Field name=\"title\" type=\"SimpleText\">Nazdar</Field>", Store);
+		}
+
+		[Fact]
+		public void D13_LangExi_ExportsAndImportsATranslation()
+		{
+			Start(r => r.Replace("</NonFormal>", "<LangExi enabled=\"true\" /></NonFormal>"));
+			string admin = User("admin", Rights.All);
+			Assert.Contains("Uloženo.", Post("admin/main.aspx", "v=home", Cms.Page("admin/main.aspx", "v=home", null, admin), admin, "title=Ahoj", "body=Tělo", "hButtonAction=2"));
+			Assert.Contains("OpenAdmin('langExi.aspx');", Cms.Page("admin/main.aspx", "", null, admin));
+			string page = Cms.Page("admin/langExi.aspx", "", null, admin);
+			string xml = Post("admin/langExi.aspx", "", page, admin, "btExport=x");
+			Assert.Matches("<TextsToTranslate app=\"JellyPot\" exportVersion=\"2.2\" lang=\"cs\"[^>]*>\\s*<Variable id=\"\\w+\">\\s*<Field name=\"body\">\\s*Tělo\\s*</Field>", xml);
+
+			Assert.Contains("<span class=\"ok\">Hotovo, ok</span>", Upload("admin/langExi.aspx", admin, "en.xml", Encoding.UTF8.GetBytes(xml.Replace("Tělo", "Body")),
+				State(page).Concat(new[] { "selImportLanguage=en", "btImport=x" }).ToArray()));
+			Assert.Matches("<Field name=\"body\" type=\"Text\"><Lang name=\"cs\">Tělo</Lang><Lang name=\"en\">\\s*Body\\s*</Lang>", Store);
+		}
+
+		[Fact]
+		public void D14_FrontendUpload_TakesChunksWithinItsLimits()
+		{
+			Start();
+			string id = Cms.Page("admin/frontend/fileJQLoadAjax.aspx", "action=startUpload&fileName=cv.txt&inputName=cv&fileSize=10&maxSize=100&fileTypes=.txt");
+			Assert.Equal("4", Upload("admin/frontend/fileJQLoadAjax.aspx", null, "cv.txt", Encoding.ASCII.GetBytes("Ahoj"), "fileID=" + id));
+			Assert.Equal("10", Upload("admin/frontend/fileJQLoadAjax.aspx", null, "cv.txt", Encoding.ASCII.GetBytes(" svete"), "fileID=" + id));
+			Assert.Equal("10", Cms.Page("admin/frontend/fileJQLoadAjax.aspx", "action=sizeQuery&fileID=" + id));
+			Assert.Equal("Ahoj svete", File.ReadAllText(Bet.JellyPot.UploadFileJQ.UploadUtils.LocalTempFilePath(int.Parse(id))));
+
+			Assert.Equal("FileTooLong", Upload("admin/frontend/fileJQLoadAjax.aspx", null, "cv.txt", Encoding.ASCII.GetBytes("!"), "fileID=" + id));
+			Assert.Equal(409, Response.StatusCode);
+			Assert.Equal("NotAccepted", Cms.Page("admin/frontend/fileJQLoadAjax.aspx", "action=startUpload&fileName=cv.exe&inputName=cv&fileSize=10&maxSize=100&fileTypes=.txt"));
+			Assert.Equal(409, Response.StatusCode);
+		}
+
+		[Fact]
+		public void D15_SeoModule_RedirectsToItsHosts()
+		{
+			Start();
+			FieldInfo current = typeof(UrlRewriteModule).GetField("_currentModule", BindingFlags.Static | BindingFlags.NonPublic);
+			current.SetValue(null, null);
+			try
+			{
+				new ZenmeTia.SeoModules.SeoModule().Init(null);
+				Cms.Request("admin/main.aspx", "v=home");
+				Assert.Equal(301, Response.StatusCode);
+				Assert.Equal("http://jp7xml.example/admin/main.aspx?v=home", Response.RedirectLocation);
+				Cms.Request("en/default.aspx");
+				Assert.Equal("http://jp7en.example/en/default.aspx", Response.RedirectLocation);
+			}
+			finally
+			{
+				current.SetValue(null, null);
+			}
+		}
+
+		[Fact]
+		public void D16_Form02_SendsTheFormToThePartner()
+		{
+			int port = Smtp.FreePort();
+			Start(r => r.Replace("</EmailForms>", "<EmailServer name=\"test\" smtp=\"127.0.0.1\" port=\"" + port + "\" from=\"web@example.com\" /></EmailForms>"));
+			Cms.Request();
+			string att = Path.Combine(Cms.AppDir, "cv.txt");
+			File.WriteAllText(att, "Zivotopis");
+			EmailFormData data = new EmailFormData();
+			data.Add("name", "Jan");
+			data.Add("email", "jan@example.com");
+			data.Add("message", "Ahoj");
+			data.AddAtt("cv.txt", att);
+			using (Smtp smtp = new Smtp(port))
+			{
+				new Bet.JpTest.Form02Page().SendPartner(null, new EmailFormEventArgs { data = data });
+				string mail = smtp.WaitFor("END MESSAGE");
+				Assert.Contains("To: test2@mail.example", mail);
+				Assert.Contains("Subject: =?utf-8?Q?Zpr=C3=A1va=20z=20kontaktn=C3=ADho=20formul=C3=A1=C5=99e=20od=20Jan?=", mail);
+				Assert.Contains("Jm=C3=A9no: Jan", mail);
+				Assert.Contains("content-disposition: attachment; filename=cv.txt", mail);
+				Assert.Contains("Wml2b3RvcGlz", mail);
+			}
+		}
+
+		[Fact]
+		public void D17_Registration_ActCodeMailBodyAndPasswords()
+		{
+			Keys keys = new Keys();
+			Bet.JellyPot.Registration.ActCode code = Bet.JellyPot.Registration.ActCode.Generate(keys, 42);
+			Assert.Equal(16, code.fullCode.Length);
+			Bet.JellyPot.Registration.ActCode parsed = Bet.JellyPot.Registration.ActCode.Parse(keys, code.fullCode);
+			Assert.Equal(42, parsed.userID);
+			Assert.Equal(code.code, parsed.code);
+			Assert.False(Bet.JellyPot.Registration.ActCode.Parse(keys, "0000000000000000").isValid);
+
+			Start();
+			Cms.Request();
+			Assert.StartsWith("\nJméno: {name}\nE-mail: {email}\n", Bet.JellyPot.Registration.MailUtils.GetBody(Language.Get("cs"), "Forms/Contact/Body").Replace("\r", ""));
+
+			Pwd v = new Pwd();
+			Bet.AppBase.UI.Input a = new Bet.AppBase.UI.Input { Value = "tajne" }, b = new Bet.AppBase.UI.Input { Value = "tajne" };
+			v.Valide(a, b);
+			Assert.Equal("tajne", v.pwd);
+			Assert.Equal("E67on|E67on", a.Value + "|" + b.Value);
+			v.Valide(a, b);
+			Assert.Equal("tajne", v.pwd);
+			v.Valide(new Bet.AppBase.UI.Input { Value = "taj" }, new Bet.AppBase.UI.Input { Value = "taj" });
+			Assert.Equal(Pwd.PwdErrType.TooShort, v.err);
+			v.Valide(a = new Bet.AppBase.UI.Input { Value = "tajne" }, new Bet.AppBase.UI.Input { Value = "tajny" });
+			Assert.Equal(Pwd.PwdErrType.NotMatch, v.err);
+			Assert.Null(v.pwd);
+			Assert.Equal("", a.Value);
+		}
+
+		class Keys : Bet.JellyPot.Registration.ActCode.IActKeys
+		{
+			public string userAbc { get { return "K3M9P2X7Q4W8R5T6"; } }
+			public string codeAbc { get { return "abcdefghijkmnpqrstuvwxyz"; } }
+		}
+
+		class Pwd : Bet.JellyPot.Registration.UI.PwdValidator
+		{
+			public override PwdErrType IsPwdStrong(string pwd)
+			{
+				return pwd.Length < 4 ? PwdErrType.TooShort : PwdErrType.Ok;
+			}
 		}
 	}
 }

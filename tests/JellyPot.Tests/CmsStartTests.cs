@@ -7,8 +7,13 @@ using Xunit;
 
 namespace JellyPot.Tests
 {
-	public class CmsStartTests
+	public class CmsStartTests : IDisposable
 	{
+		public void Dispose()
+		{
+			Cms.Stop();
+		}
+
 		[Fact]
 		public void C1_Start_LoadsAllConfigs()
 		{

@@ -251,15 +251,15 @@ namespace Bet.JellyPot
 
             public TrashFileInfo(string fullLocalPath, string trashName, string rootPath)
             {
-                rootPath = rootPath.Replace('/', '\\');
-                if (!fullLocalPath.StartsWith_ext(rootPath + '\\', Case.Insenzitive))
+                rootPath = rootPath.Replace('\\', '/');
+                if (!fullLocalPath.StartsWith_ext(rootPath + '/', Case.Insenzitive))
                 {
                     throw new WrongImplementationException("Ex 44");
                 }
                 this.fullLocalPath = fullLocalPath;
 
                 string plusPath = fullLocalPath.RemovePrefix(rootPath, Case.Insenzitive);
-                trashSubPath = '\\' + trashName + plusPath;
+                trashSubPath = '/' + trashName + plusPath;
             }
 
             #region public methods
@@ -273,7 +273,7 @@ namespace Bet.JellyPot
                 Directory.CreateDirectory(newDir);
                 name = FileUtils.UniqueFileName(newDir, name, 0, 4);
 
-                File.Move(fullLocalPath, newDir + '\\' + name);
+                File.Move(fullLocalPath, newDir + '/' + name);
             }
 
             public void DeleteFile()
