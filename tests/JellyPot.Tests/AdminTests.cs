@@ -192,7 +192,7 @@ namespace JellyPot.Tests
 			Cms.Page("admin/main.aspx", "v=home");
 			Assert.StartsWith("/admin/login.aspx?wiredirpath=%2fadmin%2f", Response.RedirectLocation);
 		}
-	
+
 		[Fact]
 		public void D2_MainShell_ShowsTreeMenuAndKeepsUiPrefs()
 		{
@@ -254,7 +254,7 @@ namespace JellyPot.Tests
 			Assert.Contains("<input name=\"visits\" value=\"pět\" type=\"text\" />", html);
 			Assert.DoesNotContain("Variable name=\"home\"", Store);
 		}
-	
+
 		[Fact]
 		public void D4_RootCollection_AddsReordersAndPicksItems()
 		{
@@ -269,8 +269,7 @@ namespace JellyPot.Tests
 
 			list = Post("admin/main.aspx", "v=authors", list, admin, "col-akce=1", "col-target=2147483647", "col-parent=-1", "col-selected=" + ids[1]);
 			Assert.Matches("<tr id=\"col-0\" [^>]+><td>Bára</td></tr><tr id=\"col-1\" [^>]+><td>Adam</td></tr>", list);
-			Assert.Matches("Bára</Field><Field name=\"orderField\" type=\"Sorter\">128<.*Adam</Field><Field name=\"orderField\" type=\"Sorter\">256<|"
-				+ "Adam</Field><Field name=\"orderField\" type=\"Sorter\">256<.*Bára</Field><Field name=\"orderField\" type=\"Sorter\">128<", Store);
+			Assert.Matches("Adam</Field><Field name=\"orderField\" type=\"Sorter\">256<.*Bára</Field><Field name=\"orderField\" type=\"Sorter\">128<", Store);
 
 			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
 			string picker = Regex.Match(form, "name=\"(h\\w+Ids)\"").Groups[1].Value;
@@ -373,10 +372,9 @@ namespace JellyPot.Tests
 		public void D8_Licences_RefuseEveryKeyAndNonAdmins()
 		{
 			Start();
-			User("admin", Rights.All);
-			string editor = User("editor", Editor);
+			string admin = User("admin", Rights.All), editor = User("editor", Editor);
 			Assert.Contains("Nemáte oprávnění k této akci.", Cms.Page("admin/licences.aspx", "", null, editor));
-			HttpUnhandledException e = Assert.Throws<HttpUnhandledException>(() => Cms.Page("admin/licences.aspx", "", null, User("boss", Rights.All)));
+			HttpUnhandledException e = Assert.Throws<HttpUnhandledException>(() => Cms.Page("admin/licences.aspx", "", null, admin));
 			Assert.Equal(RegKeyExeption.Reason.InvalidCode, Assert.IsType<RegKeyExeption>(e.InnerException).reason);
 		}
 

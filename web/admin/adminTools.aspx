@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="adm" Namespace="Bet.JellyPot.Admin" Assembly="Bet.JellyPot" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>JellyPot – nástroje</title></head>
+<head runat="server"><title>JellyPot – nástroje</title><JPC:JsTag runat="server" /></head>
 <body>
 <form runat="server">
 <ab:Div id="divNoLangs" runat="server">Web nemá žádný jazyk.</ab:Div>

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="Bet.JellyPot.Admin.Exi" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>JellyPot – export a import</title></head>
+<head runat="server"><title>JellyPot – export a import</title><JPC:JsTag runat="server" /></head>
 <body>
 <form runat="server">
 <h2>Export</h2>

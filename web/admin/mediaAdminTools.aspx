@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="Bet.JellyPot.Admin.MediaAdminToolsPage" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>JellyPot – obrázky a soubory</title></head>
+<head runat="server"><title>JellyPot – obrázky a soubory</title><JPC:JsTag runat="server" /></head>
 <body>
 <form runat="server">
 <asp:Button id="btCheck" runat="server" Text="Zkontrolovat" /> <asp:Button id="btRepair" runat="server" Text="Opravit" />

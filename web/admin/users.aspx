@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="Bet.JellyPot.Admin.Users" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>JellyPot – uživatelé</title></head>
+<head runat="server"><title>JellyPot – uživatelé</title><JPC:JsTag runat="server" /></head>
 <body>
 <form runat="server">
 <ab:SimpleRepeater id="rpUsers" runat="server">
