@@ -7,8 +7,13 @@ using Xunit;
 
 namespace JellyPot.Tests
 {
-	public class CmsStartTests
+	public class CmsStartTests : IDisposable
 	{
+		public void Dispose()
+		{
+			Cms.Stop();
+		}
+
 		static void Replace(string appDir, string file, string from, string to)
 		{
 			string p = Path.Combine(appDir, file);
