@@ -69,18 +69,7 @@ namespace Bet.JellyPot.Admin {
 
 		private void btExport21_Click(object sender, EventArgs e) {
 			HttpContext.Current.Items[Cx.DisableCxCaching] = false;
-			XmlDocument xmlDoc = ExportUtils.XmlExport21();
-
-			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.Encoding = Encoding.GetEncoding("utf-8");
-			settings.Indent = true;
-
-			using (XmlWriter xmlWriter = XmlWriter.Create(HttpContext.Current.Response.OutputStream, settings)) {
-				xmlDoc.Save(xmlWriter);
-				HttpContext.Current.Response.ContentType = "text/xml";
-				DownloadUtils.AddContentDispositionHeader(string.Format("{0}_content.xml", Glob.projectName));
-				RedirectUtils.End();
-			}
+			SendExport(ExportUtils.XmlExport21());
 		}
 
 		private void btExport22_Click(object sender, EventArgs e) {
@@ -88,8 +77,10 @@ namespace Bet.JellyPot.Admin {
 			HttpContext.Current.Items[Cx.DisableCxCaching] = false;
 
 			// serializace
-			XmlDocument xmlDoc = ExportUtils.XmlExport22();
+			SendExport(ExportUtils.XmlExport22());
+		}
 
+		private void SendExport(XmlDocument xmlDoc) {
 			// odeslat data
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Encoding = Encoding.GetEncoding("utf-8");
