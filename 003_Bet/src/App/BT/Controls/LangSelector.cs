@@ -53,6 +53,7 @@ public class LangSelector : Control {
 					string classesStr = (classes.Count == 0 ? "" : String.Format(" class=\"{0}\"", Strings.Join(" ", classes.ToArray())));
 
 					sb.AppendFormat("<{0}{1}>{2}</{0}>", ctag, classesStr, l.title);
+					firstlang = true;
 				}
 			} else {
 				if(firstlang && separator != null)

@@ -12,6 +12,7 @@ public class RpItem : RpItemInternal {
 		if(format == null || format == "") {
 			// nic - bez formatu
 			this.Text = value.ToString();
+			return;
 		}
 		try {
 			this.Text = String.Format("{0:" + FormatUtils.GetFormat(format) + "}", value);

@@ -47,7 +47,7 @@ namespace Bet.JellyPot.UI
             } else if (count == 1) {
                 text = @"There was found <span class=""searchCount"">{count}</span> result for ""<span class=""searchPhrase"">{phrase}</span>"".";
             } else if (count == 0) {
-                text = text = @"There was found <span class=""searchCount"">no result{count}</span> for ""<span class=""searchPhrase"">{phrase}</span>"".";
+                text = text = @"There was found <span class=""searchCount"">no result</span> for ""<span class=""searchPhrase"">{phrase}</span>"".";
             }
             return text;
         }
