@@ -62,7 +62,7 @@ namespace Bet.JellyPot
 
         if (path != null)
         {
-          path = path.Replace('/', '\\');
+          path = path.Replace('\\', '/');
         }
 
         return path;
@@ -76,7 +76,7 @@ namespace Bet.JellyPot
 
     public string fullLocalName
     {
-      get { return fullDirLocalPath + "\\" + _fileName;  }
+      get { return fullDirLocalPath + "/" + _fileName;  }
     }
 
     [Obsolete("Use fullLocalName instead.")]
