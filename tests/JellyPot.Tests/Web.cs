@@ -51,7 +51,10 @@ namespace JellyPot.Tests
 			d.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
 			d.SetData(".:!MonoAspNetHostedApp!:.", "yes"); // the mark Mono's host sets: web.config is looked up in .appPath
 			if (_appDir != appDir)
+			{
 				ForgetWebConfig();
+				ForgetAppParts();
+			}
 			if (HostingEnvironment.VirtualPathProvider == null) // set up only when the app path is known, as in a hosted domain
 				typeof(HostingEnvironment).GetField("vpath_provider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
 					Activator.CreateInstance(typeof(HostingEnvironment).Assembly.GetType("System.Web.Hosting.DefaultVirtualPathProvider"), true));
@@ -77,17 +80,47 @@ namespace JellyPot.Tests
 		}
 
 		/// <summary>
+		/// Forgets the Glob and error handler a main module registered for the application in another folder.
+		/// </summary>
+		static void ForgetAppParts()
+		{
+			typeof(Bet.AppBase.Glob).GetField("_g", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(Bet.AppBase.ErrorHandler).GetField("_eh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		}
+
+		/// <summary>
 		/// A request with the given "Name: value" headers.
 		/// </summary>
 		class Worker : SimpleWorkerRequest
 		{
 			readonly string[][] _h;
 			readonly byte[] _body;
+			readonly TextWriter _out;
 
 			public Worker(string page, string query, string form, TextWriter output, string[] headers) : base(page, query, output)
 			{
+				_out = output;
 				_h = headers.Select(x => x.Split(new[] { ':' }, 2).Select(y => y.Trim()).ToArray()).ToArray();
 				_body = form == null ? null : System.Text.Encoding.UTF8.GetBytes(form);
+			}
+
+			// With a StreamWriter as output, the body is kept byte for byte as a host sends it (images, downloads).
+			public override void SendResponseFromMemory(byte[] data, int length)
+			{
+				StreamWriter s = _out as StreamWriter;
+				if (s == null)
+				{
+					base.SendResponseFromMemory(data, length);
+					return;
+				}
+				s.Flush();
+				s.BaseStream.Write(data, 0, length);
+			}
+
+			public override void SendResponseFromFile(string filename, long offset, long length)
+			{
+				byte[] b = File.ReadAllBytes(filename).Skip((int)offset).Take((int)length).ToArray();
+				SendResponseFromMemory(b, b.Length);
 			}
 
 			public override string GetHttpVerbName()
@@ -119,7 +152,8 @@ namespace JellyPot.Tests
 		}
 
 		/// <summary>
-		/// Forgets the loaded configs and the handlers registered for their loading.
+		/// Forgets the loaded configs and the handlers registered for their loading,
+		/// and the Glob and the JellyPot ErrorHandler a started site registered (Cms.Start).
 		/// </summary>
 		public static void ResetConfigs()
 		{
@@ -127,7 +161,13 @@ namespace JellyPot.Tests
 			t.GetField("_current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			t.GetField("BeforeLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			t.GetField("AfterLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(Bet.AppBase.Glob).GetField("_g", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			FieldInfo eh = typeof(Bet.AppBase.ErrorHandler).GetField("_eh", BindingFlags.Static | BindingFlags.NonPublic);
+			if (eh.GetValue(null) is Bet.JellyPot.ErrorHandler)
+				eh.SetValue(null, null);
 			Configs.EnsureInThread();
+			// other threads (the data store's save timer) keep the configs they first saw in this slot: forget it for all of them
+			System.Threading.Thread.FreeNamedDataSlot("InUtils.Configs.ConfigCol");
 		}
 
 		/// <summary>
