@@ -9,6 +9,9 @@
   <JPC:ImgLink runat="server" Field=".photo" Size="big" class="fancybox"><JPC:Img runat="server" Field=".photo" Size="thumb" /></JPC:ImgLink>
   <JPC:Item runat="server" field=".body" tag="div" class="body" />
 </JPC:Container>
+<JPC:LangContainer runat="server" lang="cs" forLang="en" class="other">
+  <JPC:LangTitle runat="server" />: <JPC:Container runat="server" source="home"><JPC:Item runat="server" field=".title" /></JPC:Container>
+</JPC:LangContainer>
 <JPC:Container runat="server" source="contacts" tag="div" class="contacts">
   <JPC:WebLink runat="server" field=".web" target="_blank" />
   <JPC:EmailLink runat="server" Field=".email" />

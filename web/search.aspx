@@ -7,7 +7,7 @@
   <Header><p><s:Count runat="server" textNode="Search/Count" /></p><ol></Header>
   <Item><li><s:RpLink runat="server"><s:Item runat="server" fields=".title" /></s:RpLink></li></Item>
   <Footer></ol></Footer>
-  <NoContent><p><s:Count runat="server" textNode="Search/Count" /></p></NoContent>
+  <NoContent><p><s:Count runat="server" /></p></NoContent>
 </s:SimpleSearchRepeater>
 <JPC:Pager runat="server" forRepeater="results" itemsCount="5" template="~/controls/pager.ascx" />
 </JPC:Content>

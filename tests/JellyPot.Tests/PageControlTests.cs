@@ -125,7 +125,7 @@ namespace JellyPot.Tests
 			Assert.Contains("<li><a href=\"/news.aspx\">Zprávy</a></li>", html);
 			Assert.Contains("<a target=\"_blank\" href=\"http://www.example.com\">http://www.example.com</a>", html);
 			Assert.Contains("<a href=\"mailto:info@example.com\">info@example.com</a>", html);
-			Assert.Matches("<a href=\"/admin/fileGet.aspx\\?f=\\w+\"><img src=\"[^\"]*/default.gif\"[^>]*/>Leták</a>", html);
+			Assert.Matches("<a href=\"/admin/fileGet.aspx\\?f=\\w+\"><img src=\"/admin/AppLibs/fileIcons/fileIcons16/\\w+\\.\\w+\"[^>]*/>Leták</a>", html);
 			Assert.Contains("<a href=\"/page.aspx?r=" + Sid("pages", 0) + "\">O nás</a>", html);
 			Assert.Contains("<form method=\"get\" action=\"/search.aspx\">", html);
 			Assert.Contains("<iframe height=\"200\" src=\"/news.aspx\" width=\"300\"></iframe>", html);
@@ -222,7 +222,7 @@ namespace JellyPot.Tests
 		}
 
 		[Theory]
-		[InlineData("search.aspx", "<p>Na dotaz „xyz“ nebyl nalezen žádný záznam.</p>")]
+		[InlineData("search.aspx", "<p>Na dotaz \"<span class=\"searchPhrase\">xyz</span>\" nebyl nalezen <span class=\"searchCount\">žádný</span> záznam.</p>")]
 		[InlineData("en/search.aspx", "<p>There was found <span class=\"searchCount\">no result</span> for \"<span class=\"searchPhrase\">xyz</span>\".</p>")]
 		public void U8_Search_NothingFound(string page, string text)
 		{
