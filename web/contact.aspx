@@ -2,7 +2,7 @@
 <JPC:Master runat="server" href="/masters/main.ascx" />
 <JPC:Content runat="server" forRegion="content">
 <form runat="server" id="form">
-<f:EmailForm runat="server" id="contact" mode="SendEmail" emailTemplate="Forms/Contact" targetCollection="messages">
+<f:EmailForm runat="server" id="contactForm" mode="SendEmail" emailTemplate="Forms/Contact" targetCollection="messages">
   <Form>
     <f:ErrMsgs runat="server" tag="ul" class="errs" itemFormat="<li>{msg}</li>" />
     <label><JPC:Text runat="server" textNode="Contact/Name" /> <f:Input runat="server" id="name" targetField="name" validateAs="NotEmpty" errText="Contact/Errors/Name" /></label>

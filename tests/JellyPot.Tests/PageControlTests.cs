@@ -333,8 +333,8 @@ namespace JellyPot.Tests
 				Site(d => Runtime(d, port, captcha.Url));
 				string got = Cms.Page("contact.aspx");
 				Assert.Contains("<div class=\"g-recaptcha\" data-sitekey=\"test-site-key\" data-size=\"invisible\"", got.Replace(Regex.Match(got, "data-callback=\"\\w+\" ").Value, ""));
-				Assert.Contains("<input type=\"button\" name=\"contact\" onclick=\"BetJs.Jelly.GReCaptcha.Chalenge('contact');\" value=\"Odeslat\" />", got);
-				string html = Post("contact.aspx", "", got, "name=Jana&email=jana%40example.com&message=Dobr%C3%BD+den&contact=good");
+				Assert.Contains("<input type=\"button\" name=\"contactForm\" onclick=\"BetJs.Jelly.GReCaptcha.Chalenge('contactForm');\" value=\"Odeslat\" />", got);
+				string html = Post("contact.aspx", "", got, "name=Jana&email=jana%40example.com&message=Dobr%C3%BD+den&contactForm=good");
 				Assert.Contains("<p class=\"sent\">Děkujeme, zpráva byla odeslána.</p>", html);
 				string mail = smtp.WaitFor("END MESSAGE");
 				Assert.Contains("From: \"JellyPot\" <web@localhost.localdomain>\nTo: info@localhost.localdomain\n", mail);
@@ -347,9 +347,9 @@ namespace JellyPot.Tests
 		}
 
 		[Theory]
-		[InlineData("name=&email=jana%40example.com&message=Ahoj&contact=good", "<li>Vyplňte jméno.</li>")]
-		[InlineData("name=Jana&email=jana%40&message=Ahoj&contact=good", "<li>Vyplňte platný e-mail.</li>")]
-		[InlineData("name=Jana&email=jana%40example.com&message=Ahoj&contact=bad", "<li>Ověření reCAPTCHA selhalo.</li>")]
+		[InlineData("name=&email=jana%40example.com&message=Ahoj&contactForm=good", "<li>Vyplňte jméno.</li>")]
+		[InlineData("name=Jana&email=jana%40&message=Ahoj&contactForm=good", "<li>Vyplňte platný e-mail.</li>")]
+		[InlineData("name=Jana&email=jana%40example.com&message=Ahoj&contactForm=bad", "<li>Ověření reCAPTCHA selhalo.</li>")]
 		public void U12_ContactForm_RejectsBadInput(string fields, string error)
 		{
 			using (Captcha captcha = new Captcha())
