@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -7,8 +8,13 @@ using Xunit;
 
 namespace JellyPot.Tests
 {
-	public class ExchangeTests
+	public class ExchangeTests : IDisposable
 	{
+		public void Dispose()
+		{
+			Cms.Stop();
+		}
+
 		static readonly Language Cs = Language.Get("cs"), En = Language.Get("en");
 
 		/// <summary>

@@ -90,8 +90,13 @@ namespace JellyPot.Tests
 		}
 	}
 
-	public class MediaTests
+	public class MediaTests : IDisposable
 	{
+		public void Dispose()
+		{
+			Cms.Stop();
+		}
+
 		static bool IsRed(Color c) => c.R > 200 && c.G < 60 && c.B < 60;
 		static bool IsWhite(Color c) => c.R > 240 && c.G > 240 && c.B > 240;
 

@@ -18,8 +18,13 @@ namespace JellyPot.Tests
 	/// <summary>
 	/// The sample site of web/ (pages, masters, controls) built from its markup over data filled through the program's API.
 	/// </summary>
-	public class PageControlTests
+	public class PageControlTests : IDisposable
 	{
+		public void Dispose()
+		{
+			Cms.Stop();
+		}
+
 		static readonly Language Cs = new Language("cs");
 
 		static void Site(Action<string> edit = null)
