@@ -402,6 +402,20 @@ namespace JellyPot.Tests
 		}
 
 		[Fact]
+		public void ErrTest_MailTest_GoesToTheLogMailServersPort()
+		{
+			int port = Smtp.FreePort();
+			Start(r => r.Replace("</Settings>", "<Exceptions><LogMail smtp=\"127.0.0.1\" port=\"" + port + "\" from=\"web@example.com\" to=\"admin@example.com\" /></Exceptions></Settings>"));
+			string admin = User("admin", Rights.All);
+			string about = Cms.Page("admin/errTest.aspx", "", null, admin);
+			using (Smtp smtp = new Smtp(port))
+			{
+				Assert.Contains("E-mail byl odeslán.", Post("admin/errTest.aspx", "", about, admin, "ed=e-0", "btMail=x"));
+				smtp.WaitFor("admin@example.com");
+			}
+		}
+
+		[Fact]
 		public void D10_AdminTools_ChecksTextsResavesAndClearsCache()
 		{
 			Start();

@@ -368,6 +368,8 @@ namespace JellyPot.Tests
 			Assert.Equal(new DateTime(2026, 12, 14), t.dateTo);
 			Assert.True(t.IsTyden);
 			Assert.Equal(new DateTime(2026, 12, 21), t.CopyAndMove(2).dateFrom);
+			Obdobi q = Obdobi.GetCtvrtleti(new DateTime(2024, 5, 15));
+			Assert.Equal(new[] { new DateTime(2024, 4, 1), new DateTime(2024, 7, 1) }, new[] { q.dateFrom, q.dateTo });
 			Where w = new Where(GroupType.And);
 			w.AddObdobi("d", t);
 			Assert.Equal("(d >= '20261207' AND d < '20261214')", w.Get());

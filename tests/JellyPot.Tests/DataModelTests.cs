@@ -199,6 +199,7 @@ namespace JellyPot.Tests
 			Add("menu", Cs, m1, "title", "M12");
 			int m111 = Add("menu", Cs, m11, "title", "M111");
 			Fresh();
+			Assert.Equal("M11", Val("menu(" + S(m111) + ").treeParent.title")); // before the tree is read
 			Collection tree = Collection.GetTree(Cs, "menu");
 			Assert.Equal("M1,M11,M111,M12,M2", Titles(tree));
 			Assert.Equal("0,1,2,1,0", Titles(tree, "treeLevel"));
@@ -206,7 +207,6 @@ namespace JellyPot.Tests
 			Assert.Equal("M2", Titles(tree.GetTreeRange(1, 1)));
 			Assert.Equal("M1,M11,M12,M2", Titles(tree.GetTreeExpanded(m1)));
 			Assert.Equal("M11,M111", Titles(tree.GetTreeSubset(m11)));
-			Assert.Equal("M11", Val("menu(" + S(m111) + ").treeParent.title"));
 			tree.SortTree(Cs, Order.Get("title desc"));
 			Assert.Equal("M2,M1,M12,M11,M111", Titles(tree));
 			Collection.Get(Cs, "menu").Delete(m1);
@@ -383,6 +383,8 @@ namespace JellyPot.Tests
 			Assert.True(UserInfo.Get(adam).HaveEditRights(price));
 			Assert.Equal("111100", Can(UserInfo.Get(adam)));
 			Assert.Equal("111110", Can(UserInfo.Get(root)));
+			Assert.True(LoginUtils.Login("root", "x"));
+			string rootCookie = HttpContext.Current.Response.Cookies["jellyAuth"].Value;
 			UserDbUtils.EditPwd(eva, "nove");
 			UserDbUtils.DeleteUser(adam);
 			UserDbUtils.EditUser(root, "root", UserAccess.Blocked, MakeRights(false, false, false), new[] { "vip" });
@@ -394,6 +396,9 @@ namespace JellyPot.Tests
 			Assert.NotEqual(DateTime.MinValue, UserInfo.Get(eva).timeLastLoginA);
 			Assert.Equal(DateTime.MinValue, UserInfo.Get(eva).timeLastLoginB);
 			Assert.Null(UserInfo.Get(adam));
+			Assert.False(LoginUtils.Login("root", "x")); // blocked: neither a login nor an earlier cookie lets in
+			Cms.Request("default.aspx", "", null, "Cookie: jellyAuth=" + rootCookie);
+			Assert.True(Glob.User.isAnonymous);
 			Assert.True(LoginUtils.Login("eva", "nove"));
 		}
 

@@ -96,6 +96,37 @@ namespace JellyPot.Tests
 			Assert.True(File.Exists(ImgInfo.Get(Variable.Get("home").GetField("photo").Value(Language.Empty).ToInt(), "big").fullLocalName));
 		}
 
+		[Fact]
+		public void DryRun22_ChecksReferencesAndTreeParentsOfItemsItDoesNotSave()
+		{
+			Cms.Start();
+			Cms.Request();
+			Collection authors = Collection.Get(Language.Empty, "authors"), news = Collection.Get(Language.Empty, "news"), menu = Collection.Get(Cs, "menu");
+			Variable a = authors.GetEmptyVariable(Language.Empty);
+			a.SetFieldValue(Language.Empty, "name", "Karel");
+			string author = VarIdUtils.CodeInt(authors.Add(a, 0));
+			Variable n = news.GetEmptyVariable(Language.Empty);
+			n.SetFieldValue(Language.Empty, "author", author);
+			n.SetFieldValue(Language.Empty, "related", author);
+			news.Add(n, 0);
+			Variable m = menu.GetEmptyVariable(Cs);
+			string top = VarIdUtils.CodeInt(menu.Add(m, 0));
+			menu.Add(menu.GetEmptyVariable(Cs), VarIdUtils.DecodeInt(top));
+			XmlDocument x = ExportUtils.XmlExport22();
+			XmlTestImporter20 test = new XmlTestImporter20(ExiVersion.Ver22);
+			test.Import(x);
+			Assert.Equal(new string[0], test.errs.errMsgs);
+
+			x.SelectSingleNode("//Collection[@name='authors']/Items").RemoveAll();
+			x.SelectSingleNode("//Collection[@name='menu']/Items/Variable[@id='" + top + "']").Attributes["id"].Value = "zzzzzz";
+			test = new XmlTestImporter20(ExiVersion.Ver22);
+			test.Import(x);
+			Assert.Equal(new[] {
+				"Promenna id=-1 v referenci v poli author odkazuje na neexistujici promennou " + author + ".",
+				"Promenna id=-1 v refkolekci v poli related odkazuje na neexistujici promennou " + author + ".",
+				"Promenna id=-1 odkazuje v atributu parent na neexistujici promennou " + top + "." }, test.errs.errMsgs);
+		}
+
 		const string File11 = @"<WebInContent app=""WebIn"" exportVersion=""1.1"">
   <Variable name=""home"" id=""7"" typeName=""Page"" created=""1.2.2010 10:00:00"">
     <Field name=""title"" type=""SimpleText""><cs>Domů</cs><en>Home</en></Field>

@@ -232,6 +232,12 @@ namespace JellyPot.Tests
 			File.WriteAllText(Path.Combine(dir, "data_0001.txt"), "");
 			Assert.Equal("data_0002.txt", FileUtils.UniqueFileName(dir, "data.txt", 0, 4));
 			Assert.Equal("nova.txt", FileUtils.UniqueFileName(dir, "nova.txt", 0, 4));
+			Directory.CreateDirectory(Path.Combine(dir, "data"));
+			Assert.Equal("data_01", FileUtils.UniqueDirectoryName(dir, "data", 0, 2));
+			Assert.Equal("data_0002", FileUtils.UniqueDirectoryAndFileName(dir, "data", ".txt", 0, 4));
+			File.WriteAllText(Path.Combine(dir, "log_000009.txt"), "");
+			File.WriteAllText(Path.Combine(dir, "log_000010.txt"), "");
+			Assert.Equal("log_000010.txt", FileUtils.GetLastNumberedFile(dir + "/log_*.txt"));
 
 			File.WriteAllText(Path.Combine(dir, "u.txt"), "Žluťoučký", new UTF8Encoding(false));
 			Assert.Equal(FileUtils.FileEncoding.Utf8, FileUtils.DetectEncoding(Path.Combine(dir, "u.txt")));

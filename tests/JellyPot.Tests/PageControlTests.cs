@@ -165,6 +165,14 @@ namespace JellyPot.Tests
 		}
 
 		[Fact]
+		public void U4_RepeaterOrder_DoesNotLeakIntoTheCollectionsDefaultOrder()
+		{
+			Site(d => File.WriteAllText(Path.Combine(d, "byViews.aspx"), "<%@ Page Language=\"C#\" %><JPC:Repeater runat=\"server\" source=\"news\" order=\"views\"><Item><JPC:Item runat=\"server\" field=\".title\" />;</Item></JPC:Repeater>"));
+			Assert.StartsWith("Zpráva 1;Zpráva 2;", Cms.Page("byViews.aspx"));
+			Assert.Contains("<ul class=\"news\"><li><a href=\"/article.aspx?r=" + Sid("news", 0) + "\">Zpráva 12</a>", Cms.Page("news.aspx"));
+		}
+
+		[Fact]
 		public void U4_Pager_PageOutOfRange_ShowsTheLastPage()
 		{
 			Site();

@@ -471,7 +471,7 @@ namespace Bet.AppBase
         {
             Obdobi obd = new Obdobi();
             obd.jednotka = Jednotka.Ctvrtleti;
-            obd._from = DateUtils.MoveToStartOfMonth(baseDate.Date);
+            obd._from = DateUtils.MoveToStartOfQuarter(baseDate.Date);
             obd._to = obd._from.AddMonths(3);
             obd.omezeni = ZpusobOmezeni.Omezene;
 

@@ -73,9 +73,6 @@ namespace Bet.JellyPot
 
         protected void ZapisParent(int newVarId, string oldParentSId)
         {
-            if (newVarId == -1) {
-                throw new ArgumentException("Hodnota -1 není platné ID proměnné.", "newVarId");
-            }
             var zp = new ZpozdenyZapis();
             zp.zapisType = ZpozdenyZapis.ZapisType.TreeParent;
             zp.variableID = newVarId;
@@ -87,10 +84,6 @@ namespace Bet.JellyPot
 
         protected void ZapisReferenci(int varId, string fieldName, string refId)
         {
-            if (varId == -1) {
-                throw new ArgumentException("Hodnota -1 není platné ID proměnné.", "newVarId");
-            }
-
             var zp = new ZpozdenyZapis();
             zp.zapisType = ZpozdenyZapis.ZapisType.Reference;
             zp.variableID = varId;
@@ -102,10 +95,6 @@ namespace Bet.JellyPot
 
         protected void ZapisRefCollection(int newVarId, string fieldName, string[] oldRefId)
         {
-            if (newVarId == -1) {
-                throw new ArgumentException("Hodnota -1 není platné ID proměnné.", "newVarId");
-            }
-
             var zp = new ZpozdenyZapis();
             zp.zapisType = ZpozdenyZapis.ZapisType.ReferenceCol;
             zp.variableID = newVarId;
@@ -334,6 +323,9 @@ namespace Bet.JellyPot
             }
 
             Variable v = col.GetEmptyVariable(lang);
+            if (x.HasAttribute("parentId")) {
+                ZapisParent(v.id, XmlUtils.Attribute(x, "parentId"));
+            }
 
             if (col.colType.langDepend == LangDepend.Items && lang == Language.Empty) {
                 _errs.Add(ErrType.Data, "Proměnná *{0}* kolekce *{1}* je jazykově závislá, ale v chybí informace, k jakému jazyku patří!",

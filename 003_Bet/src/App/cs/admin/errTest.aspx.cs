@@ -224,10 +224,7 @@ namespace Bet.JellyPot.Admin {
 			mail.to = to;
 
 			try {
-				SmtpServerDefinition smtpSetting = new SmtpServerDefinition();
-				smtpSetting.smtp = XmlUtils.Attribute(eMail, "smtp");
-				smtpSetting.userName = XmlUtils.Attribute(eMail, "userName");
-				smtpSetting.pwd = XmlUtils.Attribute(eMail, "pwd");
+				SmtpServerDefinition smtpSetting = new SmtpServerDefinition(eMail);
 				smtpSetting.Send(mail);
 			}
 			catch (System.Exception ex) {

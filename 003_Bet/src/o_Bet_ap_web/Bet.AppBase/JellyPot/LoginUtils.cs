@@ -99,7 +99,7 @@ namespace Bet.JellyPot
                 {
                     uInfo = UserInfo.Get(userID);
                 }
-                if (uInfo == null)
+                if (uInfo == null || uInfo.access != UserAccess.Allowed)
                 {
                     uInfo = UserInfo.Anonymous;
                 }

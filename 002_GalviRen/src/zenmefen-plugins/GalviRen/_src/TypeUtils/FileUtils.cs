@@ -272,7 +272,7 @@ namespace GalviRen {
 		}
 		public static string UniqueDirectoryName(string path, string dirName, int maxDelka, int numDelka) {
 			NameExistsDelegate dlgExists;
-			dlgExists = delegate(string dName) { return Directory.Exists(string.Format("{0}\\{1}", path, dName)); };
+			dlgExists = delegate(string dName) { return Directory.Exists(string.Format("{0}/{1}", path, dName)); };
 			return UniqueName(dirName, maxDelka, numDelka, dlgExists);
 		}
 		/// <summary>
@@ -282,8 +282,8 @@ namespace GalviRen {
 		public static string UniqueDirectoryAndFileName(string path, string fileNameWE, string ext, int maxDelka, int numDelka) {
 			NameExistsDelegate dlgExists;
 			dlgExists = delegate(string name) {
-				string dirName = string.Format("{0}\\{1}", path, name);
-				string fileName = string.Format("{0}\\{1}{2}", path, name, ext);
+				string dirName = string.Format("{0}/{1}", path, name);
+				string fileName = string.Format("{0}/{1}{2}", path, name, ext);
 				return Directory.Exists(dirName) || File.Exists(fileName);
 			};
 			return UniqueName(fileNameWE, maxDelka, numDelka, dlgExists);
@@ -291,7 +291,7 @@ namespace GalviRen {
 		#endregion
 
 		public static string GetLastNumberedFile(string fullFileName) {
-			string path = PathUtils.GetDirectoryName(fullFileName);
+			string path = Path.GetDirectoryName(fullFileName);
 			string filePattern = Path.GetFileName(fullFileName);
 			string lastFileName = null;
 			int lastFileNumber = 0;

@@ -315,7 +315,7 @@ namespace Bet.JellyPot
 		{
 			if (v.parentColName == "") { return null; } // proměnné s neznámým rodičem nemají rodiče
 			Collection col = Collection.GetTree(Language.Empty, v.parentColName);
-			Variable result = col.GetById(v.treeInfo.parentId);
+			Variable result = col.GetById(col.treeInfo(v.id).parentId);
 			return result;
 		}		
 	}

@@ -41,6 +41,7 @@ namespace Bet.JellyPot.UI
           col = col.ApplySecurityPC(lang, itemsVisibleFor, itemsHiddenFor);
         }
 
+        col = col.GetRangePC(0, col.Count); // třídí se kopie: kolekci sdílí datová cache
         col.SortPC(LangControlUtils.GetLangForControl(this), _order);
         col = ApplyPager(col, count);
       }

@@ -52,7 +52,8 @@ public class UserDbUtils
         {
 
             if (Strings.Compare(login, XmlUtils.Attribute(node, "login"), Case.Insenzitive)
-                && XmlUtils.Attribute(node, "pwd").Equals(Crypto.HashBase64(pwd + hs)))
+                && XmlUtils.Attribute(node, "pwd").Equals(Crypto.HashBase64(pwd + hs))
+                && Conv.ToEnum<UserAccess>(node, "access", UserAccess.Denied) == UserAccess.Allowed)
             {
 
                 int userID = Conv.ToInt( XmlUtils.Attribute(node, "userID"), -1);
