@@ -1,5 +1,6 @@
 <%@ Page Language="C#" %>
 <JPC:ExcelExport runat="server" fileName="news.xls">
+<ab:ExcelStyle runat="server" />
 <body>
 <table>
   <tr><th>Title</th><th>Date</th><th>Views</th></tr>

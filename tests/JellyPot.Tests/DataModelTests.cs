@@ -499,8 +499,6 @@ namespace JellyPot.Tests
 		{
 			Start(dir =>
 			{
-				Directory.CreateDirectory(Path.Combine(dir, "admin", "Misc"));
-				File.WriteAllText(Path.Combine(dir, "admin", "Misc", "robots.config"), "<Robots><Robot>Googlebot/2.1</Robot></Robots>");
 				string pm = Path.Combine(dir, "pagemap.config");
 				File.WriteAllText(pm, File.ReadAllText(pm).Replace("<Language lang=\"en\">",
 					"<Language lang=\"en\"><Page href=\"/en/news.aspx\" slug=\"latest\" />"));
@@ -511,8 +509,8 @@ namespace JellyPot.Tests
 			Assert.Contains("<barAposition>333</barAposition>", DataFile("xmlUsers"));
 			Assert.Equal(333, UserPrefs.ForUser(0).mainAdmin.barAposition);
 
-			Cms.Request("default.aspx", "", null, "User-Agent: Googlebot/2.1");
-			Assert.True(RobotUtils.IsRobot());
+			Cms.Request("default.aspx", "", null, "User-Agent: Mozilla/5.0 (compatible; Yahoo! Slurp; http://help.yahoo.com/help/us/ysearch/slurp)", "Referer: http://a.cz/");
+			Assert.True(RobotUtils.IsRobot()); // listed in admin/Misc/robots.config
 			Cms.Request("default.aspx", "", null, "User-Agent: SomeBot/1");
 			Assert.True(RobotUtils.IsRobot());
 			Cms.Request("default.aspx", "", null, "User-Agent: SomeBot/1", "Referer: http://a.cz/");

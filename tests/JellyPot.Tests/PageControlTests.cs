@@ -122,6 +122,17 @@ namespace JellyPot.Tests
 		}
 
 		[Fact]
+		public void SiteCulture_APriceShownInCzechIsReadBack()
+		{
+			Site(d => File.WriteAllText(Path.Combine(d, "price.aspx"), "<%@ Page Language=\"C#\" %><script runat=\"server\">protected void Page_Load(object s, EventArgs e) { if (!IsPostBack) ce.Value = 1234.5m; }</script>"
+				+ "<form runat=\"server\"><ab:Cena ID=\"ce\" runat=\"server\" /><p><%= IsPostBack && ce.isValid && ce.Value == 1234.5m %></p></form>"));
+			string html = Cms.Page("price.aspx");
+			string shown = Regex.Match(html, "name=\"ce\" value=\"([^\"]*)\"").Groups[1].Value;
+			Assert.Equal("1\u00a0234,50", shown);
+			Assert.Contains("<p>True</p>", Post("price.aspx", "", html, "ce=" + Uri.EscapeDataString(shown)));
+		}
+
+		[Fact]
 		public void U2_Home_LinksFromHrefsAndFields()
 		{
 			Site();
@@ -413,6 +424,16 @@ namespace JellyPot.Tests
 			Assert.Contains("<html xmlns=\"http://www.w3.org/1999/xhtml\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\">", xls);
 			Assert.Contains("<tr><td>Zpráva 12</td><td x:num=\"45352\" style=\"mso-number-format:'Short Date'\">1.3.2024</td><td x:num=\"120\" style=\"mso-number-format:Standard\">120</td></tr>", xls);
 			Assert.Equal(12, Regex.Matches(xls, "<tr><td>").Count);
+			Assert.Contains(".right { text-align: right; }", xls);
+
+			XmlDocument book = new XmlDocument();
+			book.LoadXml(Cms.Page("exportWorkbook.aspx"));
+			XmlNamespaceManager ns = new XmlNamespaceManager(book.NameTable);
+			ns.AddNamespace("ss", "urn:schemas-microsoft-com:office:spreadsheet");
+			Assert.Equal("Zpráva 12|2024-03-01", string.Join("|", book.SelectNodes("//ss:Row[2]/ss:Cell[position() < 3]", ns).Cast<XmlNode>().Select(n => n.InnerText)));
+			string[] used = book.SelectNodes("//ss:Cell/@ss:StyleID", ns).Cast<XmlNode>().Select(n => n.Value).Distinct().ToArray();
+			Assert.Equal(new[] { "text", "datum2", "descislo0" }, used);
+			Assert.Empty(used.Except(book.SelectNodes("/ss:Workbook/ss:Styles/ss:Style/@ss:ID", ns).Cast<XmlNode>().Select(n => n.Value)));
 		}
 
 		[Fact]

@@ -755,7 +755,7 @@ namespace JellyPot.Tests
 		public void R18_R19_MissingStyleFilesNamedInTheError()
 		{
 			Assert.Contains("(control ExcelStyle, atribut href)", Fails(p => Add(p, new ExcelStyle { href = "/none.css" })).Message);
-			Assert.IsType<ControlAttributeException>(Fails(p => Add(p, new Ex.Style())));
+			Assert.IsType<ControlAttributeException>(Fails(p => Add(p, new Ex.Style { href = "/none.xml" })));
 		}
 
 		class YesNo : ITextsFactory

@@ -200,8 +200,6 @@ namespace JellyPot.Tests
 					rt = Regex.Replace(rt, "mode=\"\\w+\"", "mode=\"release\"").Replace("</Settings>", "<Exceptions>" + logs
 						+ "<LogFile path='" + d + "/default.log' /><LogMail for='errs,crawlers' smtp='127.0.0.1' port='" + port + "' from='web@test.cz' to='admin@test.cz' /></Exceptions></Settings>");
 					File.WriteAllText(d + "/runtime.config", rt);
-					Directory.CreateDirectory(d + "/admin/Misc");
-					File.WriteAllText(d + "/admin/Misc/robots.config", "<Robots><Robot>Googlebot/2.1</Robot></Robots>");
 					File.WriteAllText(d + "/c.aspx", "<%@ Page Language=\"C#\" %><JPC:Container runat=\"server\" expect=\"news\">x</JPC:Container>");
 				});
 				Variable a = Add("authors", "name", "Jana", null);
