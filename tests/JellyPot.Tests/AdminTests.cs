@@ -240,6 +240,21 @@ namespace JellyPot.Tests
 		}
 
 		[Fact]
+		public void D3_CustomField_TheSitesControlShowsValidatesAndSaves()
+		{
+			Cms.Start();
+			string admin = User("admin", Rights.All);
+			string form = Cms.Page("admin/main.aspx", "a=news", null, admin);
+			Assert.Contains("<label>Kód zprávy</label>", form);
+			Assert.Contains("Kód smí obsahovat jen", Post("admin/main.aspx", "a=news", form, admin, "title=Nová", "code=A 1", "hButtonAction=1"));
+			Assert.DoesNotContain("Nová", Store);
+			Assert.Contains("Uloženo.", Post("admin/main.aspx", "a=news", form, admin, "title=Nová", "code=A-1", "hButtonAction=1"));
+			Assert.Contains("<Field name=\"code\" type=\"IdString\">A-1</Field>", Store);
+			string id = VarIdUtils.CodeInt(Collection.Get(Language.Get("cs"), "news").itemsIds[0]);
+			Assert.Contains("name=\"code\" value=\"A-1\"", Cms.Page("admin/main.aspx", "v=news(" + id + ")", null, admin));
+		}
+
+		[Fact]
 		public void VariableForm_InvalidInput_KeepsTheFormWithItsErrors()
 		{
 			Start();
@@ -340,6 +355,8 @@ namespace JellyPot.Tests
 			string dialog = Cms.Page("admin/fileLoad.aspx", "t=home&f=doc&i=" + fileId, null, admin);
 			Assert.Contains("<strong>zprava.txt</strong><span>10 B</span>", dialog);
 			Assert.Contains("href=\"/admin/fileGet.aspx?i=" + fileId + "\"", dialog);
+			Assert.Equal("<img src=\"/admin/AppLibs/fileIcons/fileIcons128/pdf.png\" alt=\"\" height=\"128\" width=\"128\" />",
+				Cms.Page("admin/loadUtilsAjax.aspx", "action=fileIcon&fileName=dopis.pdf", null, admin));
 
 			string form = Cms.Page("admin/main.aspx", "v=home", null, admin);
 			Assert.Contains("zprava.txt", Post("admin/main.aspx", "v=home", form, admin, "title=Ahoj", "doc=" + fileId, "hButtonAction=2"));
@@ -517,27 +534,26 @@ namespace JellyPot.Tests
 		}
 
 		[Fact]
-		public void D16_Form02_SendsTheFormToThePartner()
+		public void D16_Form02_SendsTheFormAndThePartnerMail()
 		{
 			int port = Smtp.FreePort();
-			Start(r => r.Replace("</EmailForms>", "<EmailServer name=\"test\" smtp=\"127.0.0.1\" port=\"" + port + "\" from=\"web@example.com\" /></EmailForms>"));
-			Cms.Request();
+			Cms.Start(d => File.WriteAllText(Path.Combine(d, "runtime.config"), File.ReadAllText(Path.Combine(d, "runtime.config")).Replace("port=\"2525\"", "port=\"" + port + "\"")));
 			string att = Path.Combine(Cms.AppDir, "cv.txt");
 			File.WriteAllText(att, "Zivotopis");
 			EmailFormData data = new EmailFormData();
 			data.Add("name", "Jan");
-			data.Add("email", "jan@example.com");
-			data.Add("message", "Ahoj");
 			data.AddAtt("cv.txt", att);
 			using (Smtp smtp = new Smtp(port))
 			{
-				new Bet.JpTest.Form02Page().SendPartner(null, new EmailFormEventArgs { data = data });
-				string mail = smtp.WaitFor("END MESSAGE");
-				Assert.Contains("To: test2@mail.example", mail);
+				Assert.Contains("<p class=\"sent\">", Post("form02.aspx", "", Cms.Page("form02.aspx"), null, "name=Jan", "email=jan@example.com", "message=Ahoj", "partnerForm=Odeslat"));
+				string mail = smtp.WaitFor("To: test2@mail.example");
 				Assert.Contains("Subject: =?utf-8?Q?Zpr=C3=A1va=20z=20kontaktn=C3=ADho=20formul=C3=A1=C5=99e=20od=20Jan?=", mail);
 				Assert.Contains("Jm=C3=A9no: Jan", mail);
+				smtp.WaitFor("To: info@localhost.localdomain");
+				// the partner mail carries the form's attachments
+				new Bet.JpTest.Form02Page().SendPartner(null, new EmailFormEventArgs { data = data });
+				mail = smtp.WaitFor("Wml2b3RvcGlz");
 				Assert.Contains("content-disposition: attachment; filename=cv.txt", mail);
-				Assert.Contains("Wml2b3RvcGlz", mail);
 			}
 		}
 
