@@ -752,8 +752,11 @@ namespace JellyPot.Tests
 		}
 
 		[Fact]
-		public void R18_R19_MissingStyleFilesNamedInTheError()
+		public void R18_R19_StyleFiles_DefaultsReadMissingNamedInTheError()
 		{
+			string styles = Page(p => Add(p, new Ex.Style()));
+			Assert.Contains("<Styles>\n<!--", styles);
+			Assert.Contains("<Style ss:ID=\"descislo2\"><NumberFormat ss:Format=\"#,##0.00\" /></Style>", styles);
 			Assert.Contains("(control ExcelStyle, atribut href)", Fails(p => Add(p, new ExcelStyle { href = "/none.css" })).Message);
 			Assert.IsType<ControlAttributeException>(Fails(p => Add(p, new Ex.Style { href = "/none.xml" })));
 		}
