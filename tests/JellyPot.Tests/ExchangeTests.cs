@@ -109,9 +109,9 @@ namespace JellyPot.Tests
 			n.SetFieldValue(Language.Empty, "author", author);
 			n.SetFieldValue(Language.Empty, "related", author);
 			news.Add(n, 0);
-			Variable m = menu.GetEmptyVariable(Cs);
-			string top = VarIdUtils.CodeInt(menu.Add(m, 0));
-			menu.Add(menu.GetEmptyVariable(Cs), VarIdUtils.DecodeInt(top));
+			int topId = menu.Add(menu.GetEmptyVariable(Cs), 0);
+			menu.Add(menu.GetEmptyVariable(Cs), topId);
+			string top = VarIdUtils.CodeInt(topId);
 			XmlDocument x = ExportUtils.XmlExport22();
 			XmlTestImporter20 test = new XmlTestImporter20(ExiVersion.Ver22);
 			test.Import(x);
