@@ -318,6 +318,7 @@ namespace JellyPot.Tests
 			Assert.Equal("V lese a 5 km", "V lese a 5 km".FormatText());
 			Assert.Equal("V&nbsp;lese a&nbsp;doma", HtmlUtils.HtmlPredlozky("V lese a doma"));
 			Assert.Equal("dva domy", HtmlUtils.HtmlPredlozky("dva domy"));
+			Assert.Equal("S&nbsp;tebou i&nbsp;s&nbsp;ní i&nbsp;<a href=\"x\">", HtmlUtils.HtmlPredlozky("S tebou i s ní i <a href=\"x\">"));
 		}
 
 		[Fact]
@@ -675,6 +676,10 @@ namespace JellyPot.Tests
 			Assert.Equal("SELECT * FROM t WHERE id = 5 AND x = 7 AND d >= '20200102' AND n IN (1, 2) AND f = null AND z = N'a''b' AND k = null"
 				+ " AND m = N'<ROOT><ID id=\"&lt;1&gt;\" /></ROOT>'", q.FullSQLquery);
 			Assert.StartsWith("SELECT * FROM t WHERE id = @id", q.SQLquery);
+			Bet.Database.DbQuery u = "UPDATE u SET email = @email, jmeno = @jmeno";
+			u["email"] = "pavel@jmeno.cz";
+			u["jmeno"] = "Pavel";
+			Assert.Equal("UPDATE u SET email = N'pavel@jmeno.cz', jmeno = N'Pavel'", u.FullSQLquery);
 			q["id"].Value = new object();
 			Assert.Throws<Exception>(() => q.FullSQLquery);
 		}
@@ -690,6 +695,7 @@ namespace JellyPot.Tests
 			Assert.Equal("'99991231 23:59:59'", Bet.Database.Db.QDate(DateTime.MaxValue));
 			Assert.Equal("'17530101'", Bet.Database.Db.QDate(new DateTime(1000, 1, 1)));
 			Assert.Equal("Null", Bet.Database.Db.QDate(DateTime.MinValue, Bet.Database.Db.WithNull));
+			Assert.Equal("'17530101'", Bet.Database.Db.QDate(DateTime.MinValue, Bet.Database.Db.WithoutNull));
 			Assert.Equal("Null", Bet.Database.Db.QDate(new DateTime(1900, 1, 1), new DateTime(1900, 1, 1)));
 			Assert.Equal("99991231 23:59:59", Bet.Database.Db.QXmlDate(DateTime.MaxValue));
 			Assert.Equal("(N'a', N'b''')", Bet.Database.Db.QArray(new[] { "a", "b'" }));

@@ -268,5 +268,22 @@ namespace JellyPot.Tests
 			Assert.True(File.Exists(Path.Combine(Cms.AppDir, "upItems/trash/def/Sirotek_big.jpg")));
 			Assert.True(File.Exists(thumb));
 		}
+
+		[Fact]
+		public void C15_PlacedSizeRepairedFromASmallerCanvasCopy()
+		{
+			MediaSite.Start(d => File.WriteAllText(Path.Combine(d, "site.config"), File.ReadAllText(Path.Combine(d, "site.config"))
+				.Replace("name=\"thumb\" width=\"50\" height=\"50\"", "name=\"side\" width=\"max 300\" height=\"max 300\"")
+				.Replace("name=\"big\" width=\"120\" height=\"120\"", "name=\"card\" width=\"200\" height=\"200\"")));
+			int img = ImgDiscUtils.SaveImg("home", "photo", MediaSite.Picture("w.jpg", 500, 200, ImageFormat.Jpeg), "W.jpg", "");
+			Variable v = Variable.Get("home");
+			v.SetFieldValue(Language.Empty, "photo", img.ToString());
+			v.Save();
+			File.Delete(ImgInfo.Get(img, "card").fullLocalName);
+
+			Assert.True(ImgCheckUtils.RepairAll());
+			using (Bitmap b = new Bitmap(ImgInfo.Get(img, "card").fullLocalName))
+				Assert.Equal(new Size(200, 200), b.Size);
+		}
 	}
 }

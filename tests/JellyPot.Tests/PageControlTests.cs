@@ -387,6 +387,16 @@ namespace JellyPot.Tests
 		}
 
 		[Fact]
+		public void U12_FileJQ_BadMaxSizeNamesItsAttribute()
+		{
+			Site(d => File.WriteAllText(Path.Combine(d, "upload.aspx"), "<%@ Page Language=\"C#\" %><form runat=\"server\" method=\"post\">"
+				+ "<f:EmailForm runat=\"server\" id=\"upForm\" mode=\"CollectionOnly\" targetCollection=\"news\"><Form>"
+				+ "<f:FileJQ runat=\"server\" id=\"doc\" targetField=\"doc\" maxSize=\"100000\" /></Form></f:EmailForm></form>"));
+			Bet.WebUtils.ConfigException e = Assert.IsType<Bet.WebUtils.ConfigException>(Assert.ThrowsAny<HttpException>(() => Cms.Page("upload.aspx")).GetBaseException());
+			Assert.Equal(new[] { "Control *FileJQ*, nesrozumitelná hodnota v atributu *maxSize*." }, e.errors);
+		}
+
+		[Fact]
 		public void U13_Master_ContentPlacedIntoItsRegion()
 		{
 			Site(d => File.WriteAllText(Path.Combine(d, "nomaster.aspx"),

@@ -277,12 +277,14 @@ namespace JellyPot.Tests
 			}, "i2=post");
 			Assert.Equal(("vs", "post", "vs", 3, "vs", true), (i.Value, i2.Value, h.Value, hi.Value, ta.Value, ch.Value));
 			Assert.Equal((new DateTime(2024, 2, 1), new TimeSpan(7, 30, 0), 90), (d.Value, c.Value, db.Value));
+			Assert.Contains("name=\"ro\" value=\"jen cist\"", Page(p => Add(p, new Input { ID = "ro", Readonly = true, Value = "jen cist" })));
 		}
 
 		[Fact]
 		public void R6_CzechInputs_PostBackDatesTimesPricesAndDurations()
 		{
 			Datum d = null; DatumN dn = null; Cas c = null; Cena ce = null; Doba db = null;
+			var empty = (true, true, true);
 			var html = PostBack(f =>
 			{
 				d = Add(f, new Datum { ID = "d" });
@@ -290,10 +292,12 @@ namespace JellyPot.Tests
 				c = Add(f, new Cas { ID = "c", nullable = Cas.NullableMode.True });
 				ce = Add(f, new Cena { ID = "ce", precision = 1 });
 				db = Add(f, new Doba { ID = "db", hourMode = true });
+				OnLoad(f, () => empty = (d.isEmpty, c.isEmpty, db.isEmpty));
 				Add(f, new JsTag());
 				Add(f, new Body());
 			}, "d=1.2.2024", "dn=", "c=7:30", "ce=1 234,56", "db=1:30");
 			Assert.Equal((new DateTime(2024, 2, 1), (DateTime?)null, new TimeSpan(7, 30, 0), 1234.56m, 90), (d.Value, dn.Value, c.Value, ce.Value, db.Value));
+			Assert.Equal((false, false, false), empty);
 			Assert.Contains("<input type=\"text\" name=\"dDen\" class=\"txDatumDen\" disabled=\"disabled\" value=\"čt\" />"
 				+ "<input type=\"text\" name=\"d\" value=\"1.2.2024\" class=\"txDatum jDatum\" />"
 				+ "<img src=\"/AppBase/img/calendar.gif\" width=\"16\" height=\"14\" onclick=\"BetJs.UI.Calendar.Show('d');\" alt=\"ikona kalendáře\" title=\"výběr data z kalendáře\" />", html);
@@ -579,11 +583,12 @@ namespace JellyPot.Tests
 				set.Controls.Add(new SortHead { field = "Name" });
 				set.Controls.Add(new SortHead { field = "Count", CssClass = "num" });
 				set.Controls.Add(new SortHeadOff { colSpan = 2 });
+				Add(set, new SortHeadOff()).Controls.Add(new LiteralControl("Pozn."));
 				OnLoad(f, () => { if (!f.Page.IsPostBack) set.order = Order.GetSimple("Count", OrderDirection.Desc); });
 				rp = Add(f, new SimpleSortRepeater { ID = "rp", DataSource = new int[0] });
 			}, "sh=Name", "sortrp=Count");
 			Assert.Contains("<input type=\"hidden\" name=\"sh\" /><th onclick=\"BetJs.Controls.Sort('sh','Name');\" class=\"sorder0asc\"></th>"
-				+ "<th class=\"num sorder1desc\" onclick=\"BetJs.Controls.Sort('sh','Count');\"></th><th colspan=\"2\"></th><input type=\"hidden\" name=\"sortrp\" />", html);
+				+ "<th class=\"num sorder1desc\" onclick=\"BetJs.Controls.Sort('sh','Count');\"></th><th colspan=\"2\"></th><th>Pozn.</th><input type=\"hidden\" name=\"sortrp\" />", html);
 			Assert.Equal(("Name", OrderDirection.Asc, "Count", OrderDirection.Desc), (set.order[0].fieldName, set.order[0].direction, set.order[1].fieldName, set.order[1].direction));
 			Assert.Equal(("Count", OrderDirection.Asc, 1), (rp.order[0].fieldName, rp.order[0].direction, rp.order.Count));
 			var o = SortHeadUtils.CalculateOrder(SortHeadUtils.CalculateOrder(set.order, "Name"), "Name");

@@ -168,7 +168,7 @@ namespace GalviRen
 
         private static Regex reDoubleSpaces = new Regex(@"(&nbsp;|\s)+", RegexOptions.Compiled);
 
-        private static Regex rePredlozky = new Regex(@"(?<predl>([^<]|^)\b[aikosuvz])\s+", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+        private static Regex rePredlozky = new Regex(@"(?<predl>(?<!<)\b[aikosuvz])\s+", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
         private static Regex reAmpPredlozka = new Regex(@"&amp;\s+", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 

@@ -377,7 +377,8 @@ namespace Bet.AppBase.UI
     protected override void OnInit(EventArgs e)
     {
       base.OnInit(e);
-      Value = Conv.ToStringN(Page.Request.Form[ID]) ;
+      if (Page.Request.Form[ID] != null)
+        Value = Conv.ToStringN(Page.Request.Form[ID]) ;
     }
     
     protected override void LoadViewState(object savedState)

@@ -18,6 +18,7 @@ namespace Bet.AppBase.UI
 		public SortHeadOff()
 		{
 			_defaultTag = "th";
+			tag = "th";
 		}
 
 		protected override void OnLoad(EventArgs e)

@@ -198,6 +198,7 @@ namespace Bet.Database
 
         public static string QDate(DateTime datum, WithNullOption withNull)
         {
+            if (withNull == WithNullOption.WithoutNull) { return QDate(datum); }
             return QDate(datum, DateTime.MinValue);
         }
 

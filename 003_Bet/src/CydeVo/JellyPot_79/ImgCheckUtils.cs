@@ -293,6 +293,7 @@ namespace Bet.JellyPot
                 this.imgInfo = ImgInfo.Get(this.imgID, this.sizeInfo.sizeName);
 
                 Size origSize = imgInfo != null ? imgInfo.size : new Size(0, 0);
+                Size placedSize = Size.Empty; // u umisteni (place) se z vetsiho obrazku bere jen obrazek uvnitr platna
                 if (this.biggest != null && sizeInfo != null)
                 {
                     ResizeCalculation resCalcu = CheckSize(origSize, biggest.size, this.sizeInfo);
@@ -300,14 +301,23 @@ namespace Bet.JellyPot
                     {
                         this.resultSize = resCalcu.size;
                     }
+                    ResizeCalculation fromBiggest = ImgUtils.CalculateSize(biggest.size, this.sizeInfo);
+                    if (fromBiggest.cropMode == CropMode.Place)
+                    {
+                        placedSize = new Size(fromBiggest.widthR, fromBiggest.heightR);
+                    }
                 }
 
                 if (this.resultSize.IsEmpty)
                 {
                     this.resultSize = origSize;
                 }
+                if (placedSize.IsEmpty)
+                {
+                    placedSize = this.resultSize;
+                }
 
-                this.existBigger = biggest != null && this.resultSize.Width <= biggest.width && this.resultSize.Height <= biggest.height;
+                this.existBigger = biggest != null && placedSize.Width <= biggest.width && placedSize.Height <= biggest.height;
             }
 
             protected ImgValidator(ImgInfo iInfo, PathInfo pInfo, string fErrName)

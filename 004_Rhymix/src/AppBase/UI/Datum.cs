@@ -68,7 +68,7 @@ namespace Bet.AppBase.UI {
         }
         public bool isEmpty {
             get {
-                return Strings.IsNullEmptyOrWhite(_valueText);
+                return Strings.IsNullEmptyOrWhite(ValueText);
             }
         }
 

@@ -206,18 +206,12 @@ namespace Bet.Database
         #region SqlQuery
         internal string SqlQuery(string dot)
         {
-            string ret = dot;
-            foreach(string pname in _params.Keys)
-            {
-                DbParam dbP = _params[pname];
-                if(dbP.Direction == DbParamDirection.Input)
-                {
-                    System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex("" + pname + @"\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    string sqlValue = dbP.SqlValue(false);
-                    ret = re.Replace(ret, m => sqlValue);
-                }
-            }
-            return ret;
+            // všechny parametry jedním průchodem, aby se nenahrazovalo uvnitř už vložených hodnot
+            List<string> names = _params.Keys.Where(pname => _params[pname].Direction == DbParamDirection.Input).ToList();
+            if (names.Count == 0)
+                return dot;
+            System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex("(" + string.Join("|", names) + @")\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return re.Replace(dot, m => _params[names.First(pname => string.Equals(pname, m.Value, StringComparison.OrdinalIgnoreCase))].SqlValue(false));
         }
         internal string SqlList()
         {

@@ -182,7 +182,7 @@ namespace Bet.JellyPot.UI.EmailForms {
 				try {
 					_maxSize = FileUtils.ParseFileSize(maxSize);
 				} catch (ArgumentException) {
-					errs.Add("Control *FileJQ*, nesrozumitelná hodnota v atributu *maxFileSize*.");
+					errs.Add("Control *FileJQ*, nesrozumitelná hodnota v atributu *maxSize*.");
 				}
 			}
 		}

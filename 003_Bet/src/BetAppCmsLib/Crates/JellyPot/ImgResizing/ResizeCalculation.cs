@@ -29,12 +29,12 @@ namespace Bet.JellyPot.ImgResizing
 		/// <summary>
 		/// Sirka vysledne zmeny.
 		/// </summary>
-		protected Int32 widthR { get; set; }
+		protected internal Int32 widthR { get; set; }
 
 		/// <summary>
 		/// Vyska vysledne zmeny.
 		/// </summary>
-		protected Int32 heightR { get; set; }
+		protected internal Int32 heightR { get; set; }
 
 		/// <summary>
 		/// Sirka puvodniho obrazku.
