@@ -92,6 +92,12 @@ namespace Bet.AppBase
 					}
 				}
 			}
+			catch (Exception)
+			{
+				r = false;
+				if (!dontThrowException)
+				{ throw; }
+			}
 			finally
 			{
 				m.DisposeAttachments();
