@@ -115,6 +115,7 @@ namespace GalviRen
 		public static string CreateExcelTabString(string[][] c)
 		{
 			string[] r = new string[c.Length];
+			c = c.Select(row => (string[])row.Clone()).ToArray();
 			for (int i = 0; i < c.Length; i++)
 			{
 				for (int j = 0; j < c[i].Length; j++)
