@@ -116,10 +116,12 @@ namespace GalviRen {
 			if (alB == null) throw new ArgumentNullException("alB");
 			if (alA.Length != alB.Length) return false;
 			// po strance alA
+			bool[] used = new bool[alB.Length];
 			foreach (string s1 in alA) {
 				bool found = false;
-				foreach (string s2 in alB) {
-					if (s1.Compare(s2, c)) {
+				for (int i = 0; i < alB.Length; i++) {
+					if (!used[i] && s1.Compare(alB[i], c)) {
+						used[i] = true;
 						found = true;
 						break;
 					}
@@ -142,7 +144,7 @@ namespace GalviRen {
 			foreach (decimal d in alA) {
 				if (!Contains(alB, d)) return false;
 			}
-			return true;
+			return alA.OrderBy(d => d).SequenceEqual(alB.OrderBy(d => d));
 		}
 		/// <summary>
 		/// Průnik dvou polí
