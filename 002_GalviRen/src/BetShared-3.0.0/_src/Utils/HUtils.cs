@@ -17,7 +17,7 @@ namespace GalviRen {
 					l.Add((string)o);
 				else if (o is IEnumerable) {
 					List<string> l2 = new List<string>();
-					foreach (object o2 in (IEnumerable)o) l2.Add(o2.ToString());
+					foreach (object o2 in (IEnumerable)o) l2.Add(o2 == null ? "-- null --" : o2.ToString());
 					l.Add(string.Format("items count: {0}<br />", l2.Count) + Strings.Join("<br />", l2.ToArray()));
 				}
 				else l.Add(o.ToString());
@@ -28,7 +28,7 @@ namespace GalviRen {
 		public static string ToLinesSimple(IEnumerable al) {
 			if (al == null) return "-- null --";
 			List<string> l = new List<string>();
-			foreach (object o in al) l.Add(o.ToString());
+			foreach (object o in al) l.Add(o == null ? "-- null --" : o.ToString());
 			return string.Format("items count: {0}<br />", l.Count) + Strings.Join("<br />", l.ToArray());
 		}
 
