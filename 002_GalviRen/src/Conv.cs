@@ -47,8 +47,8 @@ namespace GalviRen {
 						b = true;
 					}
 				}
-				if(o is int) {
-					b = ((int)o) != 0;
+				if(o is int || o is long || o is short || o is byte || o is decimal) {
+					b = Convert.ToDecimal(o) != 0;
 				}
 			}
 			return b;
@@ -728,8 +728,8 @@ namespace GalviRen {
 			}
 			// test
 			object e = defaultValue;
-			if(Enum.IsDefined(enumType, value)) {
-				e = value;
+			if(Enum.IsDefined(enumType, Enum.ToObject(enumType, value))) {
+				e = Enum.ToObject(enumType, value);
 			}
 			if(e == null) {
 				throw new InvalidCastException(string.Format("Nelze přetypovat hodnotu {0} na Enum {1}.", value, enumType.ToString()));
