@@ -67,7 +67,7 @@ namespace GalviRen
             return res;
         }
 
-        private static Regex reUnsafeHtml = new Regex("(?<nechat><[^>]* )(?<nahradit>on\\S*?\\s*=\\s*\".*?\"|on\\S*?\\s*=\\s*'.*?'|on\\S*?\\s*=\\s*[^\\s>]+)", RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
+        private static Regex reUnsafeHtml = new Regex("(?<nechat><[^>]*\\s|<\\w+/)(?<nahradit>on\\S*?\\s*=\\s*\".*?\"|on\\S*?\\s*=\\s*'.*?'|on\\S*?\\s*=\\s*[^\\s>]+|(?:href|src)\\s*=\\s*\"\\s*(?:java|vb)script:.*?\"|(?:href|src)\\s*=\\s*'\\s*(?:java|vb)script:.*?'|(?:href|src)\\s*=\\s*(?:java|vb)script:[^\\s>]*)", RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
 
         /// <summary>
         /// Odstraní všechny CDATA bloky, které se někdy v ajaxech objeví.
