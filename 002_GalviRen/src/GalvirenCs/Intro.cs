@@ -114,10 +114,23 @@ namespace GalviRen
             bool nalezeno = true;
             foreach (string item in pole)
             {
+                if (o == null)
+                {
+                    nalezeno = false;
+                    break;
+                }
 
                 if (item.StartsWith("[") && item.EndsWith("]"))
                 {
-                    PropertyInfo iteminfo = o.GetType().GetProperty("Item");
+                    PropertyInfo iteminfo;
+                    try
+                    {
+                        iteminfo = o.GetType().GetProperty("Item");
+                    }
+                    catch (AmbiguousMatchException)
+                    {
+                        iteminfo = GetIndexer(o.GetType(), item);
+                    }
                     // Individual entities may hide "Item"
                     if (iteminfo != null)
                     {
@@ -201,10 +214,20 @@ namespace GalviRen
                 if (nfMode == NotFoundMode.ReturnNull)
                     return null;
 
-                throw new IntroException("Vlastnost {0} objektu {1} neexistuje nebo je tato vlastnost neveřejná.", name, o.GetType());
+                throw new IntroException("Vlastnost {0} objektu {1} neexistuje nebo je tato vlastnost neveřejná.", name, o != null ? o.GetType() : null);
             }
 
             return o;
+        }
+
+        private static PropertyInfo GetIndexer(Type type, string item)
+        {
+            string key = item.Substring(1, item.Length - 2);
+            int n;
+            PropertyInfo p = null;
+            if (int.TryParse(key, out n))
+                p = type.GetProperty("Item", new Type[] { typeof(int) });
+            return p ?? type.GetProperty("Item", new Type[] { typeof(string) });
         }
 
 
@@ -215,6 +238,11 @@ namespace GalviRen
             for (int i = 0; i < pole.Length; i++)
             {
                 string item = pole[i];
+                if (o == null)
+                {
+                    nalezeno = false;
+                    break;
+                }
                 PropertyInfo pinfo = o.GetType().GetProperty(item, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (pinfo != null)
                 {
@@ -249,7 +277,7 @@ namespace GalviRen
                 }
             }
             if (!nalezeno)
-                throw new IntroException("Vlastnost {0} objektu {1} neexistuje nebo je tato vlastnost neveřejná.", name, o.GetType());
+                throw new IntroException("Vlastnost {0} objektu {1} neexistuje nebo je tato vlastnost neveřejná.", name, o != null ? o.GetType() : null);
         }
     }
 }
