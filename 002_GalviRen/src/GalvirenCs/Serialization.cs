@@ -288,7 +288,7 @@ namespace GalviRen
             PropertyInfo[] props = a.GetType().GetProperties();
             foreach (PropertyInfo prop in props)
             {
-                if (prop.PropertyType == typeof(string))
+                if (prop.PropertyType == typeof(string) && prop.CanRead && prop.CanWrite && prop.GetIndexParameters().Length == 0)
                 {
                     string s = (string)prop.GetValue(a);
                     if (s != null)
