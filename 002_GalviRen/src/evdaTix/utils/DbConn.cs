@@ -227,15 +227,17 @@ namespace Bet.Database
             WriteSqlLog(SQLprikaz);
             SqlCommand cmd = new SqlCommand(SQLprikaz, cnn);
             if (cmdTimeout > -1) { cmd.CommandTimeout = cmdTimeout; }
-            SqlDataReader rdr = cmd.ExecuteReader();
             List<T> result = new List<T>();
-            while (rdr.Read())
+            using (SqlDataReader rdr = cmd.ExecuteReader())
             {
-                object p = rdr[0];
-                T sd = (T)converter.DynamicInvoke(p);
-                result.Add(sd);
+                while (rdr.Read())
+                {
+                    object p = rdr[0];
+                    T sd = (T)converter.DynamicInvoke(p);
+                    result.Add(sd);
+                }
+                rdr.Close();
             }
-            rdr.Close();
             return result.ToArray();
         }
 
