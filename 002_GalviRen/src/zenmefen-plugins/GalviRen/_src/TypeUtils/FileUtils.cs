@@ -80,7 +80,7 @@ namespace GalviRen {
 			FileEncoding ret = FileEncoding.Ascii;
 			byte[] bom = new byte[3];
 			if (File.Exists(path)) {
-				using (FileStream stream = new FileStream(path, FileMode.Open)) {
+				using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
 					stream.Read(bom, 0, 3);
 					stream.Close();
 				}
@@ -160,7 +160,7 @@ namespace GalviRen {
 			do {
 				size = input.Read(buffer, 0, buffer.Length);
 				output.Write(buffer, 0, size);
-			} while (size == buffer.Length);
+			} while (size > 0);
 		}
 		public static void Pipe(string fileName, Stream output) {
 			using (FileStream file = File.OpenRead(fileName)) {
@@ -188,7 +188,7 @@ namespace GalviRen {
 				size = input.Read(buffer, 0, (int)Math.Min(buffer.Length, totalSize));
 				output.Write(buffer, 0, size);
 				totalSize -= size;
-			} while (size == buffer.Length);
+			} while (size > 0 && totalSize > 0);
 		}
 		public static void Pipe(string srcFileName, string destFileName, int start, int end) {
 			using (FileStream src = File.OpenRead(srcFileName)) {
@@ -504,8 +504,8 @@ namespace GalviRen {
 				ext = "";
 			}
 			//
-			name = NazevJoliet(name);
-			ext = NazevJoliet(ext, null, true);
+			name = NazevJoliet(name, addChars, false);
+			ext = NazevJoliet(ext, addChars, true);
 			if (ext != "" && ext[0] != '.') name = name + "." + ext;
 			else name += ext;
 			return name;
