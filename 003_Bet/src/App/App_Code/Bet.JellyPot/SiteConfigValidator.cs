@@ -172,7 +172,7 @@ namespace Bet.JellyPot
                     {
                         allPath = CmsVarType.GetAllPosiblePaths(typeName);
                         for (int i = 0; i < allPath.Length; i++)
-                            allPath[i] = String.Format("{0}.{1}", allPath[i], colNameRel);
+                            allPath[i] = String.Format("{0}{1}", allPath[i], colNameRel);
                     }
                     else // absolutni cesta
                         allPath = new string[] { colNameRel };
