@@ -155,7 +155,7 @@ namespace Bet.JellyPot.UI.EmailForms {
 		/// <summary>Uloží odeslané hodnoty.</summary>
 		void IEmailControl.ProcessData() {
 			HttpPostedFile postFile = System.Web.HttpContext.Current.Request.Files[name];
-			if (postFile != null) {
+			if (postFile != null && !string.IsNullOrEmpty(postFile.FileName)) {
 				EmailForm form = EmailForm.GetEmailForm(this);
 				Collection col = Collection.GetEmpty(form.GetTargetColName());
 				FileType ft = (FileType)col.colType.itemType[targetField];
