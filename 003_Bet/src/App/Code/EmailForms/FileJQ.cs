@@ -404,7 +404,7 @@ namespace Bet.JellyPot.UI.EmailForms {
 		<p class=""jFileAction""><span class=""actionLink"" onclick=""jfile.RemoveFile(this);""
 			>{5}</span></p>
 	 </div>
-", name, attr, GetText(Txt.AttachFile), upInfo.originalName, size, GetText(Txt.RemoveFile)));
+", name, attr, GetText(Txt.AttachFile), HttpUtility.HtmlEncode(upInfo.originalName), size, GetText(Txt.RemoveFile)));
 		}
 
 		/// <summary>Reset po prvním načtení stránky.</summary>
