@@ -302,6 +302,7 @@ namespace Bet.JellyPot.UI {
             }
             else if (enumerate)
             {
+                count = 0;
                 foreach (object obj in source)
                 {
                     Type t = obj.GetType();
