@@ -105,7 +105,7 @@ namespace Bet.JellyPot.UI {
         }
 
         
-        if (footer) WriteItem(ListItemType.Separator, moreSeparator, lastItem, -1);
+        if (footer) WriteItem(ListItemType.Separator, moreFooter, lastItem, -1);
         if (header) WriteItem(ListItemType.Footer, FooterTemplate, lastItem, -1);
         if (!header) 
         {
