@@ -409,7 +409,7 @@ namespace Bet.JellyPot {
 				ColTypeData data = (ColTypeData)type;
 				col = GetFromDb(data.colType, data.varPath, lang, restrictField, restrictId);
 			} else if (type is ReferencedColType) {
-				col = ((ReferencedColType)type).col;
+				col = Get(lang, name, restrictField, new int[] { restrictId });
 			}
 			return col;
 		}
@@ -575,6 +575,7 @@ namespace Bet.JellyPot {
 			int dbId = VarDbUtils.AddToCollection(var, treeParentId, preferredId, t);
 			if (!_isEmptyCol) {
 				_itemsIDs.Add(dbId);
+				_values[dbId] = var;
 			}
 			return dbId;
 		}
@@ -776,7 +777,7 @@ namespace Bet.JellyPot {
 				throw new CmsException("pozdovana promenna neni clenem kolekce");
 			}
 			Collection col = new Collection(this);
-			col._values = _values;
+			col._values = new Dictionary<int, Variable>(_values);
 
 			foreach (Variable var in this) {
 				bool addIt = false;
