@@ -44,14 +44,14 @@ namespace Bet.JellyPot.UI.SiteMap
 		if (langDefs.Length > 0)
 		  defaultLang = langDefs[0].lang;
 
-		if (curContainer.lang != Language.Empty)
+		if (curContainer != null && curContainer.lang != Language.Empty)
 		  defaultLang = curContainer.lang;
 
 		
 
 		Url defUrl = CalculateHrefForMap(this, defaultLang, this.href, curContainer);
 
-		if (this.HaveToWriteLastMod())
+		if (curContainer != null && this.HaveToWriteLastMod())
 		{
 		  DateTime lastModTime = curContainer.timeChanged;
 		  if (lastModTime > DateTime.MinValue)
@@ -60,7 +60,7 @@ namespace Bet.JellyPot.UI.SiteMap
 		  }
 		}
 
-		if (langDefs.Length > 1 && curContainer.lang == Language.Empty)
+		if (langDefs.Length > 1 && (curContainer == null || curContainer.lang == Language.Empty))
 		{
 			foreach (LangDefinition langDef in langDefs)
 			{
@@ -78,7 +78,7 @@ namespace Bet.JellyPot.UI.SiteMap
 			sb.AppendFormat("  <xhtml:link rel=\"alternate\" hreflang=\"x-default\" href=\"{1}\" />{0}", nl, defUrl.fullUrlWithServer);
 		}
 
-		if (langDefs.Length > 1 && curContainer.lang == Language.Empty)
+		if (langDefs.Length > 1 && (curContainer == null || curContainer.lang == Language.Empty))
 		{
 		  foreach (LangDefinition langDef in langDefs)
 		  {
