@@ -24,11 +24,12 @@ namespace Bet.JellyPot.ImgResizing
 			width = size.width;
 			height = size.height;
 			Bitmap img = null;
+			Graphics g = null;
 			try
 			{
 				img = new Bitmap(width, height);
 				img.SetResolution(resizeParams.resolution, resizeParams.resolution);
-				Graphics g = Graphics.FromImage(img); // vysledny obrazek pro kopirovani
+				g = Graphics.FromImage(img); // vysledny obrazek pro kopirovani
 				g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 				if (!size.isSizeChange)
 				{
@@ -84,6 +85,10 @@ namespace Bet.JellyPot.ImgResizing
 			{
 				if (img != null) img.Dispose();
 				throw exc;
+			}
+			finally
+			{
+				if (g != null) g.Dispose();
 			}
 			return img;
 		}
