@@ -200,6 +200,7 @@ namespace Bet.JellyPot.Admin
                 predchozi = nasledujici;
                 nasledujici = tmp;
                 col.Reverse();
+                cilovyIdx = col.Count - 2 - cilovyIdx;
             }
 
             int inc = Glob.SorterSeed;
