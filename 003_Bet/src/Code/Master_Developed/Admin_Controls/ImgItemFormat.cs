@@ -59,7 +59,7 @@ namespace Bet.JellyPot.Admin
 			}
 
 			string altVal = "";
-			if (altFormat != "")
+			if (!String.IsNullOrEmpty(altFormat))
 			{
 				altVal = VarUtils.ItemFormat(lang, v, altFormat, "", false);
 			}
@@ -82,7 +82,7 @@ namespace Bet.JellyPot.Admin
 
 			if (imgInfo != null)
 			{
-				if (altFormat == "")
+				if (String.IsNullOrEmpty(altFormat))
 				{
 					altVal = HtmlUtils.ToHtmlAttribute(imgInfo.originalName);
 				}
