@@ -84,11 +84,12 @@ namespace Bet.JellyPot
             {
                 if (this.hSecPaths != null) return;
                 SecurePathInfo[] sPaths = SecurePathInfo.GetAllSecurePathsForCache();
-                this.hSecPaths = new Dictionary<string, SecurePathInfo>();
+                Dictionary<string, SecurePathInfo> paths = new Dictionary<string, SecurePathInfo>();
                 foreach (SecurePathInfo i in sPaths)
                 {
-                    this.hSecPaths[i.name] = i;
+                    paths[i.name] = i;
                 }
+                this.hSecPaths = paths;
             }
         }
     }
