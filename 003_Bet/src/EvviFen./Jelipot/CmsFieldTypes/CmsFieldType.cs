@@ -125,7 +125,7 @@ namespace Bet.JellyPot  {
         if (this.isSorterType) {
           return false;
         }
-        XmlElement node = (XmlElement)SiteConfig.Current.GetNode("/Types/Type[@name=\"{0}\"]/*[@name=\"{1}\"]", _varType.name, _fieldName);
+        XmlElement node = _varType == null ? null : (XmlElement)SiteConfig.Current.GetNode("/Types/Type[@name=\"{0}\"]/*[@name=\"{1}\"]", _varType.name, _fieldName);
         return Glob.User.HaveEditRights(node);
       }
     }
