@@ -554,6 +554,8 @@ namespace Bet.JellyPot {
             this._id = v._id;
             this._values = v._values;
             this._lang = v._lang;
+            this.timeCreated = v.timeCreated;
+            this.timeChanged = v.timeChanged;
         }
 
 
