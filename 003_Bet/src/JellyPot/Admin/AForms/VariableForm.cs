@@ -529,7 +529,7 @@ namespace Bet.JellyPot.Admin
 				{
 					if (type is CmsFieldTypes.FileCollectionType)
 					{
-						FileCollectionField ctrl = (FileCollectionField)_ctrls[type.fieldName];
+						FileCollectionField ctrl = _ctrls.ContainsKey(type.fieldName) ? (FileCollectionField)_ctrls[type.fieldName] : null;
 						if (ctrl != null)
 						{
 							isValid &= ctrl.Validate(type);
@@ -538,7 +538,7 @@ namespace Bet.JellyPot.Admin
 
 					if (type is CmsFieldTypes.ImgCollectionType)
 					{
-						ImgCollectionField ctrl = (ImgCollectionField)_ctrls[type.fieldName];
+						ImgCollectionField ctrl = _ctrls.ContainsKey(type.fieldName) ? (ImgCollectionField)_ctrls[type.fieldName] : null;
 						if (ctrl != null)
 						{
 							isValid &= ctrl.Validate(type);
