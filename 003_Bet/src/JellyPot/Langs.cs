@@ -432,8 +432,8 @@ namespace Bet.JellyPot {
 						}
 					} else {
 						foreach(LangDefinition lDef in LangUtils.GetLangDefinitions()) {
-							if(_compValue.ContainsKey(lDef.name)) {
-								string s = _compValue[lDef.name];
+							if(_compValue.ContainsKey(lDef.lang.name)) {
+								string s = _compValue[lDef.lang.name];
 								if(s != null && s != "") {
 									if(oldFashionedLangs) {
 										w.WriteStartElement(lDef.name);
