@@ -50,7 +50,7 @@ public class Tree : BaseContainerable, IContainerable {
     protected override void SetContent() {
         if (this._treeStyle != null && this._treeStyle != "") {
             Variable v = this.GetContainerVariable(NotFoundMode.ReturnNull);
-            int val = _start + _step * v.treeInfo.level;
+            int val = _start + _step * (v != null ? v.treeInfo.level : 0);
             this.style = String.Format("{0}:{1}px;{2}", this._treeStyle, val, this.style);
         }
     }
