@@ -170,6 +170,7 @@ public class TreeRepeater : BaseRepeater, IContainerable, ISecureItemsControl {
 				prvni = true;
 			}
 
+			ArrList.IncreaseLength(arr, level);
 			for (int i = lastlevel; i < level; i++) {
                 WriteItem(ListItemType.Separator, SelectGroupHeaderTemplate(i), arr[i], -1);
 			}
