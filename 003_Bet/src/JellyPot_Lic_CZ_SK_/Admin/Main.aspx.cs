@@ -39,8 +39,11 @@ namespace Bet.JellyPot.Admin
             else
             {
                 //v postbacku se pokaždé načítá hlavní control
-                Control oMainControl = LoadControl(mainControlPath);
-                divPlace.Controls.Add(oMainControl);
+                if (!String.IsNullOrEmpty(mainControlPath))
+                {
+                    Control oMainControl = LoadControl(mainControlPath);
+                    divPlace.Controls.Add(oMainControl);
+                }
 
                 SpamMain.SpammerPostback();
             }
