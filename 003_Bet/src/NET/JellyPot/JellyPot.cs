@@ -939,11 +939,11 @@ namespace Bet.JellyPot
 						continue;
 					if (v.id == -1)
 						continue;
-					if (i == 0)
+					if (i == 0 && result.extension != "")
 						result.pathWithoutApp = result.pathWithoutApp.Replace(result.extension, "/" + VarIdUtils.CodeInt(v.id) + result.extension);
 					else
 					{
-						string varName = String.Format("r{0}", i + 1);
+						string varName = i == 0 ? "r" : String.Format("r{0}", i + 1);
 						result.query[varName] = VarIdUtils.CodeInt(v.id);
 					}
 				}
@@ -1061,7 +1061,7 @@ namespace Bet.JellyPot
 					{
 						string urlSeq = UrlRewriteUtils.GetUrlSequence(lang, v);
 						urlSeq = UrlRewriteUtils.ShortenUrl(urlSeq);
-						if (urlSeq == null)
+						if (urlSeq == null || String.IsNullOrEmpty(result.extension))
 						{
 							result.query["r"] = VarIdUtils.CodeInt(v.id);
 							continue;
