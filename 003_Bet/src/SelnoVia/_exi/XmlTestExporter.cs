@@ -372,7 +372,11 @@ namespace Bet.JellyPot
                         }
 
                         CmsFieldType vf = v.varType[XmlUtils.Attribute(xe2, "name")];
-                        var reft = (Bet.JellyPot.CmsFieldTypes.ReferenceType)vf;
+                        var reft = vf as Bet.JellyPot.CmsFieldTypes.ReferenceType;
+                        if (reft == null) {
+                            _errs.Add(ErrType.Data, "Pole *{1}* v proměnné *{0}* není v site.config typu Reference.",
+                                v.name, XmlUtils.Attribute(xe2, "name"));
+                        }
                     }
                     else if (type == "RefCollection") {
                         var refs = Strings.SplitAndTrim(xe2.InnerText, ",");
