@@ -58,7 +58,7 @@ namespace Bet.JellyPot
                 link = "";
             }
 
-            if (ext == ".jpg" || ext == ".gif" || ext == ".png")
+            if (string.Equals(ext, ".jpg", StringComparison.OrdinalIgnoreCase) || string.Equals(ext, ".gif", StringComparison.OrdinalIgnoreCase) || string.Equals(ext, ".png", StringComparison.OrdinalIgnoreCase))
             {
                 using (Bitmap img = ImgUtils.LoadImgFromFile(imgPath))
                 {
@@ -74,17 +74,17 @@ namespace Bet.JellyPot
                     }
                 }
             }
-            else if (ext == ".svg")
+            else if (string.Equals(ext, ".svg", StringComparison.OrdinalIgnoreCase))
             {
                 w = 0;
                 h = 0;
             }
-            else if (ext == ".swf")
+            else if (string.Equals(ext, ".swf", StringComparison.OrdinalIgnoreCase))
             {
                 if (w < 1) w = swfDefaultWidth;
                 if (h < 1) h = swfDefaultHeight;
             }
-            else if (ext == ".flv")
+            else if (string.Equals(ext, ".flv", StringComparison.OrdinalIgnoreCase))
             {
                 if (ImgUtils.RawFLVTag == "")
                 {
@@ -95,7 +95,7 @@ namespace Bet.JellyPot
                 w = 0;
                 h = 0;
             }
-            else if (ext == ".mp3")
+            else if (string.Equals(ext, ".mp3", StringComparison.OrdinalIgnoreCase))
             {
                 if (ImgUtils.RawMP3Tag == "")
                 {
