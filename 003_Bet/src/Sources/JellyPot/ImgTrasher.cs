@@ -252,13 +252,14 @@ namespace Bet.JellyPot
             public TrashFileInfo(string fullLocalPath, string trashName, string rootPath)
             {
                 rootPath = rootPath.Replace('\\', '/');
-                if (!fullLocalPath.StartsWith_ext(rootPath + '/', Case.Insenzitive))
+                string normLocalPath = fullLocalPath.Replace('\\', '/');
+                if (!normLocalPath.StartsWith_ext(rootPath + '/', Case.Insenzitive))
                 {
                     throw new WrongImplementationException("Ex 44");
                 }
                 this.fullLocalPath = fullLocalPath;
 
-                string plusPath = fullLocalPath.RemovePrefix(rootPath, Case.Insenzitive);
+                string plusPath = normLocalPath.RemovePrefix(rootPath, Case.Insenzitive);
                 trashSubPath = '/' + trashName + plusPath;
             }
 
