@@ -12,7 +12,7 @@ namespace Bet.JellyPot.UI
 		public CacheControl() {
 			duration = Glob.OutputCache.duration;
 
-			if(Glob.OutputCache.isEnabled) {
+			if(Glob.OutputCache.isEnabled && (Glob.OutputCache.isForAllUsers || Glob.CurrentRequest.User.isAnonymous)) {
 				HttpCachePolicy cache = HttpContext.Current.Response.Cache;
 				cache.SetCacheability(HttpCacheability.Server); // Response is cachable
 				cache.SetMaxAge(TimeSpan.FromSeconds(duration)); // duration of cache
