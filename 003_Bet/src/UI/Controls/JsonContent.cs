@@ -50,6 +50,7 @@ namespace Bet.JellyPot.UI
 				content = content.Replace("\\", "\\\\");
 				content = content.Replace("'", "\\'");
 			}
+			content = content.Replace("<", "\\u003c");
 
 			if(parse) {
 				content = "var " + jsName + " = JSON.parse('" + content + "');";
