@@ -241,8 +241,9 @@ public class UserDbUtils
         if (uNodes == null) return;
 
 
-        foreach (XmlElement uNode in uNodes)
+        for (int i = uNodes.Count - 1; i >= 0; i--)
         {
+            XmlNode uNode = uNodes[i];
             uNode.ParentNode.RemoveChild(uNode);
         }
 
