@@ -203,14 +203,20 @@ namespace Bet.JellyPot
 			List<string> paths = new List<string>();
 			Stack<TypeData> typeNames = new Stack<TypeData>();
 			typeNames.Push(new TypeData(typeName, ""));
+			Stack<HashSet<string>> chains = new Stack<HashSet<string>>();
+			chains.Push(new HashSet<string>());
 			while(typeNames.Count > 0)
 			{
 				TypeData x = typeNames.Pop();
+				HashSet<string> chain = chains.Pop();
 				if(x.typeName.Equals("root"))
 					paths.Add(x.typePath.RemoveSuffix(".", Case.Insenzitive));
-				else
+				else if(chain.Add(x.typeName))
 					foreach(TypeData y in GetParentTypes(x))
+					{
 						typeNames.Push(y);
+						chains.Push(new HashSet<string>(chain));
+					}
 			}
 			return paths.ToArray();
 		}
