@@ -70,12 +70,12 @@ namespace Bet.JellyPot.Admin {
         }
         else if (img.isFLV) {
           lbImgTag.Text = String.Format("<p>{0}: {1}</p>",
-            TextUtils.GetAdminText("Imgs/Video"), img.originalName
+            TextUtils.GetAdminText("Imgs/Video"), System.Web.HttpUtility.HtmlEncode(img.originalName)
           );
         }
         else if (img.isMP3) {
           lbImgTag.Text = String.Format("<p>{0}: {1}</p>",
-            TextUtils.GetAdminText("Imgs/Sound"), img.originalName
+            TextUtils.GetAdminText("Imgs/Sound"), System.Web.HttpUtility.HtmlEncode(img.originalName)
           );
         }
         else if (img.isSVG) {
