@@ -380,7 +380,7 @@ namespace Bet.JellyPot
                             RegexOptions.Compiled);
 
         protected static Regex reCodeB =
-            new Regex(@"(<p>\s*)\[code\](?<obsah>.*?)\[/code\](\s*</p>)",
+            new Regex(@"(<p>\s*)\[code\](?<obsah>.*?)\[/code\](\s*</p>)|\[code\](?<obsah>.*?)\[/code\]",
                             RegexOptions.Singleline | RegexOptions.Compiled);
 
         protected static Regex reHtmlCodeC =
