@@ -49,8 +49,14 @@ namespace Bet.JellyPot
 		internal static CmsVarType GetType(string key)
 		{
 			SiteConfigCacheObject tmp = GetCacheObject();
-			if (tmp != null && tmp.hTypes.ContainsKey(key))
-				return tmp.hTypes[key];
+			if (tmp != null)
+			{
+				lock (tmp.hTypes)
+				{
+					if (tmp.hTypes.ContainsKey(key))
+						return tmp.hTypes[key];
+				}
+			}
 
 			return null;
 		}
@@ -58,7 +64,10 @@ namespace Bet.JellyPot
 		internal static void SaveType(string key, CmsVarType type)
 		{
 			SiteConfigCacheObject tmp = EnsureCacheObject();
-			tmp.hTypes[key] = type;
+			lock (tmp.hTypes)
+			{
+				tmp.hTypes[key] = type;
+			}
 		}
 
 		internal static SiteRootElements.IRootElement GetRootObject(string name)
