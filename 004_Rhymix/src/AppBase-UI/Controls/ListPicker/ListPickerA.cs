@@ -182,7 +182,7 @@ namespace Bet.AppBase.UI {
                 JsUtils.OnLoad("BetJs.Controls.ListPicker.IniDisabled('{0}');", this.ID);
             }
 
-            if (this.Page.IsPostBack == false && this.DataTitleField != null && this.DataTitleField != "") {
+            if (this.Page.IsPostBack == false && this.titles == null && this.DataTitleField != null && this.DataTitleField != "") {
                 if (this.DataSource is System.Collections.IEnumerable) {
                     var tt = new List<string>();
                     foreach (var dSource in ((System.Collections.IEnumerable)this.DataSource)) {
@@ -190,6 +190,21 @@ namespace Bet.AppBase.UI {
                     }
                     titles = tt.ToArray();
                 }
+            }
+        }
+
+        protected override void PerformDataBinding(System.Collections.IEnumerable dataSource) {
+            int start = this.AppendDataBoundItems ? this.Items.Count : 0;
+            base.PerformDataBinding(dataSource);
+            if (dataSource != null && this.DataTitleField != null && this.DataTitleField != "") {
+                var tt = new List<string>();
+                for (int i = 0; i < start; i++) {
+                    tt.Add(this.titles != null && i < this.titles.Length ? this.titles[i] : "");
+                }
+                foreach (var dSource in dataSource) {
+                    tt.Add(DataBinder.Eval(dSource, this.DataTitleField, "{0}"));
+                }
+                titles = tt.ToArray();
             }
         }
 
@@ -218,7 +233,7 @@ namespace Bet.AppBase.UI {
                 var which = item.Selected ? dst : src;
                 string content = item.Attributes["htmlContent"] == "true" ? item.Text : item.Text.ToHtml();
                 if (this.DataTitleField != null && this.DataTitleField != "") {
-                    which.AppendFormat("<option value=\"{0}\" title=\"{2}\">{1}</option>", item.Value.ToHtmlAttribute(), content, titles[titlesCount++].ToHtmlAttribute());
+                    which.AppendFormat("<option value=\"{0}\" title=\"{2}\">{1}</option>", item.Value.ToHtmlAttribute(), content, ((titles != null && titlesCount < titles.Length ? titles[titlesCount++] : null) ?? "").ToHtmlAttribute());
                     which.AppendLine();
                 } else {
                     which.AppendFormat("<option value=\"{0}\">{1}</option>", item.Value.ToHtmlAttribute(), content);
