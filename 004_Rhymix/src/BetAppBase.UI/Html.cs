@@ -706,6 +706,13 @@ namespace Bet.AppBase.UI
   {
    Controls.Clear();
    ChildControlsCreated=true;
+   _levels.Clear();
+   _state.Clear();
+   _names.Clear();
+   _groupValues.Clear();
+   _groupIdValues.Clear();
+   _groupExpanded.Clear();
+   _itemIndex=0;
    if (DataSource==null) return;
 
    int groupLevels =  FixDataOrder();
@@ -762,7 +769,7 @@ namespace Bet.AppBase.UI
     {
     }
 
-    if (data==null) return 0;
+    if (data==null) return GetGroups().Length;
 
     int groupLevels = 0;
     Order grpOrder = new Order();
@@ -998,7 +1005,7 @@ namespace Bet.AppBase.UI
 			_groupStart = true;
 		 }else
        {
-         _groupStart =  _groupStart || _groupValues[groupLevel].CompareTo(rpg.groupValue) != 0;
+         _groupStart =  _groupStart || Comparer.Default.Compare(_groupValues[groupLevel], rpg.groupValue) != 0;
          _groupValues[groupLevel] = rpg.groupValue;
          _groupIdValues[groupLevel] = Conv.ToStringN(rpg.groupIdValue);
        }
@@ -1087,7 +1094,7 @@ namespace Bet.AppBase.UI
     {
       _groupValue = (IComparable)Intro.PropertyObject(groupField, dataItem);
     }
-    _groupIdValue = groupValue.ToString();
+    _groupIdValue = Convert.ToString(groupValue);
     if (groupIdField!=null)
     {
       _groupIdValue = Intro.Property(groupIdField,dataItem);
