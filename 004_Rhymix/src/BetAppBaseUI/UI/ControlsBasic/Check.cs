@@ -37,6 +37,7 @@ namespace Bet.AppBase.UI {
     }
 
     protected override void OnLoad(EventArgs e) {
+      base.OnLoad(e);
       ViewState["wasVisible"] = true;
     }
 
