@@ -98,6 +98,7 @@ namespace Bet.AppBase.UI {
 		}
 
 		protected override void OnLoad(EventArgs e) {
+			base.OnLoad(e);
 			ApplyReadonly(Readonly);
 		}
 
