@@ -108,6 +108,13 @@ namespace Bet.AppBase.UI
 			var ll = RpLimiter.GetLimiter(ID);
 			if (ll != null)
 			{
+				if (!(source is ILimitCol) && !(source is ICollection))
+				{
+					var buf = new ArrayList();
+					foreach (var d in source)
+						buf.Add(d);
+					source = buf;
+				}
 				var hash = (source is ILimitCol) ? ((ILimitCol) source).limitHash : GetRowCount(source).ToString();
 				if (!Strings.Compare(limitHash, hash, Case.Senzitive))
 					ll.isLimitative = true;
