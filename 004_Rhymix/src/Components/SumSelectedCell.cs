@@ -14,6 +14,7 @@ namespace Bet.AppBase.UI
 
 		protected override void OnDataBinding(EventArgs e)
 		{
+			base.OnDataBinding(e);
 			var ix = RpIndexer.GetIndex(this);
 			if (ix != null)
 			{
