@@ -42,7 +42,7 @@ namespace Bet.AppBase.UI
                 }
                 string s = v;
                 // ZNAMÉNKO (\) musí být nutně vyescapováno jako první.
-                s = s.Replace(@"\", @"\\").Replace("'", @"\'").Replace("\r\n", @"\n").Replace("\r", @"\n").Replace("\n", @"\n").Replace("\t", @"\t").Replace("\f", @"\f").Replace("\b", @"\b");
+                s = s.Replace(@"\", @"\\").Replace("'", @"\'").Replace("\r\n", @"\n").Replace("\r", @"\n").Replace("\n", @"\n").Replace("\t", @"\t").Replace("\f", @"\f").Replace("\b", @"\b").Replace("</", @"<\/");
                 return "'" + s + "'";
             }
 
