@@ -120,7 +120,7 @@ namespace Bet.AppBase.UI
 
         public static string PropertyText(string fieldName, object dataItem)
         {
-            return PropertyObject(fieldName, dataItem).ToString();
+            return Convert.ToString(PropertyObject(fieldName, dataItem));
         }
 
     }
