@@ -39,7 +39,7 @@ public class TreeSpace : Control, INamingContainer, IContainerable {
 
     protected override void OnDataBinding(EventArgs e) {
         Variable var = this.GetContainerVariable(NotFoundMode.ReturnNull);
-        if (space != null) {
+        if (space != null && var != null) {
             for (int i = 0; i < var.treeInfo.level - 1; i++) {
                 ITemplate tpl = space;
                 if (ispace != null) {
