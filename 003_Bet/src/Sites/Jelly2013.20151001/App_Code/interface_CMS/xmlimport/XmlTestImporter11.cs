@@ -312,7 +312,9 @@ namespace Bet.JellyPot
 
                             //test typing
                             CmsFieldType ft = v.varType[item.Attribute("name")];
-                            CmsFieldTypes.ReferenceType rt = (CmsFieldTypes.ReferenceType)ft;
+                            CmsFieldTypes.ReferenceType rt = ft as CmsFieldTypes.ReferenceType;
+                            if (rt == null)
+                                _errs.Add("Pole *{1}* v proměnné *{0}* není v site.config typu Reference.", v.name, item.Attribute("name"));
                         }
                         else
                         {
