@@ -161,8 +161,8 @@ namespace Bet.JellyPot
 
 				foreach (LangDefinition def in defs)
 				{
-					hash[def.name] = def;
-					tmpLangs.Add(def.name);
+					hash[def.lang.name] = def;
+					tmpLangs.Add(def.lang.name);
 				}
 
 				langs = tmpLangs.ToArray();
