@@ -56,7 +56,7 @@ namespace Bet.JellyPot.Admin
 
                 string isImgNameChanged = imgInfo.isOriginalNameSanitized ? string.Format("<span class=\"note\">{0}</span>", TextUtils.GetAdminText("/Imgs/NameChanged")) : "";
                 lbInfo.Text = $@"
-<strong>{imgInfo.originalName}{isImgNameChanged}</strong><span>{imgInfo.width} x {imgInfo.height} px</span><span>{imgInfo.fileSizeAsText}</span>";
+<strong>{HttpUtility.HtmlEncode(imgInfo.originalName)}{isImgNameChanged}</strong><span>{imgInfo.width} x {imgInfo.height} px</span><span>{imgInfo.fileSizeAsText}</span>";
 
                 string finalSrc = ImgGet.LinkSimpleImgForEditors(imgInfo.imgID);
 
@@ -77,7 +77,7 @@ namespace Bet.JellyPot.Admin
                     divSize.Visible = false;
 
                     lbInfo.Text = $@"
-<p class=""popis"">{TextUtils.GetAdminText("Imgs/OriginalName")}: {imgInfo.originalName}<br />
+<p class=""popis"">{TextUtils.GetAdminText("Imgs/OriginalName")}: {HttpUtility.HtmlEncode(imgInfo.originalName)}<br />
 <span class=""linkN"" onclick=""RemoveImg();"">{TextUtils.GetAdminText("Imgs/Delete")}</span></p>";
                 }
 
@@ -88,7 +88,7 @@ namespace Bet.JellyPot.Admin
                     divSize.Visible = false;
 
                     lbInfo.Text = $@"
-<p class=""popis"">{TextUtils.GetAdminText("Imgs/OriginalName")}: {imgInfo.originalName}<br />
+<p class=""popis"">{TextUtils.GetAdminText("Imgs/OriginalName")}: {HttpUtility.HtmlEncode(imgInfo.originalName)}<br />
 <span class=""linkN"" onclick=""RemoveImg();"">{TextUtils.GetAdminText("Imgs/Delete")}</span></p>";
                 }
                 
@@ -96,7 +96,7 @@ namespace Bet.JellyPot.Admin
                 {
                     lbImgTag.Text = $@"<img src=""{finalSrc}"" />";
                     lbInfo.Text = $@"
-<strong>{imgInfo.originalName}{isImgNameChanged}</strong><span>{imgInfo.fileSizeAsText}</span>";
+<strong>{HttpUtility.HtmlEncode(imgInfo.originalName)}{isImgNameChanged}</strong><span>{imgInfo.fileSizeAsText}</span>";
                 }
 
                 else

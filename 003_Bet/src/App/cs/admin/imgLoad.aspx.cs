@@ -83,7 +83,7 @@ namespace Bet.JellyPot.Admin {
 				string nameInfo = imgInfo.isOriginalNameSanitized ? string.Format("<span class=\"note\">{0}</span>", TextUtils.GetAdminText("/Imgs/NameChanged")) : "";
 
 				lbImgTag.Text = string.Format("<img src=\"{0}\" width=\"{1}\" height=\"{2}\" />", ImgGet.LinkImgForEditors(imgInfo.imgID, dstSize.width, dstSize.height), dstSize.width, dstSize.height);
-				lbInfo.Text = string.Format("\r\n<strong>{0}{4}</strong><span>{1} x {2} px</span><span>{3}</span>", imgInfo.originalName, imgInfo.width, imgInfo.height, imgInfo.fileSizeAsText, nameInfo);
+				lbInfo.Text = string.Format("\r\n<strong>{0}{4}</strong><span>{1} x {2} px</span><span>{3}</span>", HttpUtility.HtmlEncode(imgInfo.originalName), imgInfo.width, imgInfo.height, imgInfo.fileSizeAsText, nameInfo);
 				lbSelectImg.textNode = "Imgs/SelectOtherImg";
 			}
 			else {
