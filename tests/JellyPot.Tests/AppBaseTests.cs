@@ -239,6 +239,7 @@ namespace JellyPot.Tests
 				m.AddAttachment("a.txt", () => new MemoryStream(Encoding.ASCII.GetBytes("data")));
 
 				Assert.True(m.Send(s));
+				Assert.False(new Mail { from = "a@test.cz", to = "Jan Novák", subject = "No address", body = "text" }.Send(s, true));
 				s.AddToQueue(new Mail { from = "a@test.cz", to = "b@test.cz", subject = "Queued", body = "text" });
 
 				string o = smtp.WaitFor("Subject: Html mail");

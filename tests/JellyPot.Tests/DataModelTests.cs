@@ -187,6 +187,9 @@ namespace JellyPot.Tests
 
 			Collection.Get(Cs, "news").Delete(a);
 			Assert.Equal("C,B", Titles(Collection.Get(Cs, "news")));
+			news = Collection.Get(Cs, "news");
+			news.Add(news.GetEmptyVariable(Cs));
+			Assert.Equal("C,B,", Titles(news));
 		}
 
 		[Fact]
@@ -207,6 +210,7 @@ namespace JellyPot.Tests
 			Assert.Equal("M2", Titles(tree.GetTreeRange(1, 1)));
 			Assert.Equal("M1,M11,M12,M2", Titles(tree.GetTreeExpanded(m1)));
 			Assert.Equal("M11,M111", Titles(tree.GetTreeSubset(m11)));
+			Assert.Equal("0,1,2,1,0", Titles(tree, "treeLevel"));
 			tree.SortTree(Cs, Order.Get("title desc"));
 			Assert.Equal("M2,M1,M12,M11,M111", Titles(tree));
 			Collection.Get(Cs, "menu").Delete(m1);

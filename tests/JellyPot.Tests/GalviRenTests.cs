@@ -54,6 +54,7 @@ namespace JellyPot.Tests
 			string[][] t = Strings.ParseExcelTabString("a\t\"x\ny\"\r\nb\tc");
 			Assert.Equal(new[] { new[] { "a", "x" + Environment.NewLine + "y" }, new[] { "b", "c" } }, t);
 			Assert.Equal(t, Strings.ParseExcelTabString(Strings.CreateExcelTabString(Strings.ParseExcelTabString("a\t\"x\ny\"\r\nb\tc"))));
+			Assert.Equal(Strings.CreateExcelTabString(t), Strings.CreateExcelTabString(t));
 			Assert.Equal(new[] { new[] { "a", "b" }, new[] { "c", "" } }, Strings.ParseTabString("# hlavička\na\tb\n\nc"));
 		}
 
@@ -253,9 +254,21 @@ namespace JellyPot.Tests
 			var output = new MemoryStream();
 			FileUtils.Pipe(new MemoryStream(Encoding.ASCII.GetBytes("0123456789")), output, 4, 2, -2);
 			Assert.Equal("234567", Encoding.ASCII.GetString(output.ToArray()));
+			output = new MemoryStream();
+			FileUtils.Pipe(new ShortReads(Encoding.ASCII.GetBytes("0123456789")), output, 4);
+			Assert.Equal("0123456789", Encoding.ASCII.GetString(output.ToArray()));
 			string tmp = FileUtils.TempName(dir, "tmp");
 			Assert.True(tmp.StartsWith(dir) && tmp.EndsWith(".tmp") && !File.Exists(tmp));
 			Directory.Delete(dir, true);
+		}
+
+		/// <summary>
+		/// A stream that, like a network stream, returns fewer bytes than asked for before its end.
+		/// </summary>
+		sealed class ShortReads : MemoryStream
+		{
+			public ShortReads(byte[] data) : base(data) { }
+			public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 3)); }
 		}
 
 		[Fact]

@@ -119,6 +119,7 @@ namespace JellyPot.Tests
 			string en = UrlRewriteModule.Current.CalculateUrl(En, new Url("/default.aspx").GetTranslation(En), v).fullUrl;
 			Assert.Equal("/default/pocasi-na-horach-jana-" + v.sid + ".aspx", cs);
 			Assert.Equal("/en/home/mountain-weather-jana-" + v.sid + ".aspx", en);
+			Assert.Equal("/default?r=" + v.sid, UrlRewriteModule.Current.CalculateUrl(Cs, new Url("/default"), v).fullUrl);
 			foreach (string url in new[] { cs, en })
 			{
 				Assert.Equal("/default.aspx", Get(url).Request.FilePath);
