@@ -35,7 +35,7 @@ namespace Bet.JellyPot.UI
 			{
 				BaseElem c = (BaseElem)sender;	// odesílatel eventu
 				ClientLib.Register();
-				c.onkeydown = "NorriVia.Jelly.Client.OnEnter(this, event);";
+				c.onkeydown = "BetJs.Jelly.Client.OnEnter(this, event);";
 			}
 		}
 

@@ -115,7 +115,7 @@ namespace Bet.AppBase.UI {
 				throw new Exception("Lze nastavit jen jednu z udalosti onKeyDown nebo onEnter.");
 			}
 			if (!Strings.IsNullOrEmpty(this.onEnter)) {
-				this.onkeydown = "NorriVia.Utils.OnEnter(this, event, function(){" + this.onEnter + "});";
+				this.onkeydown = "BetJs.Utils.OnEnter(this, event, function(){" + this.onEnter + "});";
 			}
 
 			this.tag = "input";
