@@ -1259,25 +1259,25 @@ namespace GalviRen {
 		}
 		#endregion
 
-		#region ToRcf1123DateTimeWithTimeZoneA
+		#region ToRfc1123DateTimeWithTimeZoneA
 
 		/// <summary>
-		/// Prevede datum na format Rcf1123: Thu, 01 Apr 2004 12:15:20 +0200
+		/// Prevede datum na format Rfc1123: Thu, 01 Apr 2004 12:15:20 +0200
 		/// </summary>
 		/// <param name="d"></param>
-		[HasTest("TToRcf1123DateTimeWithTimeZoneA")]
-		public static string ToRcf1123DateTimeWithTimeZone(DateTime d) {
-			return ToRcf1123DateTimeWithTimeZone((DateTimeOffset)d);
+		[HasTest("TToRfc1123DateTimeWithTimeZoneA")]
+		public static string ToRfc1123DateTimeWithTimeZone(DateTime d) {
+			return ToRfc1123DateTimeWithTimeZone((DateTimeOffset)d);
 		}
 
 		/// <summary>
-		/// Prevede datum na format Rcf1123: Thu, 01 Apr 2004 12:15:20 +0200
+		/// Prevede datum na format Rfc1123: Thu, 01 Apr 2004 12:15:20 +0200
 		/// 
 		/// ddd, dd MMM yyyy HH:mm:ss +zzzz
 		/// </summary>
 		/// <param name="d"></param>
-		[HasTest("TToRcf1123DateTimeWithTimeZoneB")]
-		static string ToRcf1123DateTimeWithTimeZone(DateTimeOffset d) {
+		[HasTest("TToRfc1123DateTimeWithTimeZoneB")]
+		static string ToRfc1123DateTimeWithTimeZone(DateTimeOffset d) {
 			TimeSpan zone = d.Offset;
 			string sign = zone<TimeSpan.Zero?"-":"+";
 			if(zone<TimeSpan.Zero) zone = zone.Negate();
