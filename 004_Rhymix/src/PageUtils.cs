@@ -26,7 +26,7 @@ namespace Bet.AppBase.UI
 			if (!Conv.ToBool(HttpContext.Current.Items["CxAppBaseExpires"]))
 			{
 				HttpContext.Current.Response.AppendHeader("Last-Modified", Conv.ToRfc1123DateTimeWithTimeZone(DateTime.Now));
-				HttpContext.Current.Response.AppendHeader("Expires", $"{Conv.ToRfc1123DateTimeWithTimeZone(new DateTime(1990, 01, 01)):R}");
+				HttpContext.Current.Response.AppendHeader("Expires", Conv.ToRfc1123DateTimeWithTimeZone(new DateTime(1990, 01, 01)));
 				HttpContext.Current.Response.AppendHeader("Pragma", "no-cache");
 				HttpContext.Current.Response.AppendHeader("Cache-Control", "no-store, no-cache, must-revalidate");
 				HttpContext.Current.Items["CxAppBaseExpires"] = true;

@@ -260,7 +260,7 @@ public static class Crypto {
 	}
 	
 	private static Int32 ByteArray8ToInt(Byte c0, Byte c1, Byte c2, Byte c3, Byte c4, Byte c5, Byte c6, Byte c7) {
-		return (Int32) ( (Int32)(
+		return (Int32)(
 			(c7 << 28) 
 			| (c6 << 24) 
 			| (c5 << 20) 
@@ -269,7 +269,7 @@ public static class Crypto {
 			| (c2 << 8) 
 			| (c1 << 4) 
 		    | c0
-		));
+		);
 	}
 	
 	[HasTest("T3")]
@@ -338,13 +338,13 @@ public static class Crypto {
 	}
 	
 	private static Int32 ByteArray6ToInt(Byte c0, Byte c1, Byte c2, Byte c3, Byte c4, Byte c5) {
-		return (Int32) ( (Int32)(
+		return (Int32)(
 			((c5 & 0x03) << 30) 
 			| (c4 << 24) 
 			| (c3 << 18) 
 			| (c2 << 12) 
 			| (c1 << 6) 
-		    | c0));
+		    | c0);
 	}
     
 }

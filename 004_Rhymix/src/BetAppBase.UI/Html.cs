@@ -795,7 +795,7 @@ namespace Bet.AppBase.UI
     // Group order prevails over dataOrder
     grpOrder.AddRange(this.DataOrder);
     // Sort data
-    this.DataSource = (object[])Permutation.GetSortOrder(data, grpOrder).Permute(data);
+    this.DataSource = Permutation.GetSortOrder(data, grpOrder).Permute(data);
     return groupLevels;
   }
 

@@ -123,7 +123,7 @@ namespace Bet.JellyPot.Admin {
 
 					EncoderParameters encoderParams = new EncoderParameters(1);
 					// setting 80% quality
-					encoderParams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long) quality);
+					encoderParams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
 
 					// neukládám do souboru, ale do response
 					dstBmp.Save(Page.Response.OutputStream, jpegInfo, encoderParams);

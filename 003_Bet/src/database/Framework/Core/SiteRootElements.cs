@@ -71,15 +71,15 @@ namespace Bet.JellyPot
       }
       else if (x.Name == "Collection")
       {
-        ret = new RootCollectionElement((System.Xml.XmlElement)x);
+        ret = new RootCollectionElement(x);
       }
       else if (x.Name == "Spammer")
       {
-        ret = new RootSpammerElement((System.Xml.XmlElement)x);
+        ret = new RootSpammerElement(x);
       }
       else if (x.Name == "FileCollection" || x.Name == "FileGallery")
       {
-        ret = new RootFileCollectionElement((System.Xml.XmlElement)x);
+        ret = new RootFileCollectionElement(x);
       }
       else if (x.Name == "Custom" || x.Name == "CustomWriter")
       {}
@@ -114,7 +114,7 @@ namespace Bet.JellyPot
       {
         this.name = x.Attributes["name"].Value;
         this.type = CmsVarType.Get(x.Attributes["itemType"].Value);
-        this.colType = CollectionType.Get(null, (System.Xml.XmlElement)x);
+        this.colType = CollectionType.Get(null, x);
       }
     }
 
@@ -129,7 +129,7 @@ namespace Bet.JellyPot
       {
         this.name = x.Attributes["name"].Value;
         this.type = CmsVarType.Get(x.Attributes["itemType"].Value);
-        this.colType = CollectionType.Get(null, (System.Xml.XmlElement)x);
+        this.colType = CollectionType.Get(null, x);
       }
     }
 

@@ -178,7 +178,7 @@ namespace Bet.AppBase.UI {
             base.OnPreRender(e);
             var disabled = this.GetDisabledItemsForJs();
             if (disabled != null) {
-                JsUtils.RegisterJsVariable("TiLpDisabled" + this.ID.ToString(), disabled);
+                JsUtils.RegisterJsVariable("TiLpDisabled" + this.ID, disabled);
                 JsUtils.OnLoad("BetJs.Controls.ListPicker.IniDisabled('{0}');", this.ID);
             }
 

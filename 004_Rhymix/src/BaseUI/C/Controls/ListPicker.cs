@@ -47,7 +47,7 @@ namespace Bet.AppBase.UI {
             return Strings.Join(",", (IEnumerable<int>)SelectedItems);
         }
         protected override JsValue GetDisabledItemsForJs() {
-            return (JsValue)DisabledItems;
+            return DisabledItems;
         }
 
     }

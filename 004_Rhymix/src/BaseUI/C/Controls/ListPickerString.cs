@@ -46,7 +46,7 @@ namespace Bet.AppBase.UI {
             return Strings.Join(",", (IEnumerable<string>)SelectedItems);
         }
         protected override JsValue GetDisabledItemsForJs() {
-            return (JsValue)DisabledItems;
+            return DisabledItems;
         }
 
     }

@@ -225,38 +225,38 @@ namespace Bet.AppBase.UI {
 
     public static bool IsValid(DatumN c) {
       bool isValid = c.isValid;
-      return MarkAsValid((Div)c, isValid, txtBadDate2);
+      return MarkAsValid(c, isValid, txtBadDate2);
     }
     public static bool IsValidOrEmpty(DatumN c) {
       bool isValid = c.isValid || c.isEmpty;
-      return MarkAsValid((Div)c, isValid, txtBadDate);
+      return MarkAsValid(c, isValid, txtBadDate);
     }
 
     public static bool IsValid(Doba c) {
       bool isValid = c.isValid;
-      return MarkAsValid((Div)c, isValid, txtBadDuration);
+      return MarkAsValid(c, isValid, txtBadDuration);
     }
     public static bool IsValidOrEmpty(Doba c) {
       bool isValid = c.isValid || c.isEmpty;
-      return MarkAsValid((Div)c, isValid, txtBadDuration);
+      return MarkAsValid(c, isValid, txtBadDuration);
     }
 
     public static bool IsValid(Cas c) {
       bool isValid = c.isValid;
-      return MarkAsValid((Div)c, isValid, txtBadTime);
+      return MarkAsValid(c, isValid, txtBadTime);
     }
     public static bool IsValidOrEmpty(Cas c) {
       bool isValid = c.isValid || c.isEmpty;
-      return MarkAsValid((Div)c, isValid, txtBadTime);
+      return MarkAsValid(c, isValid, txtBadTime);
     }
 
     public static bool IsValid(Cena c) {
       bool isValid = c.isValid;
-      return MarkAsValid((Div)c, isValid, txtBadPrice);
+      return MarkAsValid(c, isValid, txtBadPrice);
     }
     public static bool IsValidOrEmpty(Cena c) {
       bool isValid = c.isValid || c.isEmpty;
-      return MarkAsValid((Div)c, isValid, txtBadPrice);
+      return MarkAsValid(c, isValid, txtBadPrice);
     }
 
     // funkce pro oznaceni controlu

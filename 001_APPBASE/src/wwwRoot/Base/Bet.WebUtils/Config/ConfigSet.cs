@@ -291,7 +291,7 @@ namespace Bet.WebUtils
                     {
                         _current = Load();
                     }
-                    Current = (ConfigCol)_current;
+                    Current = _current;
                 }
                 finally
                 {

@@ -138,7 +138,7 @@ namespace GalviRen
         {
             int idx = -1;
             if (ha.ContainsKey(Id))
-                idx = (int)ha[Id];
+                idx = ha[Id];
             return idx;
         }
         #endregion

@@ -86,7 +86,7 @@ namespace Bet.JellyPot.Search
         if (phrase[i] != "")
         {
           int phraseWeight = 1;
-          if (i < wRanks.Length) { phraseWeight = (int) wRanks[i]; }
+          if (i < wRanks.Length) { phraseWeight = wRanks[i]; }
           foreach (SearchField sf in sd.fields)
           {
             SearchElement(res, sf, sd.lang, sd.collationMode, phrase[i], phraseWeight);
@@ -107,7 +107,7 @@ namespace Bet.JellyPot.Search
         if (phrase[i] != "")
         {
           int phraseWeight = 1;
-          if (i < wRanks.Length) { phraseWeight = (int)wRanks[i]; }
+          if (i < wRanks.Length) { phraseWeight = wRanks[i]; }
           SearchResultCoreCol partialSearch = new SearchResultCoreCol(sd);
           foreach (SearchField sf in sd.fields)
           {
