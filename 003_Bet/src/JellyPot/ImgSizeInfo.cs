@@ -59,8 +59,8 @@ namespace Bet.JellyPot {
 
 			resizeRatio = ImgUtils.ReadResizeValue( XmlUtils.Attribute(xEl, "resizeTo") ) ;
 
-			resolution = (float)Conv.ToDec(xEl, "resolution", 96m) ;
-			quality = XmlUtils.Attribute(xEl, "quality").ToInt(80) ;
+			resolution = (float)Conv.ToDec(xEl, "resolution", ImgUtils.defaultResolution) ;
+			quality = XmlUtils.Attribute(xEl, "quality").ToInt(ImgUtils.defaultQuality) ;
 			allwaysResize = XmlUtils.Attribute(xEl, "allwaysResize").ToBool() ;
 		}
 

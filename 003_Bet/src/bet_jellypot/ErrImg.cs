@@ -32,7 +32,7 @@ namespace Bet.JellyPot {
             string cType = "image/gif";
             using (Bitmap b = new Bitmap(width, height)) {
                 Graphics g = Graphics.FromImage(b);
-                if (status == errImgDefaultHeight)
+                if (status == 200)
                     g.Clear(Color.FromArgb(204, 255, 204));
                 else 
                     g.Clear(Color.FromArgb(255, 204, 204));               

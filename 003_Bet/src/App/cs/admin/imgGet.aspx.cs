@@ -116,7 +116,7 @@ namespace Bet.JellyPot.Admin {
 					Page.Response.AddHeader("Content-Disposition", string.Format("attachment; filename=\"{0}\"", imgToDisplay.originalName));
 
 					// dragajedla ztrácejí kvalitu a ostrost - použití class EncoderParameters
-					long quality = 80;
+					long quality = ImgUtils.defaultQuality;
 
 					// Find the JPEG encoding so we can save as a JPEG
 					ImageCodecInfo jpegInfo = ImgUtils.GetEncoderInfo("image/jpeg");

@@ -77,7 +77,7 @@ namespace Bet.JellyPot.Admin {
 		protected void PripojImg(ImgInfo imgInfo) {
 			if (imgInfo != null) {
 				txAlt.Value = imgInfo.alt;
-				ImgResizing.ResizeDefinition sizeDef = new ImgResizing.ResizeDefinition(0, 390, 0, 372);
+				ImgResizing.ResizeDefinition sizeDef = new ImgResizing.ResizeDefinition(0, AdminUiUtils.imgPreviewMaxWidth, 0, AdminUiUtils.imgPreviewMaxHeight);
 				ImgResizing.ResizeCalculation dstSize = ImgUtils.CalculateSize(imgInfo.size, sizeDef);
 
 				string nameInfo = imgInfo.isOriginalNameSanitized ? string.Format("<span class=\"note\">{0}</span>", TextUtils.GetAdminText("/Imgs/NameChanged")) : "";

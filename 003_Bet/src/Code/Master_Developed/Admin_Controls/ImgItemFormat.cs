@@ -42,7 +42,7 @@ namespace Bet.JellyPot.Admin
 			Language lang, Variable v, string fName, int idx, bool writeAutosubmit
 			)
 		{
-			ResizeDefinition r = new ResizeDefinition(0, 138, 0, 138);
+			ResizeDefinition r = new ResizeDefinition(0, AdminUiUtils.imgThumbMaxWidth, 0, AdminUiUtils.imgThumbMaxHeight);
 			string result = "";
 			bool isSimpleImg = false;
 
@@ -111,7 +111,7 @@ namespace Bet.JellyPot.Admin
 			Language lang, Variable v, string typePath, string fName, int idx, bool useAlt, bool writeAutosubmit
 			)
 		{
-			ResizeDefinition r = new ResizeDefinition(0, 138, 0, 138);
+			ResizeDefinition r = new ResizeDefinition(0, AdminUiUtils.imgThumbMaxWidth, 0, AdminUiUtils.imgThumbMaxHeight);
 			string result = "";
 
 			var field = v.GetField("item");

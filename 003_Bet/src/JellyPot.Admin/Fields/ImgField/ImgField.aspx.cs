@@ -70,7 +70,7 @@ namespace Bet.JellyPot.Admin
 
 			if (_valueInt > 0)
             {
-				var rd = new JellyPot.ImgResizing.ResizeDefinition(0, 138, 0, 138);
+				var rd = new JellyPot.ImgResizing.ResizeDefinition(0, AdminUiUtils.imgThumbMaxWidth, 0, AdminUiUtils.imgThumbMaxHeight);
 				var rc = ImgUtils.CalculateSize(ii.size, rd);
 
 				lbImgTag.Text = string.Format("<img src=\"{0}\" width=\"{1}\" height=\"{2}\" alt=\"{3}\" />",

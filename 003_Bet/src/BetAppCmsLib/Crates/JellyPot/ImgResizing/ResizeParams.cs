@@ -37,7 +37,7 @@ namespace Bet.JellyPot.ImgResizing
 		{
 			ResizeParams ret = new ResizeParams();
 			ret.resizeRatio = 1;
-			ret.resolution = 96; // default,  72
+			ret.resolution = ImgUtils.defaultResolution; // default,  72
 			ret.backgroundColour = Color.FromArgb(255, 255, 255);
 			return ret;
 		}

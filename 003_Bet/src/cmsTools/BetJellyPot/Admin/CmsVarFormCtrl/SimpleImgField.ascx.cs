@@ -59,7 +59,7 @@ namespace Bet.JellyPot.Admin {
       ImgInfo img = ImgInfo.GetCore(_valueInt);
 
       if (img != null) {
-        ImgResizing.ResizeDefinition canvas = new ImgResizing.ResizeDefinition(0, 138, 0, 138);
+        ImgResizing.ResizeDefinition canvas = new ImgResizing.ResizeDefinition(0, AdminUiUtils.imgThumbMaxWidth, 0, AdminUiUtils.imgThumbMaxHeight);
         ImgResizing.ResizeCalculation imgSize = ImgUtils.CalculateSize(img.size, canvas);
         string imgUrl = ImgGet.LinkSimpleImgForEditors(_valueInt);
 
