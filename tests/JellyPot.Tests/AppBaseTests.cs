@@ -77,7 +77,7 @@ namespace JellyPot.Tests
 		static void EnsureErrorHandler()
 		{
 			if (ErrorHandler.Current == null)
-				ErrorHandler.SetMainGlob(null);
+				ErrorHandler.SetMainErrorHandler(null);
 		}
 
 		[Fact]

@@ -22,7 +22,7 @@ namespace Bet.AppBase
 
         protected void RegisterErrorHandler(IErrorHandler eh)
         {
-            ErrorHandler.SetMainGlob(eh);
+            ErrorHandler.SetMainErrorHandler(eh);
         }
 
         protected void RegisterTextsFactory(ITextsFactory tf)
@@ -148,7 +148,7 @@ namespace Bet.AppBase
         protected virtual void App_Error(object sender, EventArgs e)
         {
             if (ErrorHandler.Current == null)
-                ErrorHandler.SetMainGlob(null);
+                ErrorHandler.SetMainErrorHandler(null);
 
             ErrorHandler.Current.HandleError();
         }

@@ -16,7 +16,7 @@ namespace Bet.AppBase
             get { return _eh; }
         }
 
-        internal static void SetMainGlob(IErrorHandler eh)
+        internal static void SetMainErrorHandler(IErrorHandler eh)
         {
             if (_eh != null)
             {

@@ -33,14 +33,14 @@ public static class Decs {
 	[HasTest("T3")]
 	public static decimal? SumN(params decimal?[] values) {
 		decimal ret = 0;
-		bool asn = true;
+		bool vsechnyNull = true;
 		foreach (decimal? s in values) {
 			if (s.HasValue) {
-				asn = false;
+				vsechnyNull = false;
 			}
 			ret += s ?? decimal.Zero;
 		}
-		return asn ? null : (decimal?) ret;
+		return vsechnyNull ? null : (decimal?) ret;
 	}
 	
 	public static bool IsDecimal(string ret) {

@@ -137,37 +137,37 @@ namespace GalviRen
                         ParameterInfo[] paramInfo = iteminfo.GetIndexParameters();
                         if (paramInfo.Length == 1)
                         {
-                            bool aa = false; // pokud parameter je string nebo int, pak ok.
+                            bool argOk = false; // pokud parameter je string nebo int, pak ok.
                             object arg = Strings.RemoveSuffix(Strings.RemovePrefix(item, "[", Case.Insenzitive), "]", Case.Insenzitive);
 
                             if (paramInfo[0].ParameterType == typeof(string))
                             {
-                                aa = true;
+                                argOk = true;
                             }
                             else if (paramInfo[0].ParameterType == typeof(int))
                             {
                                 arg = Conv.ToInt(arg, int.MinValue);
                                 if ((int)arg != int.MinValue)
-                                    aa = true;
+                                    argOk = true;
                             }
                             else if (paramInfo[0].ParameterType == typeof(long))
                             {
                                 arg = Conv.ToLong(arg, long.MinValue);
                                 if ((long)arg != long.MinValue)
-                                    aa = true;
+                                    argOk = true;
                             }
                             else if (paramInfo[0].ParameterType == typeof(decimal))
                             {
                                 arg = Conv.ToDec(arg, decimal.MinValue);
                                 if ((decimal)arg != decimal.MinValue)
-                                    aa = true;
+                                    argOk = true;
                             }
                             else if (paramInfo[0].ParameterType == typeof(object))
                             {
-                                aa = true;
+                                argOk = true;
                             }
 
-                            if (aa)
+                            if (argOk)
                             {
                                 try
                                 {

@@ -25,7 +25,7 @@ namespace Bet.JellyPot.UI.Search
 		protected bool _isBinded;
 		protected ITemplate _noContentTemplate;
 
-		#endregion Protected Dokem
+		#endregion Protected Fields
 
 		#region template properties
 

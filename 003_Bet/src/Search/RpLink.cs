@@ -73,8 +73,8 @@ namespace Bet.JellyPot.UI.Search
 					v = Variable.Get(proName);
 				}
 				Url href = new Url(typDef.href);
-				Variable[] align = typDef.linkTo != ".none" ? new Variable[] { v } : null;
-				href = UrlRewriteModule.Current.CalculateUrl(LangControlUtils.GetLangForControl(this), href, align);
+				Variable[] vars = typDef.linkTo != ".none" ? new Variable[] { v } : null;
+				href = UrlRewriteModule.Current.CalculateUrl(LangControlUtils.GetLangForControl(this), href, vars);
 				if (anchor != "")
 					href.anchor = anchor;
 				setAtt("href", href.fullUrl);

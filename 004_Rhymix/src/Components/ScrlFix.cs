@@ -23,15 +23,15 @@ namespace Bet.AppBase.UI
 		{
 			if (vFix)
 			{
-				var lo = new HiddenInt();
-				lo.ID = "hsScrlV";
-				Controls.Add(lo);
+				var hScrlV = new HiddenInt();
+				hScrlV.ID = "hsScrlV";
+				Controls.Add(hScrlV);
 			}
 			if (hFix)
 			{
-				var ro = new HiddenInt();
-				ro.ID = "hsScrlH";
-				Controls.Add(ro);
+				var hScrlH = new HiddenInt();
+				hScrlH.ID = "hsScrlH";
+				Controls.Add(hScrlH);
 			}
 
 			if (!withoutIni)

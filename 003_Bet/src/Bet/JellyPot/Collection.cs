@@ -848,8 +848,8 @@ namespace Bet.JellyPot {
 			col._values = _values;
 			for (int ii = 0; ii < this.Count; ii++) {
 
-				bool injans = SecureUtils.VyhodnotPrava(lang, visibleFor, hiddenFor, this[ii]);
-				if (injans) {
+				bool isAllowed = SecureUtils.VyhodnotPrava(lang, visibleFor, hiddenFor, this[ii]);
+				if (isAllowed) {
 					col._itemsIDs.Add(_itemsIDs[ii]);
 				}
 			}
@@ -869,8 +869,8 @@ namespace Bet.JellyPot {
 					}
 				}
 				notOkLevel = -1;
-				bool injans = SecureUtils.VyhodnotPrava(lang, visibleFor, hiddenFor, this[ii]);
-				if (injans) {
+				bool isAllowed = SecureUtils.VyhodnotPrava(lang, visibleFor, hiddenFor, this[ii]);
+				if (isAllowed) {
 					maxlevel = Math.Max(maxlevel, _treeInfos[this[ii].id].level);
 					col._itemsIDs.Add(_itemsIDs[ii]);
 					col._treeInfos[this[ii].id] = _treeInfos[this[ii].id];

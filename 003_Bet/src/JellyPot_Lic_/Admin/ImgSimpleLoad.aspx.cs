@@ -54,9 +54,9 @@ namespace Bet.JellyPot.Admin
                 txAlt.Value = imgInfo.alt;
                 txLink.Value = imgInfo.linkUrl;
 
-                string isImgNameChanged = imgInfo.isOriginalNameSanitized ? string.Format("<span class=\"note\">{0}</span>", TextUtils.GetAdminText("/Imgs/NameChanged")) : "";
+                string nameInfo = imgInfo.isOriginalNameSanitized ? string.Format("<span class=\"note\">{0}</span>", TextUtils.GetAdminText("/Imgs/NameChanged")) : "";
                 lbInfo.Text = $@"
-<strong>{HttpUtility.HtmlEncode(imgInfo.originalName)}{isImgNameChanged}</strong><span>{imgInfo.width} x {imgInfo.height} px</span><span>{imgInfo.fileSizeAsText}</span>";
+<strong>{HttpUtility.HtmlEncode(imgInfo.originalName)}{nameInfo}</strong><span>{imgInfo.width} x {imgInfo.height} px</span><span>{imgInfo.fileSizeAsText}</span>";
 
                 string finalSrc = ImgGet.LinkSimpleImgForEditors(imgInfo.imgID);
 
@@ -96,7 +96,7 @@ namespace Bet.JellyPot.Admin
                 {
                     lbImgTag.Text = $@"<img src=""{finalSrc}"" />";
                     lbInfo.Text = $@"
-<strong>{HttpUtility.HtmlEncode(imgInfo.originalName)}{isImgNameChanged}</strong><span>{imgInfo.fileSizeAsText}</span>";
+<strong>{HttpUtility.HtmlEncode(imgInfo.originalName)}{nameInfo}</strong><span>{imgInfo.fileSizeAsText}</span>";
                 }
 
                 else

@@ -270,7 +270,7 @@ namespace Bet.JellyPot.UI
 
 
 		protected bool EvaluteField(string fieldName) {
-			bool empty = true;
+			bool notEmpty = true;
 			IField field = null;
 			bool done = false;
 			try {
@@ -286,7 +286,7 @@ namespace Bet.JellyPot.UI
 
 
 			if((field != null)) {
-				empty = !IsFieldEmpty(field);
+				notEmpty = !IsFieldEmpty(field);
 			}
 
 			if(!done) {
@@ -305,14 +305,14 @@ namespace Bet.JellyPot.UI
 				catch(CmsVariableNameException) { }
 
 				if(col != null) {
-					empty = !isCollectionEmpty(col);
+					notEmpty = !isCollectionEmpty(col);
 				}
 			}
 
 			if(!done) {
 				throw new CmsVariableNameException("Control If: Wrong field name *{0}* ({1})", fieldName, ControlUtils.AspContainer(this));
 			}
-			return empty;
+			return notEmpty;
 		}
 
 

@@ -109,7 +109,7 @@ namespace Bet.JellyPot.Upload
 		protected static void Remove(string key, object value, CacheItemRemovedReason reason)
 		{
 			UploadSetInfo uInfo = (UploadSetInfo)value;
-			UploadUtils.DeleteTempDirectory(uInfo.uploadID);
+			UploadUtils.DeleteTempFiles(uInfo.uploadID);
 		}
 
 		public void Delete()

@@ -28,7 +28,7 @@ namespace Bet.JellyPot.Upload
 			return string.Format("{0:00000000}_????????.tmp", uploadID);
 		}
 
-		public static void DeleteTempDirectory(int uploadID)
+		public static void DeleteTempFiles(int uploadID)
 		{
 			try
 			{

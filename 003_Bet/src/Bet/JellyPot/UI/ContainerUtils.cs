@@ -8,7 +8,7 @@ namespace Bet.JellyPot.UI
 	public static class ContainerUtils
 	{
 
-		#region source - BUGH
+		#region source
 		internal static int GetSourceIndex(ContainerSource s) {
 			int i = 0;
 			switch (s) {

@@ -10,7 +10,7 @@ namespace Bet.JellyPot {
 
 		protected Cfg cfgName;
 		protected ErrCol errs;
-		ErrCol errsm; // chyby z kontroly vnějších souborů, evidují se jen jako varování
+		ErrCol outerErrors; // chyby z kontroly vnějších souborů, evidují se jen jako varování
 
 		protected bool skipOuterErrors;
 
@@ -27,14 +27,14 @@ namespace Bet.JellyPot {
 		// Do errors v opačném případě.
 		protected void AddOuterErr(string errMsg)
 		{
-			if (skipOuterErrors) errsm.Add(errMsg);
+			if (skipOuterErrors) outerErrors.Add(errMsg);
 			else errs.Add(errMsg);
 		}
 
 		internal void ManifestErrors()
 		{
-			if (errsm.isErrs) {
-				ErrorStruct jerr = new ErrorStruct(ErrType.CmsApplication, msg + " - Doplňkové kontroly.", Strings.Join(Environment.NewLine, errsm.errMsgs));
+			if (outerErrors.isErrs) {
+				ErrorStruct jerr = new ErrorStruct(ErrType.CmsApplication, msg + " - Doplňkové kontroly.", Strings.Join(Environment.NewLine, outerErrors.errMsgs));
 				ErrorUtils.EvidujChybu(jerr);
 			}
 			if (errs.isErrs) {
@@ -65,7 +65,7 @@ namespace Bet.JellyPot {
 		{
 			this.cfgName = cfgName;
 			errs = new ErrCol();
-			errsm = new ErrCol();
+			outerErrors = new ErrCol();
 		}
 
 	}

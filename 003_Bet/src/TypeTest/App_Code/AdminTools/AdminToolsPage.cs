@@ -33,7 +33,7 @@ namespace Bet.JellyPot.Admin
 
       btTxtCheck.Click += new EventHandler(btTxtCheck_Click);
       btTxtAdminCheck.Click += new EventHandler(btTxtAdminCheck_Click);
-      btResave.Click += new EventHandler(btTxtResave_Click);
+      btResave.Click += new EventHandler(btResave_Click);
       btCacheClear.Click += new EventHandler(btCacheClear_Click);
     }
 
@@ -104,7 +104,7 @@ namespace Bet.JellyPot.Admin
       }
     }
 
-    void btTxtResave_Click(object sender, EventArgs e)
+    void btResave_Click(object sender, EventArgs e)
     {
       MultipleUtils.ActionOnAllVariables(PreulozPromennou);;
       lbResaveResult.Text = TextUtils.GetAdminText("Misc/DoneOk");

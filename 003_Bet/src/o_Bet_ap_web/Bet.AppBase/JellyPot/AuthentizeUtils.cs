@@ -272,8 +272,8 @@ namespace Bet.JellyPot
             DateTime result = dateBase;
             try
             {
-                int minutes = Conv.ToInt(v);
-                result = dateBase + TimeSpan.FromSeconds(minutes);
+                int seconds = Conv.ToInt(v);
+                result = dateBase + TimeSpan.FromSeconds(seconds);
             }
             catch
             {

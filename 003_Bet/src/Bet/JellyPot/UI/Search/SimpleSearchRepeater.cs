@@ -421,14 +421,14 @@ namespace Bet.JellyPot.UI.Search
     protected override void CreateItems(IEnumerable source)
     {
       bool haveHeader = false;
-      object firstCompRootins = null;
+      object firstItem = null;
       int cnt = 0;
       foreach (object ins in source)
       {
         if (!haveHeader)
         {
-          firstCompRootins = ins;
-          this.WriteItem(ListItemType.Header, this.HeaderTemplate, firstCompRootins, -1);
+          firstItem = ins;
+          this.WriteItem(ListItemType.Header, this.HeaderTemplate, firstItem, -1);
           haveHeader = true;
         }
         else if (this.rowLength > 0 && cnt % this.rowLength == 0 && this.RowSeparatorTemplate != null)
@@ -451,7 +451,7 @@ namespace Bet.JellyPot.UI.Search
         }
       }
       if (haveHeader)
-        this.WriteItem(ListItemType.Footer, this.FooterTemplate, firstCompRootins, -1);
+        this.WriteItem(ListItemType.Footer, this.FooterTemplate, firstItem, -1);
       if (!haveHeader)
         this.WriteItem(ListItemType.Header, this.NoContentTemplate, source, -1);
     }
