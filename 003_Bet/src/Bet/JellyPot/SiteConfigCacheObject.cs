@@ -92,6 +92,7 @@ namespace Bet.JellyPot
 		{
 			SiteConfigCacheObject tmp = EnsureCacheObject();
 			tmp.EnsureLangs();
+			name = name.ToLower();
 
 			if (!tmp.hLangs.ContainsKey(name))
 				return null;
