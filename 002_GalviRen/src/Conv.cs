@@ -728,8 +728,9 @@ namespace GalviRen {
 			}
 			// test
 			object e = defaultValue;
-			if(Enum.IsDefined(enumType, Enum.ToObject(enumType, value))) {
-				e = Enum.ToObject(enumType, value);
+			object valueE = Enum.ToObject(enumType, value);
+			if(Enum.IsDefined(enumType, valueE)) {
+				e = valueE;
 			}
 			if(e == null) {
 				throw new InvalidCastException(string.Format("Nelze přetypovat hodnotu {0} na Enum {1}.", value, enumType.ToString()));

@@ -141,9 +141,6 @@ namespace GalviRen {
 			if (alA == null) throw new ArgumentNullException("alA");
 			if (alB == null) throw new ArgumentNullException("alB");
 			if (alA.Length != alB.Length) return false;
-			foreach (decimal d in alA) {
-				if (!Contains(alB, d)) return false;
-			}
 			return alA.OrderBy(d => d).SequenceEqual(alB.OrderBy(d => d));
 		}
 		/// <summary>

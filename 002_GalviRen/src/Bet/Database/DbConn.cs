@@ -236,7 +236,6 @@ namespace Bet.Database
                     T sd = (T)converter.DynamicInvoke(p);
                     result.Add(sd);
                 }
-                rdr.Close();
             }
             return result.ToArray();
         }

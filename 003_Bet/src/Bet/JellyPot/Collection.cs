@@ -403,15 +403,7 @@ namespace Bet.JellyPot {
 			return Get(lang, name, null, (int[])null);
 		}
 		public static Collection Get(Language lang, string name, string restrictField, int restrictId) {
-			Collection col = null;
-			IColType type = ParseName(lang, name);
-			if (type is ColTypeData) {
-				ColTypeData data = (ColTypeData)type;
-				col = GetFromDb(data.colType, data.varPath, lang, restrictField, restrictId);
-			} else if (type is ReferencedColType) {
-				col = Get(lang, name, restrictField, new int[] { restrictId });
-			}
-			return col;
+			return Get(lang, name, restrictField, new int[] { restrictId });
 		}
 		public static Collection Get(Language lang, string name, string restrictField, string restrictSId) {
 			int restrictId = VarIdUtils.DecodeInt(restrictSId);

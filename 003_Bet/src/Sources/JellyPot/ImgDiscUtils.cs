@@ -58,7 +58,8 @@ namespace Bet.JellyPot
                 link = "";
             }
 
-            if (string.Equals(ext, ".jpg", StringComparison.OrdinalIgnoreCase) || string.Equals(ext, ".gif", StringComparison.OrdinalIgnoreCase) || string.Equals(ext, ".png", StringComparison.OrdinalIgnoreCase))
+            string lowerExt = ext == null ? null : ext.ToLowerInvariant();
+            if (lowerExt == ".jpg" || lowerExt == ".gif" || lowerExt == ".png")
             {
                 using (Bitmap img = ImgUtils.LoadImgFromFile(imgPath))
                 {
@@ -74,17 +75,17 @@ namespace Bet.JellyPot
                     }
                 }
             }
-            else if (string.Equals(ext, ".svg", StringComparison.OrdinalIgnoreCase))
+            else if (lowerExt == ".svg")
             {
                 w = 0;
                 h = 0;
             }
-            else if (string.Equals(ext, ".swf", StringComparison.OrdinalIgnoreCase))
+            else if (lowerExt == ".swf")
             {
                 if (w < 1) w = swfDefaultWidth;
                 if (h < 1) h = swfDefaultHeight;
             }
-            else if (string.Equals(ext, ".flv", StringComparison.OrdinalIgnoreCase))
+            else if (lowerExt == ".flv")
             {
                 if (ImgUtils.RawFLVTag == "")
                 {
@@ -95,7 +96,7 @@ namespace Bet.JellyPot
                 w = 0;
                 h = 0;
             }
-            else if (string.Equals(ext, ".mp3", StringComparison.OrdinalIgnoreCase))
+            else if (lowerExt == ".mp3")
             {
                 if (ImgUtils.RawMP3Tag == "")
                 {
