@@ -362,6 +362,8 @@ namespace JellyPot.Tests
 			int eva = UserDbUtils.AddUser("eva", "heslo", UserAccess.Allowed, MakeRights(true, false, false), new[] { "members" });
 			int adam = UserDbUtils.AddUser("adam", "x", UserAccess.Allowed, MakeRights(true, true, false), new string[0]);
 			int root = UserDbUtils.AddUser("root", "x", UserAccess.Allowed, MakeRights(true, true, true), new string[0]);
+			XmlDocument users = UserDbUtils.GetUsersXDoc();
+			Assert.NotEqual(users.SelectSingleNode("//User[@login='adam']/@pwd").Value, users.SelectSingleNode("//User[@login='root']/@pwd").Value);
 			HttpContext c = Fresh();
 			Assert.True(Glob.User.isAnonymous);
 			Assert.Equal("100000", Can(Glob.User));

@@ -94,6 +94,30 @@ namespace JellyPot.Tests
 			again.DocumentElement.SetAttribute("date", x.DocumentElement.GetAttribute("date"));
 			Assert.Equal(x.OuterXml, again.OuterXml);
 			Assert.True(File.Exists(ImgInfo.Get(Variable.Get("home").GetField("photo").Value(Language.Empty).ToInt(), "big").fullLocalName));
+
+			// tree items with a reference keep their tree parent, in whatever order the importer meets the two
+			Action<string> menuWithAuthor = d => File.WriteAllText(Path.Combine(d, "site.config"), File.ReadAllText(Path.Combine(d, "site.config"))
+				.Replace("<SimpleText name=\"title\" langDepend=\"values\" />", "<SimpleText name=\"title\" langDepend=\"values\" /><Reference name=\"author\" sourceCol=\"authors\" />"));
+			Cms.Start(menuWithAuthor);
+			Cms.Request();
+			Collection authors = Collection.Get(Language.Empty, "authors"), menu = Collection.Get(Cs, "menu");
+			Variable a = authors.GetEmptyVariable(Language.Empty);
+			a.SetFieldValue(Language.Empty, "name", "Karel");
+			string author = VarIdUtils.CodeInt(authors.Add(a, 0));
+			int topId = menu.Add(menu.GetEmptyVariable(Cs), 0);
+			for (int i = 0; i < 20; i++)
+			{
+				Variable child = menu.GetEmptyVariable(Cs);
+				child.SetFieldValue(Language.Empty, "author", author);
+				menu.Add(child, topId);
+			}
+			x = ExportUtils.XmlExport22();
+			Cms.Start(menuWithAuthor);
+			Cms.Request();
+			real = new XmlImporter20(ExiVersion.Ver22);
+			real.Import(x);
+			Assert.True(real.isNoErrs);
+			Assert.All(Collection.Get(Cs, "menu").Cast<Variable>().Where(v => v.id != topId), v => Assert.Equal(topId, VarUtils.GetTreeParent(v).id));
 		}
 
 		[Fact]

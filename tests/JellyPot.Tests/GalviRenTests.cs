@@ -257,6 +257,10 @@ namespace JellyPot.Tests
 			output = new MemoryStream();
 			FileUtils.Pipe(new ShortReads(Encoding.ASCII.GetBytes("0123456789")), output, 4);
 			Assert.Equal("0123456789", Encoding.ASCII.GetString(output.ToArray()));
+			File.WriteAllText(Path.Combine(dir, "digits.txt"), "0123456789");
+			File.WriteAllText(Path.Combine(dir, "to.txt"), "abcdefghij");
+			FileUtils.Pipe(Path.Combine(dir, "digits.txt"), Path.Combine(dir, "to.txt"), 2, 5);
+			Assert.Equal("234", File.ReadAllText(Path.Combine(dir, "to.txt")));
 			string tmp = FileUtils.TempName(dir, "tmp");
 			Assert.True(tmp.StartsWith(dir) && tmp.EndsWith(".tmp") && !File.Exists(tmp));
 			Directory.Delete(dir, true);
@@ -404,6 +408,7 @@ namespace JellyPot.Tests
 
 			var order = (Order)Serialization.Deserialize(Serialization.Serialize(Order.Get("a desc, b")));
 			Assert.Equal("a Desc, b Asc", order.ToString());
+			Assert.Throws<SerializationException>(() => Serialization.Deserialize(Serialization.Serialize(new Version(1, 2))));
 
 			var h = (Hashtable)Serialization.XmlDeserialize(Serialization.XmlSerialize(new Hashtable { { "a", 1 }, { "b", "x" } }), typeof(Hashtable));
 			Assert.Equal(2, h.Count);

@@ -192,7 +192,7 @@ namespace GalviRen {
 		}
 		public static void Pipe(string srcFileName, string destFileName, int start, int end) {
 			using (FileStream src = File.OpenRead(srcFileName)) {
-				using (FileStream dest = File.OpenWrite(destFileName)) {
+				using (FileStream dest = File.Create(destFileName)) {
 					Pipe(src, dest, 65536, start, end);
 				}
 			}

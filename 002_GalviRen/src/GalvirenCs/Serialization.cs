@@ -193,15 +193,45 @@ namespace GalviRen
 
         /// <summary>
         /// Deserializuje Base64 string pomocí třídy BinaryFormatter.
+        /// Přijme jen typy povolené třídou <see cref="TypeBinder"/>.
         /// </summary>
         /// <param name="ret">Řetězec.</param>
         public static object Deserialize(string ret)
         {
             MemoryStream mem = new MemoryStream(System.Convert.FromBase64String(ret));
             BinaryFormatter b = new BinaryFormatter();
+            b.Binder = new TypeBinder();
             object o = b.Deserialize(mem);
             mem.Close();
             return o;
+        }
+
+        /// <summary>
+        /// Povolí při deserializaci jen typy této knihovny, jednoduché typy a kolekce z nich.
+        /// </summary>
+        private class TypeBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type t = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsAllowed(t)){
+                    throw new SerializationException("Type " + t.FullName + " is not allowed.");
+                }
+                return t;
+            }
+
+            private static bool IsAllowed(Type t)
+            {
+                if (t.IsArray){
+                    return IsAllowed(t.GetElementType());
+                }
+                if (t.IsGenericType && !Array.TrueForAll(t.GetGenericArguments(), IsAllowed)){
+                    return false;
+                }
+                return t.Assembly == typeof(Serialization).Assembly || t.IsPrimitive || t.IsEnum
+                    || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime)
+                    || t.Namespace == "System.Collections" || t.Namespace == "System.Collections.Generic";
+            }
         }
 
 

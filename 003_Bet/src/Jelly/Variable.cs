@@ -495,7 +495,7 @@ namespace Bet.JellyPot {
             if (!this._values.ContainsKey(fType.fieldName)) return;
 
             // get xml code
-            string content = _values[fType.fieldName].xmlCodeForExport20(fType, dlgCoder);
+            string content = LangValues.FromString(LangDepend.None, _values[fType.fieldName].GetValue(lang)).xmlCodeForExport20(fType, dlgCoder);
 
             // add content if needed
             if (content != null && content != "") {

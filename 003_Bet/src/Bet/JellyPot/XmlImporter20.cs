@@ -120,6 +120,7 @@ namespace Bet.JellyPot {
 					if (v!=null){
 						v.Resave(treeparent);
 					}
+					treeparent=0;
 					try{
 						v=Variable.GetById(zz.variableID);
 					}catch(Exception e){
@@ -128,7 +129,6 @@ namespace Bet.JellyPot {
 					}
 				}
 				predchoziID=zz.variableID;
-				treeparent=0;
 				if (zz.field=="treeparent"){
 					treeparent=GetNewVarId(zz.oldValue);
 				}else{

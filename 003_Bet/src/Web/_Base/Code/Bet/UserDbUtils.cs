@@ -52,7 +52,7 @@ public class UserDbUtils
         {
 
             if (Strings.Compare(login, XmlUtils.Attribute(node, "login"), Case.Insenzitive)
-                && XmlUtils.Attribute(node, "pwd").Equals(Crypto.HashBase64(pwd + hs))
+                && XmlUtils.Attribute(node, "pwd").Equals(Crypto.HashBase64(pwd + hs + XmlUtils.Attribute(node, "salt")))
                 && Conv.ToEnum<UserAccess>(node, "access", UserAccess.Denied) == UserAccess.Allowed)
             {
 
@@ -134,7 +134,9 @@ public class UserDbUtils
         XmlElement uNode = doc.CreateElement("User");
             uNode.SetAttribute("userID", userID.ToString());
             uNode.SetAttribute("login", loginName);
-            uNode.SetAttribute("pwd", Crypto.HashBase64(pwd + hs));
+            string salt = Crypto.RndString(saltAbc, 16);
+            uNode.SetAttribute("salt", salt);
+            uNode.SetAttribute("pwd", Crypto.HashBase64(pwd + hs + salt));
             uNode.SetAttribute("timePwdChange", XmlUtils.FormatCzDateTime(now));
             uNode.SetAttribute("rights", r.IntValue.ToString());
             uNode.SetAttribute("groups", String.Join( ", " , groups) );
@@ -193,11 +195,13 @@ public class UserDbUtils
 
 
         string dbPwd = XmlUtils.Attribute(uNode, "pwd");
-        string newPwd = Crypto.HashBase64(pwd + hs);
+        string newPwd = Crypto.HashBase64(pwd + hs + XmlUtils.Attribute(uNode, "salt"));
 
         if (newPwd != dbPwd)
         {
-            uNode.SetAttribute("pwd", newPwd);
+            string salt = Crypto.RndString(saltAbc, 16);
+            uNode.SetAttribute("salt", salt);
+            uNode.SetAttribute("pwd", Crypto.HashBase64(pwd + hs + salt));
             uNode.SetAttribute("timePwdChange", XmlUtils.FormatCzDateTime(DateTime.Now));
         }
 
@@ -257,6 +261,7 @@ public class UserDbUtils
 
 
     protected static string hs = "cmsAddUser";  // hash salt
+    protected static string saltAbc = "abcdefghijklmnopqrstuvwxyz0123456789";  // znaky soli jednotlivého uživatele (atribut salt)
 
 }
 }
