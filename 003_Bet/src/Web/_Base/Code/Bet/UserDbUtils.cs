@@ -134,9 +134,7 @@ public class UserDbUtils
         XmlElement uNode = doc.CreateElement("User");
             uNode.SetAttribute("userID", userID.ToString());
             uNode.SetAttribute("login", loginName);
-            string salt = Crypto.RndString(saltAbc, 16);
-            uNode.SetAttribute("salt", salt);
-            uNode.SetAttribute("pwd", Crypto.HashBase64(pwd + hs + salt));
+            SetPwd(uNode, pwd);
             uNode.SetAttribute("timePwdChange", XmlUtils.FormatCzDateTime(now));
             uNode.SetAttribute("rights", r.IntValue.ToString());
             uNode.SetAttribute("groups", String.Join( ", " , groups) );
@@ -199,9 +197,7 @@ public class UserDbUtils
 
         if (newPwd != dbPwd)
         {
-            string salt = Crypto.RndString(saltAbc, 16);
-            uNode.SetAttribute("salt", salt);
-            uNode.SetAttribute("pwd", Crypto.HashBase64(pwd + hs + salt));
+            SetPwd(uNode, pwd);
             uNode.SetAttribute("timePwdChange", XmlUtils.FormatCzDateTime(DateTime.Now));
         }
 
@@ -258,6 +254,15 @@ public class UserDbUtils
 
     }
 
+
+
+    /// <summary>Uloží hash hesla uživatele s novou solí uživatele.</summary>
+    protected static void SetPwd(XmlElement uNode, string pwd)
+    {
+        string salt = Crypto.RndString(saltAbc, 16);
+        uNode.SetAttribute("salt", salt);
+        uNode.SetAttribute("pwd", Crypto.HashBase64(pwd + hs + salt));
+    }
 
 
     protected static string hs = "cmsAddUser";  // hash salt
